@@ -1,0 +1,45 @@
+using UnityEngine;
+using Tyrant.Session;
+using Tyrant.Utils;
+using Tyrant.Data;
+
+public class CombatSkillEnhance : CombatSkill
+{
+    public CombatSkillEnhance(BattleUIController controller, string skillID) : base(controller, skillID)
+    {
+    }
+
+    protected override void DoActionOnCard(ServiceCombatActionData action, CombatCard actor, CombatCard target)
+    {
+        base.DoActionOnCard(action, actor, target);
+
+        if(target == null)
+            return;
+    }
+
+    protected override void PlayActorAnimation(CombatCard actor)
+    {
+        // intentionally null
+    }
+
+    protected override void PlayTargetAnimation(CombatCard target)
+    {
+        // An absent or inactive target gets no effect.
+        if(target == null || target.IsActive == false)
+            return;
+
+        CombatEffect effect = new CombatEffect()
+        {
+            SkillID = _skillID,
+            Amount = 0,
+            EffectName = "Enhance",
+            Duration = 1.0f,
+            LoopForever = false,
+            PlayImmediate = false
+        };
+
+        target.DoEffect(effect);
+        // This effect reuses the Rally sound.
+        Managers.Audio.PlaySound("Rally");
+    }
+}

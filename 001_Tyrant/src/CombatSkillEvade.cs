@@ -1,0 +1,40 @@
+using UnityEngine;
+using Tyrant.Data;
+using Tyrant.Session;
+
+public class CombatSkillEvade : CombatSkill
+{
+    public CombatSkillEvade(BattleUIController controller, string skillID) : base(controller, skillID)
+    {
+    }
+
+    protected override void DoActionOnCard(ServiceCombatActionData action, CombatCard actor, CombatCard target)
+    {
+        base.DoActionOnCard(action, actor, target);
+    }
+
+    protected override void PlayActorAnimation(CombatCard actor)
+    {
+        // intentionally null
+    }
+
+    protected override void PlayTargetAnimation(CombatCard target)
+    {
+        // An absent or inactive target gets no effect.
+        if(target == null || target.IsActive == false)
+            return;
+
+        CombatEffect effect = new CombatEffect()
+        {
+            SkillID = _skillID,
+            Amount = 0,
+            EffectName = "Evade",
+            Duration = 1.0f,
+            LoopForever = false,
+            PlayImmediate = false
+        };
+
+        target.DoEffect(effect);
+        Managers.Audio.PlaySound("Evade");
+    }
+}

@@ -1,0 +1,33 @@
+using Tyrant.Utils;
+
+/// <summary>
+/// One block entry inside a combat action.
+/// </summary>
+public class ServiceCombatBlockData : ServiceData
+{
+	public int CardUID { get; set; }
+	public string SkillID { get; set; }
+	public int Value { get; set; }
+	
+	// Dummy Constructor
+	public ServiceCombatBlockData(){}
+	public ServiceCombatBlockData( JSONObject json )
+	{
+		Map( json );
+	}
+
+	public override void Map( JSONObject json )
+	{
+		base.Map( json );
+
+		CardUID = JSONUtils.ToJSONInt( json, "card_uid", 0 );
+		// The key here is "skill", not "skill_id", and a missing skill maps to an empty string.
+		SkillID = JSONUtils.ToJSONString( json, "skill", string.Empty );
+		Value = JSONUtils.ToJSONInt( json, "value", 0 );
+	}
+
+	public override string ToString()
+	{
+		return string.Format( "[ServiceCombatBlockData: CardUID={0}, SkillID={1}, Value={2}]", CardUID, SkillID, Value );
+	}
+}

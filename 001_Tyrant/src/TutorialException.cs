@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[AddComponentMenu("Tyrant/Tutorial/Tutorial Exception")]
+public class TutorialException : MonoBehaviour {
+
+    void Start() {
+
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[AddComponentMenu("Tyrant/Tutorial/Tutorial Highlight")]
+public class TutorialHighlight : MonoBehaviour {
+
+	void Start() {
+	
+	}
+}

@@ -1,0 +1,14 @@
+namespace Tyrant.Data
+{
+	/// <summary>
+	/// Derives from GameModel, so StaticDataProvider can load it from XML.
+	/// </summary>
+	public class UnitType : GameModel
+	{
+		public UnitType ()
+		{
+		}
+
+		public string Image { get; set; }
+	}
+}
