@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Tyrant;
+using Tyrant.Utils;
 
 [AddComponentMenu("Tyrant/Store/Buy War Bond Popup")]
 public class BuyWarBondPopup : Popup 

@@ -152,7 +152,7 @@ public class Reward : MonoBehaviour {
             CardSlot.LoadCard( reward.CardID );
             CardSlot.Show();
         }
-        else if( reward.BonusType == ServiceBonusData.TBonus.Gold )
+        else if( reward.BonusType == ServiceBonusData.TBonus.Money )
         {
             RewardAmount = reward.Money.ToString();
             GoldSlot.gameObject.SetActive( true );

@@ -1,0 +1,1 @@
+public delegate void CallbackSetPlayerName(SetPlayerNameResponse response);

@@ -1,0 +1,1 @@
+public delegate void CallbackUpgradeCard(UpgradeCardResponse response);

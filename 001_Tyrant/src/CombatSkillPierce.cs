@@ -1,0 +1,41 @@
+using UnityEngine;
+using Tyrant.Session;
+using Tyrant.Utils;
+using Tyrant.Data;
+
+public class CombatSkillPierce : CombatSkill
+{
+    public CombatSkillPierce(BattleUIController controller, string skillID) : base(controller, skillID)
+    {
+    }
+
+    protected override void DoActionOnCard(ServiceCombatActionData action, CombatCard actor, CombatCard target)
+    {
+        base.DoActionOnCard(action, actor, target);
+    }
+
+    protected override void PlayActorAnimation(CombatCard actor)
+    {
+        // intentionally null
+    }
+
+    protected override void PlayTargetAnimation(CombatCard target)
+    {
+        // An absent or inactive target gets no effect.
+        if(target == null || target.IsActive == false)
+            return;
+
+        CombatEffect effect = new CombatEffect()
+        {
+            SkillID = _skillID,
+            Amount = 0,
+            EffectName = "Pierce",
+            Duration = 1.0f,
+            LoopForever = false,
+            PlayImmediate = false
+        };
+
+        target.DoEffect(effect);
+        Managers.Audio.PlaySound("Pierce");
+    }
+}

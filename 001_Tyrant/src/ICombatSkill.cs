@@ -1,0 +1,5 @@
+public interface ICombatSkill
+{
+    void DoSkill(ServiceCombatActionData action);
+    void DoBlock(CombatCard blockCard, string skillID, int value);
+}

@@ -1,0 +1,8 @@
+public interface IGameManager
+{
+	TManagerStatus Status { get; }
+
+	void PreInit();
+	void Startup();
+	void Shutdown();
+}

@@ -1,0 +1,4 @@
+public static class Rarity
+{
+	public const int UNCOMMON = 2;
+}

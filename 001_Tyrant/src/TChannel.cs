@@ -1,0 +1,5 @@
+public enum TChannel
+{
+	Combat,
+	Arena
+}

@@ -1,0 +1,8 @@
+public enum TCombatType
+{
+	Mission,
+	Hunting,
+	Arena,
+	Guild,
+	Resume
+}

@@ -1,0 +1,5 @@
+public enum TDeckMode
+{
+	Home,
+	Edit
+}

@@ -1,0 +1,6 @@
+public enum TEffect
+{
+	Skill,
+	CombatBG,
+	MapBG
+}

@@ -1,0 +1,5 @@
+public enum TPromptOrientation
+{
+	PointingUp,
+	PointingDown
+}

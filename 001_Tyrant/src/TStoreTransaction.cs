@@ -1,0 +1,6 @@
+public enum TStoreTransaction
+{
+	PackGold,
+	PackTokens,
+	PromoItem
+}

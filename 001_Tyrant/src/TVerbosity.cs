@@ -1,0 +1,6 @@
+public enum TVerbosity
+{
+	Normal,
+	Important,
+	Error
+}

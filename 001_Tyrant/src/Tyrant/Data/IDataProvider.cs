@@ -1,0 +1,6 @@
+namespace Tyrant.Data
+{
+    public interface IDataProvider<T>
+    {
+    }
+}
