@@ -1,0 +1,60 @@
+using System;
+using System.Collections;
+using System.Net;
+using System.Net.Sockets;
+using Example;
+using StandInServer;
+using UnityEngine;
+
+namespace Tyrant.Tests
+{
+    // Boots the game as example/ does, against a stand-in server of its own on a free loopback
+    // port. Use in a using block: Dispose shuts the managers down, resets the engine and stops the
+    // server.
+    public sealed class TestGame : IDisposable
+    {
+        public GameServer Server { get; private set; }
+
+        // The server's record of the signed-in player.
+        public StandInServer.Player ServerPlayer
+        {
+            get { return Server.FindPlayer(Managers.Authentication.UserID); }
+        }
+
+        public static TestGame Boot()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            TestGame game = new TestGame { Server = new GameServer() };
+            game.Server.Start(port);
+            PlayerPrefs.DeleteAll();
+            EngineLoop.Reset();
+            GameStart.Start(game.Server.Url);
+            if (!game.RunUntil(() => Managers.IsReady)) {
+                game.Dispose();
+                throw new TimeoutException("the managers did not become ready");
+            }
+            return game;
+        }
+
+        // Steps the frame loop until the condition holds (true) or the time runs out (false).
+        public bool RunUntil(Func<bool> condition, float timeoutSeconds = 20f)
+        {
+            return EngineLoop.RunUntil(condition, timeoutSeconds);
+        }
+
+        // The managers' own shutdown (their Shutdown removes the listeners their Startup added,
+        // which the static Messenger would otherwise keep for the next boot), then the engine's.
+        public void Dispose()
+        {
+            IEnumerator shutdown = Managers.ShutdownManagers();
+            while (shutdown.MoveNext()) {
+            }
+            EngineLoop.Reset();
+            Server.Dispose();
+        }
+    }
+}
