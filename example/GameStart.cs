@@ -67,6 +67,10 @@ namespace Example
             tutorial.DragPrompt = Child(prefabs, "TutorialDragPrompt").AddComponent<TutorialDragPrompt>();
             tutorial.ArrowPrompt = Child(prefabs, "TutorialArrowPrompt").AddComponent<TutorialArrowPrompt>();
 
+            LoggingManager logging = root.GetComponent<LoggingManager>();
+            logging.ActiveTiers = new TTier[0];
+            logging.ActiveChannels = new TChannel[0];
+
             root.SetActive(true);
             return managers;
         }

@@ -55,6 +55,12 @@ namespace StandInServer
             Data = new Definitions(assetFolder);
             AddBuiltInPlayers();
             AddAccountCalls();
+            AddBattleCalls();
+            AddEconomyCalls();
+            AddGuildCalls();
+            AddRankingCalls();
+            AddAchievementCalls();
+            AddEventCalls();
         }
 
         // The base URL the game is pointed at, e.g. http://127.0.0.1:8080/.
