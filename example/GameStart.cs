@@ -40,6 +40,7 @@ namespace Example
             screens.MainNav = NavBar(root);
             DailyBonusPopup bonus = Child(prefabs, "DailyBonusPopup").AddComponent<DailyBonusPopup>();
             bonus.OKButton = Child(bonus.gameObject, "OKButton").AddComponent<tk2dButton>();
+            bonus.Message = Child(bonus.gameObject, "Message").AddComponent<tk2dTextMesh>();
             UICard card = Child(prefabs, "DetailCard").AddComponent<UICard>();
             card.LevelIconTemplate = Child(prefabs, "LevelIcon").AddComponent<tk2dSprite>();
             card.LevelIconsCenter = Child(card.gameObject, "LevelIcons").transform;
@@ -53,6 +54,8 @@ namespace Example
             audio.musicSource = Child(root, "Music").AddComponent<AudioSource>();
             audio.musicSource2 = Child(root, "Music2").AddComponent<AudioSource>();
             audio.soundfxSource = Child(root, "SoundFX").AddComponent<AudioSource>();
+            audio.SoundBank = new AudioClip[0];
+            root.GetComponent<EffectsManager>().SkillEffects = new Transform[0];
 
             SpriteManager sprites = root.GetComponent<SpriteManager>();
             sprites.UICollectionData = new tk2dSpriteCollectionData[0];

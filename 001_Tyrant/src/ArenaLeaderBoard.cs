@@ -113,7 +113,7 @@ public class ArenaLeaderBoard: Table {
 
         WaitingGears.gameObject.SetActive(false);
 
-        int rowCount = 1;
+        int rowCount = 0;
         int pageCount = 1;
         bool nameFound = false;
         // Looks for the player's row to compute its page. If the name is not found, the current

@@ -78,12 +78,12 @@ namespace UnityEngine
             return true;
         }
 
-        // Destroys every object at once (OnDestroy only), stops every coroutine and resets time,
+        // Destroys every object at once (OnDisable, then OnDestroy), stops every coroutine and resets time,
         // so that the game can be started again in the same process. PlayerPrefs are kept.
         public static void Reset()
         {
             foreach (GameObject go in objects.ToArray())
-                if (go.transform.parentTransform == null) go.DestroyNow(false);
+                if (go.transform.parentTransform == null) go.DestroyNow();
             objects.Clear();
             coroutines.Clear();
             pendingDestroys.Clear();
@@ -104,7 +104,7 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
-                go.DestroyNow(true);
+                go.DestroyNow();
                 return;
             }
             if (obj is Transform)

@@ -200,13 +200,12 @@ namespace UnityEngine
 
         // Destroys the object and everything under it now: OnDisable, then OnDestroy for the
         // components whose Awake ran, then the objects count as null.
-        internal void DestroyNow(bool sendMessages)
+        internal void DestroyNow()
         {
             if (destroyed) return;
             List<GameObject> tree = new List<GameObject>();
             CollectTree(tree);
-            if (sendMessages)
-                foreach (GameObject go in tree) go.Deactivated();
+            foreach (GameObject go in tree) go.Deactivated();
             foreach (GameObject go in tree)
                 foreach (Component c in go.components.ToArray())
                     if (c is MonoBehaviour mb) mb.Destroyed();

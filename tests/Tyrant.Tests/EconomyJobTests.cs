@@ -1,0 +1,381 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Tyrant.Data;
+using UnityEngine;
+using Xunit;
+
+namespace Tyrant.Tests
+{
+    // Decks, the store, cards and items, refills, the daily bonus, war bonds and the debug screen,
+    // each driven through the managers as its screen calls them, against the stand-in server.
+    public class EconomyJobTests
+    {
+        // Collects the replies broadcast under a name until disposed.
+        sealed class Heard<T> : IDisposable
+        {
+            readonly string name;
+            public readonly List<T> Replies = new List<T>();
+
+            public Heard(string name)
+            {
+                this.name = name;
+                Messenger<T>.AddListener(name, Add);
+            }
+
+            void Add(T reply) { Replies.Add(reply); }
+
+            public void Dispose() { Messenger<T>.RemoveListener(name, Add); }
+        }
+
+        // Counts the broadcasts of an event without arguments until disposed.
+        sealed class Heard : IDisposable
+        {
+            readonly string name;
+            public int Count;
+
+            public Heard(string name)
+            {
+                this.name = name;
+                Messenger.AddListener(name, Add);
+            }
+
+            void Add() { Count++; }
+
+            public void Dispose() { Messenger.RemoveListener(name, Add); }
+        }
+
+        static int Copies(int cardId) { return Managers.Deck.GetInventoryForCard(cardId).Quantity; }
+
+        [Fact]
+        public void EditDeck_SavesTheDeck_NeverSendsOverTenCards_AndTakesBackARefusedOne()
+        {
+            using (TestGame game = TestGame.Boot())
+            using (Heard updates = new Heard("DECK_UPDATED"))
+            {
+                // As the edit screen: a card dragged into the deck, then the panel's cards saved.
+                ServiceDeckData deck = Managers.Deck.GetDeckByID(1);
+                List<Card> tooMany = Managers.Card.BuildFromCardData(deck.Cards, false);
+                while (tooMany.Count <= Managers.Deck.MaxDeckCards)
+                    tooMany.Add(Managers.Card.GetCardByID(10));
+                Managers.Deck.SetDeckCards(1, deck.CommanderID, tooMany, true);
+                Managers.Deck.AddCardToDeck(1, 20);
+                Managers.Deck.SetDeckCards(1, deck.CommanderID, Managers.Card.BuildFromCardData(deck.Cards, false), true);
+                Assert.True(game.RunUntil(() => updates.Count > 0));
+                game.RunUntil(() => false, 0.5f);
+                Assert.Equal(1, updates.Count); // the deck over ten cards was never sent
+                Assert.Equal(1, game.ServerPlayer.Decks[0].Cards[20]);
+                Assert.Contains(Managers.Deck.GetDeckByID(1).Cards, c => c.CardID == 20 && c.Quantity == 1);
+
+                // Three copies of a card owned twice: refused, and the server's deck comes back.
+                deck = Managers.Deck.GetDeckByID(1);
+                Managers.Deck.AddCardToDeck(1, 20);
+                Managers.Deck.AddCardToDeck(1, 20);
+                Managers.Deck.SetDeckCards(1, deck.CommanderID, Managers.Card.BuildFromCardData(deck.Cards, false), true);
+                Assert.True(game.RunUntil(() => updates.Count == 2));
+                Assert.Equal(1, game.ServerPlayer.Decks[0].Cards[20]);
+                Assert.Contains(Managers.Deck.GetDeckByID(1).Cards, c => c.CardID == 20 && c.Quantity == 1);
+            }
+        }
+
+        [Fact]
+        public void SwapDeck_MakesTheChosenDeckActive()
+        {
+            using (TestGame game = TestGame.Boot())
+            {
+                Managers.Deck.SetActiveDeck(2);
+                Assert.True(game.RunUntil(() => Managers.Deck.CurrentDeckID == 2));
+                Assert.Equal(2, Managers.Player.ActiveDeckID);
+                Assert.Equal(2, game.ServerPlayer.ActiveDeckId);
+            }
+        }
+
+        [Fact]
+        public void BuyDeckSlot_ForGoldThenWarBonds_AndNotWithTooLittleGold()
+        {
+            using (TestGame game = TestGame.Boot())
+            using (Heard<BuyUpgradeResponse> bought = new Heard<BuyUpgradeResponse>("STORE_UPGRADE_PURCHASE"))
+            {
+                // As the swap-deck popup: after each purchase the decks are fetched again.
+                Callback<BuyUpgradeResponse> refresh = response => Managers.Deck.RefreshDecks();
+                Messenger<BuyUpgradeResponse>.AddListener("STORE_UPGRADE_PURCHASE", refresh);
+                try
+                {
+                    game.ServerPlayer.Money = 100;
+                    Managers.Store.BuyUpgrade(Managers.Store.DeckSlotGoldUpgrade.UpgradeID);
+                    Assert.True(game.RunUntil(() => bought.Replies.Count == 1));
+                    Assert.False(bought.Replies[0].Response.Result);
+                    Assert.Equal("You do not have enough gold.", bought.Replies[0].Response.ResultMessage);
+                    Assert.Equal(2, game.ServerPlayer.Decks.Count);
+
+                    game.ServerPlayer.Money = 1000;
+                    Managers.Store.BuyUpgrade(Managers.Store.DeckSlotGoldUpgrade.UpgradeID);
+                    Assert.True(game.RunUntil(() => Managers.Deck.Decks.Count == 3));
+                    Assert.Equal(500, Managers.Player.Gold);
+                    Assert.False(Managers.Store.DeckSlotGoldUpgrade.CanPurchase);
+                    Assert.True(Managers.Store.DeckSlotWBUpgrade.CanPurchase);
+
+                    Managers.Store.BuyUpgrade(Managers.Store.DeckSlotWBUpgrade.UpgradeID);
+                    Assert.True(game.RunUntil(() => Managers.Deck.Decks.Count == 4));
+                    Assert.Equal(100 - Managers.Store.DeckSlotWBUpgrade.WarBondCost, Managers.Player.WarBonds);
+                    Assert.False(Managers.Store.DeckSlotWBUpgrade.CanPurchase);
+                }
+                finally
+                {
+                    Messenger<BuyUpgradeResponse>.RemoveListener("STORE_UPGRADE_PURCHASE", refresh);
+                }
+            }
+        }
+
+        [Fact]
+        public void BuyPacks_ForGoldAndWarBonds_AndNotWithTooFewWarBonds()
+        {
+            using (TestGame game = TestGame.Boot())
+            using (Heard<BuyResponse> bought = new Heard<BuyResponse>("STORE_PURCHASE"))
+            {
+                int owned = Managers.Deck.GetTotalCardsOwned();
+                Managers.Store.BuyPackGold(1);
+                Assert.True(game.RunUntil(() => bought.Replies.Count == 1));
+                Assert.Single(bought.Replies[0].NewCards);
+                Assert.Equal(800, Managers.Player.Gold);
+
+                Managers.Store.BuyPackTokens(2);
+                Assert.True(game.RunUntil(() => bought.Replies.Count == 2));
+                Assert.Equal(3, bought.Replies[1].NewCards.Count);
+                Assert.Equal(70, Managers.Player.WarBonds);
+                Assert.Equal(owned + 4, Managers.Deck.GetTotalCardsOwned());
+
+                game.ServerPlayer.Tokens = 10;
+                Managers.Store.BuyPackTokens(2);
+                Assert.True(game.RunUntil(() => bought.Replies.Count == 3));
+                Assert.False(bought.Replies[2].Response.Result);
+                Assert.Equal("You do not have enough war bonds.", bought.Replies[2].Response.ResultMessage);
+                Assert.Equal(10, game.ServerPlayer.Tokens);
+                Assert.Equal(owned + 4, game.ServerPlayer.Cards.Values.Sum());
+            }
+        }
+
+        [Fact]
+        public void BuyPromo_GivesItsCard_AndRefusesAPriceThatChanged()
+        {
+            using (TestGame game = TestGame.Boot())
+            using (Heard<BuyResponse> bought = new Heard<BuyResponse>("STORE_PURCHASE"))
+            {
+                ServicePromoItemData item = Managers.Store.GetPromoItem(40);
+                Managers.Store.BuyPromoItem(item);
+                Assert.True(game.RunUntil(() => bought.Replies.Count == 1));
+                Assert.Equal(40, bought.Replies[0].NewCards.Single().CardID);
+                Assert.Equal(1, Copies(40));
+                Assert.Equal(100 - item.WarBondCost, Managers.Player.WarBonds);
+                Assert.NotNull(Managers.Store.PromoItems);
+
+                // A price shown before the store changed it.
+                item = Managers.Store.GetPromoItem(40);
+                item.WarBondCost -= 5;
+                Managers.Store.BuyPromoItem(item);
+                Assert.True(game.RunUntil(() => bought.Replies.Count == 2));
+                Assert.False(bought.Replies[1].Response.Result);
+                Assert.Equal(1, game.ServerPlayer.Cards[40]);
+            }
+        }
+
+        [Fact]
+        public void Refills_EnergyStaminaAndShield_ForWarBonds()
+        {
+            using (TestGame game = TestGame.Boot())
+            using (Heard<BuyRefillResponse> bought = new Heard<BuyRefillResponse>("STORE_REFILL_PURCHASE"))
+            {
+                game.ServerPlayer.Energy = 0;
+                game.ServerPlayer.Stamina = 0;
+                Managers.Store.BuyEnergyRefill();
+                Assert.True(game.RunUntil(() => bought.Replies.Count == 1));
+                Assert.Equal(Managers.Player.MaxEnergy, Managers.Player.Energy);
+                Managers.Store.BuyStaminaRefill();
+                Assert.True(game.RunUntil(() => bought.Replies.Count == 2));
+                Assert.Equal(Managers.Player.MaxStamina, bought.Replies[1].UserData.Stamina);
+                Managers.Store.BuyShields();
+                Assert.True(game.RunUntil(() => bought.Replies.Count == 3));
+                Assert.True(Managers.Player.ShieldEndTime > Managers.GameTime.seconds);
+                Assert.All(bought.Replies, reply => Assert.True(reply.Response.Result));
+                Assert.Equal(100 - Managers.Store.WarBondEnergyCost - Managers.Store.WarBondStaminaCost - Managers.Store.WarBondShieldCost,
+                    Managers.Player.WarBonds);
+            }
+        }
+
+        [Fact]
+        public void UpgradeCard_SpendsPointsAndItem_AndFailsWithTooFewPoints()
+        {
+            using (TestGame game = TestGame.Boot())
+            using (Heard upgraded = new Heard("UPGRADE_CARD_SUCCESS"))
+            using (Heard<string> failed = new Heard<string>("UPGRADE_CARD_FAILED"))
+            {
+                // Trooper (level 1, common): 20 points and one Scrap Plating; upgraded in the deck.
+                Managers.Store.UpgradeCard(10, 1);
+                Assert.True(game.RunUntil(() => upgraded.Count == 1));
+                Assert.Equal(30, Managers.Player.SalvagePoints);
+                Assert.Equal(2, Managers.Item.GetNumOwned(1));
+                Assert.Equal(2, Copies(10));
+                Assert.Equal(1, Copies(11));
+                Assert.Contains(Managers.Deck.GetDeckByID(1).Cards, c => c.CardID == 11 && c.Quantity == 1);
+                Assert.Equal(1, game.ServerPlayer.Progress[1]);
+
+                // Heavy Walker needs 40 points.
+                Managers.Store.UpgradeCard(30, 0);
+                Assert.True(game.RunUntil(() => failed.Replies.Count == 1));
+                Assert.Equal("You need more salvage points.", failed.Replies[0]);
+                Assert.Equal(30, game.ServerPlayer.Salvage);
+            }
+        }
+
+        [Fact]
+        public void SalvageCard_GivesItsLevelsPoints_AndRefusesACardNotOwned()
+        {
+            using (TestGame game = TestGame.Boot())
+            using (Heard salvaged = new Heard("SALVAGE_CARD_SUCCESS"))
+            using (Heard<string> failed = new Heard<string>("SALVAGE_CARD_FAILED"))
+            {
+                Managers.Store.SalvageCard(20);
+                Assert.True(game.RunUntil(() => salvaged.Count == 1));
+                Assert.Equal(55, Managers.Player.SalvagePoints);
+                Assert.Equal(1, Copies(20));
+                Assert.Equal(1, game.ServerPlayer.Decks[1].Cards[20]); // the deck keeps what is owned
+                Assert.Equal(1, game.ServerPlayer.Progress[5]);
+
+                Managers.Store.SalvageCard(40);
+                Assert.True(game.RunUntil(() => failed.Replies.Count == 1));
+                Assert.Equal(55, game.ServerPlayer.Salvage);
+            }
+        }
+
+        [Fact]
+        public void FuseCard_SpendsTheRecipesCards()
+        {
+            using (TestGame game = TestGame.Boot())
+            using (Heard fused = new Heard("UPGRADE_CARD_SUCCESS"))
+            {
+                // Iron Titan: two Heavy Walkers and two Troopers, some of them in decks, so the
+                // screen asks first and fuses on the confirm.
+                Recipe recipe = Managers.Fusion.GetRecipeByID(50);
+                Assert.False(Managers.Fusion.CanMakeSurely(recipe));
+                Assert.True(Managers.Fusion.CanMakeConfirm(recipe));
+                Managers.Store.FuseCard(50);
+                Assert.True(game.RunUntil(() => fused.Count == 1));
+                Assert.Equal(1, Copies(50));
+                Assert.Equal(0, Copies(30));
+                Assert.Equal(1, Copies(10));
+                Assert.DoesNotContain(Managers.Deck.GetDeckByID(1).Cards, c => c.CardID == 30);
+                Assert.Equal(1, game.ServerPlayer.Progress[3]);
+                Assert.False(Managers.Fusion.CanMakeConfirm(recipe));
+            }
+        }
+
+        [Fact]
+        public void CraftItem_SpendsTheBlueprintsItemsForItsCommander()
+        {
+            using (TestGame game = TestGame.Boot())
+            using (Heard<BuyResponse> crafted = new Heard<BuyResponse>("STORE_PURCHASE"))
+            {
+                // As the commander screen: the items fetched, then the blueprint completed.
+                game.ServerPlayer.Items[3] = 2;
+                Managers.Item.getItems();
+                Assert.True(game.RunUntil(() => Managers.Item.GetNumOwned(3) == 2));
+                Managers.Store.CraftItem(2);
+                Assert.True(game.RunUntil(() => crafted.Replies.Count == 1));
+                Assert.Equal(1011, crafted.Replies[0].NewCards.Single().CardID);
+                Assert.Equal(1011, crafted.Replies[0].NewCommander);
+                Assert.Equal(1, Managers.Item.GetNumOwned(1));
+                Assert.Equal(0, Managers.Item.GetNumOwned(2));
+                Assert.Equal(1, Copies(1011));
+            }
+        }
+
+        [Fact]
+        public void UnlockCommander_SpendsAPromotionPoint()
+        {
+            using (TestGame game = TestGame.Boot())
+            using (Heard<BuyResponse> unlocked = new Heard<BuyResponse>("STORE_PURCHASE"))
+            {
+                Managers.Store.UnlockCommander(1011);
+                Assert.True(game.RunUntil(() => unlocked.Replies.Count == 1));
+                Assert.Equal(1011, unlocked.Replies[0].NewCommander);
+                Assert.Equal(0, Managers.Player.PromotionPoints);
+                Assert.Equal(1, Copies(1011));
+            }
+        }
+
+        [Fact]
+        public void DailyBonus_GivesOneCratesReward_OnceADay()
+        {
+            using (TestGame game = TestGame.Boot())
+            using (Heard<UseDailyBonusResponse> used = new Heard<UseDailyBonusResponse>("DAILY_BONUS_USED"))
+            using (Heard<string> failed = new Heard<string>("DAILY_BONUS_FAILED"))
+            {
+                Assert.True(game.RunUntil(() => Managers.Reward.DailyBonusAvailable));
+                int gold = Managers.Player.Gold, warBonds = Managers.Player.WarBonds, points = Managers.Player.SalvagePoints;
+                Managers.Reward.UseDailyBonus();
+                Assert.True(game.RunUntil(() => used.Replies.Count == 1));
+                ServiceBonusResultData result = used.Replies[0].BonusResult;
+                Assert.Equal(3, result.Rewards.Count);
+                Assert.Equal(gold + result.Bonus.Money, Managers.Player.Gold);
+                Assert.Equal(warBonds + result.Bonus.Tokens, Managers.Player.WarBonds);
+                Assert.Equal(points + result.Bonus.SalvagePoints, Managers.Player.SalvagePoints);
+
+                Managers.Reward.UseDailyBonus();
+                Assert.True(game.RunUntil(() => failed.Replies.Count == 1));
+                Assert.Equal(gold + result.Bonus.Money, game.ServerPlayer.Money);
+            }
+        }
+
+        [Fact]
+        public void BuyWarBonds_UnpaidFails_PaidIsVerifiedAndCredited()
+        {
+            using (TestGame game = TestGame.Boot())
+            using (Heard listed = new Heard("IAP_ITEMS_UPDATED"))
+            using (Heard paid = new Heard("IAP_PURCHASE_SUCCESS"))
+            using (Heard<string> failed = new Heard<string>("IAP_PURCHASE_FAILED"))
+            {
+                Managers.IAP.RefreshItems();
+                Assert.True(game.RunUntil(() => listed.Count > 0));
+                WarBondData item = Managers.IAP.Items[0];
+
+                Managers.IAP.Purchase(item.ProductID);
+                Assert.True(game.RunUntil(() => failed.Replies.Count == 1));
+                Assert.Equal(100, Managers.Player.WarBonds);
+
+                StoreKitBinding.MarkPurchasePaid(item.ProductID);
+                Managers.IAP.Purchase(item.ProductID);
+                Assert.True(game.RunUntil(() => paid.Count == 1));
+                Assert.Equal(100 + item.WarBondAmount, Managers.Player.WarBonds);
+                Assert.Equal(item.WarBondAmount, game.ServerPlayer.TokensBought);
+            }
+        }
+
+        [Fact]
+        public void DebugScreen_AddsCurrencyAndResetsTheDailyBonus()
+        {
+            using (TestGame game = TestGame.Boot())
+            {
+                GameObject screen = new GameObject("Debug");
+                DebugController debug = screen.AddComponent<DebugController>();
+                debug.UserIDSlot = screen.AddComponent<tk2dTextMesh>();
+                debug.PasswordSlot = screen.AddComponent<tk2dTextMesh>();
+                debug.VersionSlot = screen.AddComponent<tk2dTextMesh>();
+                EngineLoop.Step();
+
+                debug.AddGoldTapped();
+                Assert.True(game.RunUntil(() => Managers.Player.Gold == 2000));
+                debug.AddWarBondsTapped();
+                Assert.True(game.RunUntil(() => Managers.Player.WarBonds == 200));
+                debug.AddSalvagePointsTapped();
+                Assert.True(game.RunUntil(() => Managers.Player.SalvagePoints == 150));
+
+                // A bonus used today, then reset.
+                game.ServerPlayer.BonusDay = DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400;
+                Managers.Initialization.ForceRefresh();
+                Assert.True(game.RunUntil(() => !Managers.Initialization.LastResponse.Response.DailyBonus));
+                debug.ResetDailyBonusTapped();
+                Assert.True(game.RunUntil(() => Managers.Initialization.LastResponse.Response.DailyBonus));
+            }
+        }
+    }
+}
