@@ -1,0 +1,425 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using StandInServer;
+using Tyrant.Data;
+using Tyrant.Utils;
+using UnityEngine;
+using Xunit;
+
+namespace Tyrant.Tests
+{
+    // The jobs on the game's own data (the XML files and the init reply), its settings and a lost
+    // connection, each driven through the screens' scripts and the managers as they call them.
+    public class ClientDataJobTests
+    {
+        // A grid cell that keeps what the grid shows in it.
+        class ShownCell : SwipeElement
+        {
+            public DataObject Data;
+
+            public override void UpdateElement(int index, DataObject data)
+            {
+                base.UpdateElement(index, data);
+                Data = data;
+            }
+        }
+
+        // The card panels' filtering (PagedCardPanel.ApplyFilters) over every card.
+        class AllCardsPanel : PagedCardPanel
+        {
+            public List<Card> Shown { get { return _filteredCardData; } }
+            protected override void LoadCards() { _cardData = Managers.Card.GetAllCards(); ApplyFilters(); }
+            public override void Refresh() { LoadCards(); }
+            protected override void FingerGestures_OnFingerDragBegin(int finger, Vector2 position, Vector2 start) { }
+            protected override void FingerGestures_OnFingerDragMove(int finger, Vector2 position, Vector2 delta) { }
+            protected override void FingerGestures_OnFingerDragEnd(int finger, Vector2 position) { }
+            protected override void FingerGestures_OnFingerTap(int finger, Vector2 position) { }
+        }
+
+        // A new player's game, on the mission screen it starts on (whose load would clear objects
+        // placed before it).
+        static TestGame Boot()
+        {
+            TestGame game = TestGame.Boot();
+            if (!game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Mission)) {
+                game.Dispose();
+                throw new TimeoutException("the game did not reach the missions");
+            }
+            return game;
+        }
+
+        // What a scene held for a script: the script on an object of its own (under parent), set up
+        // by set, each component field still empty given a blank object (its fields filled the same
+        // way), then activated so that Awake sees its fields.
+        static T Place<T>(Transform parent = null, Action<T> set = null) where T : Component
+        {
+            GameObject go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            go.transform.parent = parent;
+            T part = go.AddComponent<T>();
+            set?.Invoke(part);
+            Fill(part, 3);
+            go.SetActive(true);
+            return part;
+        }
+
+        static void Fill(Component part, int depth)
+        {
+            foreach (FieldInfo field in part.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
+                Type type = field.FieldType;
+                if (field.GetValue(part) as UnityEngine.Object != null)
+                    continue;
+                if (type.IsArray && typeof(Component).IsAssignableFrom(type.GetElementType()))
+                    field.SetValue(part, Array.CreateInstance(type.GetElementType(), 0));
+                else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && depth > 0) {
+                    GameObject go = new GameObject(field.Name);
+                    go.transform.parent = part.transform;
+                    Component blank = type == typeof(Transform) ? go.transform : go.AddComponent(type);
+                    field.SetValue(part, blank);
+                    Fill(blank, depth - 1);
+                }
+            }
+        }
+
+        // Templates are kept out of the scene, under the managers' object so that they outlast
+        // screen changes.
+        static Transform Prefabs()
+        {
+            GameObject prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            prefabs.transform.parent = Managers.ScreenMgr.transform;
+            return prefabs.transform;
+        }
+
+        static T Grid<T>() where T : PagedGrid
+        {
+            return Place<T>(null, grid => grid.gridElement = Place<ShownCell>(grid.transform));
+        }
+
+        static int[] Shown(PagedGrid grid)
+        {
+            return grid.GetComponentsInChildren<ShownCell>().Select(cell => ((GameModel)cell.Data).ID).ToArray();
+        }
+
+        static int[] Shown<T>(Transform list, Func<T, Mission> mission) where T : Component
+        {
+            return list.GetComponentsInChildren<T>().Select(button => mission(button).ID).ToArray();
+        }
+
+        static void FetchUpdate(TestGame game)
+        {
+            Managers.Initialization.ForceRefresh();
+            InitResponse last = Managers.Initialization.LastResponse;
+            Assert.True(game.RunUntil(() => Managers.Initialization.LastResponse != last));
+        }
+
+        // Job 4: the map of a location shows the missions whose requirement is done (a boss
+        // monster is shown ahead, its button hidden), the locked and portal missions, completion
+        // and stars; the portal changes location; a mission's detail shows its level and rewards.
+        [Fact]
+        public void MissionMapShowsMissionsByProgress()
+        {
+            using (TestGame game = Boot()) {
+                Transform prefabs = Prefabs();
+                LocationNavBar nav = Place<LocationNavBar>();
+                ComingSoonPopup comingSoon = Place<ComingSoonPopup>();
+                MissionUIController map = Place<MissionUIController>(null, c => {
+                    c.LocationNav = nav;
+                    c.MissionButtonTemplate = Place<MissionButton>(prefabs, b => {
+                        b.gameObject.AddComponent<MeshRenderer>();
+                        b.gameObject.AddComponent<tk2dButton>();
+                    }).gameObject.AddComponent<tk2dSprite>();
+                    c.MissionLockedButtonTemplate = Place<LockedMissionButton>(prefabs, l => l.ComingSoon = comingSoon).gameObject.AddComponent<tk2dSprite>();
+                    c.MissionPortalButtonTemplate = Place<PortalMissionButton>(prefabs, p => p.locationBar = nav).gameObject.AddComponent<tk2dSprite>();
+                });
+                MissionDetailPopup detail = Place<MissionDetailPopup>();
+                EngineLoop.Step();
+                Transform list = map.MissionListParent;
+
+                Assert.Equal("The Outpost", nav.LocationName.text);
+                Assert.Equal(new[] { 1, 3 }, Shown<MissionButton>(list, b => b.DestMission));
+                MissionButton boss = list.GetComponentsInChildren<MissionButton>()[1];
+                Assert.False(boss.GetComponent<MeshRenderer>().enabled);
+                Assert.Empty(list.GetComponentsInChildren<LockedMissionButton>());
+                Assert.Empty(list.GetComponentsInChildren<PortalMissionButton>());
+                Assert.False(nav.PrevLocationButton.gameObject.activeSelf);
+                Assert.True(nav.NextLocationButton.gameObject.activeSelf); // the Wastes' boss is shown ahead
+
+                game.ServerPlayer.Missions[1] = new MissionCompletion { Number = 3, Level = 3, Star1 = 1, Star2 = 1 };
+                game.ServerPlayer.Missions[2] = new MissionCompletion { Number = 1, Level = 1, Star1 = 1 };
+                FetchUpdate(game);
+
+                nav.NextArrowTapped();
+                EngineLoop.Step();
+                Assert.Equal("The Wastes", nav.LocationName.text);
+                Assert.Equal(new[] { 7 }, Shown<MissionButton>(list, b => b.DestMission));
+                PortalMissionButton back = list.GetComponentsInChildren<PortalMissionButton>().Single();
+                Assert.Equal(1, back.DestLocation);
+
+                back.MissionButtonTapped();
+                EngineLoop.Step();
+                Assert.Equal("The Outpost", nav.LocationName.text);
+                MissionButton[] buttons = list.GetComponentsInChildren<MissionButton>();
+                Assert.Equal(new[] { 1, 2, 3 }, buttons.Select(b => b.DestMission.ID));
+                Assert.True(buttons[2].GetComponent<MeshRenderer>().enabled);
+                Assert.Equal(new[] { 4 }, Shown<LockedMissionButton>(list, b => b.DestMission));
+                Assert.Empty(list.GetComponentsInChildren<PortalMissionButton>());
+                Assert.Equal(new[] { true, true, false }, new[] { buttons[0].Star1, buttons[0].Star2, buttons[0].Star3 }.Select(s => s.gameObject.activeSelf));
+                Assert.Equal(new[] { true, false, false }, new[] { buttons[1].Star1, buttons[1].Star2, buttons[1].Star3 }.Select(s => s.gameObject.activeSelf));
+                Assert.Equal(new[] { false, false, true }, buttons.Select(b => b.Selected));
+
+                buttons[0].MissionButtonTapped();
+                Assert.Equal("Level 3", detail.LevelLabel.text);
+                Assert.Equal("30", detail.GoldTextSlot.text);
+                Assert.Equal("2", detail.EnergyTextSlot.text);
+                Assert.False(detail.Star2RewardLabel.gameObject.activeSelf);
+                Assert.Equal(GameServer.Star3Reward.ToString(), detail.Star3RewardLabel.text);
+
+                LockedMissionButton locked = list.GetComponentInChildren<LockedMissionButton>();
+                locked.MissionButtonTapped();
+                Assert.Equal("Sealed Vault", comingSoon.TitleText);
+            }
+        }
+
+        // Job 16: the card wall lists each card family once, at its best owned level, hiding a set
+        // that isn't visible until a card of it is owned; upgrade chains and card levels; the
+        // filter popup's rarity, faction and unit-type filters as the card panels apply them; a
+        // commander's reinforcements, rarest first.
+        [Fact]
+        public void CardsBrowseFilterAndReinforcements()
+        {
+            using (TestGame game = Boot()) {
+                CardwallGrid wall = Grid<CardwallGrid>();
+                EngineLoop.Step();
+                wall.Refresh();
+                EngineLoop.Step();
+                Assert.Equal(new[] { 1001, 1011, 1021, 10, 20, 30, 40, 50, 2001, 2011 }, Shown(wall));
+
+                game.ServerPlayer.Cards[11] = 1;
+                game.ServerPlayer.Cards[60] = 1;
+                FetchUpdate(game);
+                wall.Refresh();
+                EngineLoop.Step();
+                Assert.Equal(new[] { 1001, 1011, 1021, 11, 20, 30, 40, 50, 60, 2001, 2011 }, Shown(wall));
+
+                Card trooper = Managers.Card.GetCardByID(12);
+                Assert.Equal(new object[] { 12, 11, 10 }, Managers.Card.GetPrevUpgrades(12).ToArray());
+                Assert.Equal(new[] { 3, 3, 6, 10 }, new[] { trooper.Level, trooper.Attack, trooper.Health, trooper.ParentID });
+                Assert.Equal("armored", trooper.Skills.Single().SkillID);
+                Assert.Null(Managers.Card.GetNextCardUpgrade(trooper));
+                Card heavy = Managers.Card.GetCardByID(30);
+                Assert.Equal(31, Managers.Card.GetNextCardUpgrade(heavy).ID);
+                CardLevel level = Managers.Card.GetCardLevel(heavy);
+                Assert.Equal(new[] { 10, 40, 1, 1 }, new[] { level.Salvage, level.SPCost, level.ItemCost.Key, level.ItemCost.Value });
+
+                AllCardsPanel panel = Place<AllCardsPanel>();
+                FilterPopup filters = Place<FilterPopup>();
+                filters.OpenPopup(panel);
+                filters.RarityRareTapped();
+                filters.OKButtonTapped();
+                Assert.Equal(new[] { 30, 31, 2001, 2002 }, panel.Shown.Select(c => c.ID));
+                filters.OpenPopup(panel);
+                filters.RarityRareTapped();
+                filters.AlignmentXenoTapped();
+                filters.UnitTypeStructureTapped();
+                filters.OKButtonTapped();
+                Assert.Equal(new[] { 2011, 2012 }, panel.Shown.Select(c => c.ID));
+                filters.OpenPopup(panel);
+                filters.ResetButtonTapped();
+                filters.RarityVindicatorTapped();
+                filters.UnitTypeCommanderTapped();
+                filters.OKButtonTapped();
+                Assert.Equal(new[] { 1031, 1032 }, panel.Shown.Select(c => c.ID));
+
+                ReinforcePopup reinforce = Place<ReinforcePopup>(null, p => p.reinforcements = Grid<ReinforcementsGrid>());
+                EngineLoop.Step();
+                reinforce.ShowReinforcements(1001);
+                EngineLoop.Step();
+                Assert.Equal(new[] { 2, 2, 1 }, Shown(reinforce.reinforcements).Select(id => Managers.Card.GetCardByID(id).Rarity));
+                Assert.Equal(new[] { 10, 30, 2001 }, Shown(reinforce.reinforcements).OrderBy(id => id));
+            }
+        }
+
+        // Job 34: the codex lists its categories, opens on the first, and shows an entry once its
+        // mission is done.
+        [Fact]
+        public void CodexShowsEntriesOfDoneMissions()
+        {
+            using (TestGame game = Boot()) {
+                EntryList entries = Place<EntryList>(null, list => list.gridElement = Place<EntryBox>(list.transform));
+                CategoryList categories = Place<CategoryList>(null, list => list.gridElement = Place<CategoryBox>(list.transform, box => {
+                    box.categoryList = list;
+                    box.entryList = entries;
+                }));
+                CodexPopup codex = Place<CodexPopup>(null, popup => popup.categoryList = categories);
+                EngineLoop.Step();
+                codex.OpenPopup();
+                EngineLoop.Step();
+                EngineLoop.Step();
+                CategoryBox[] boxes = categories.GetComponentsInChildren<CategoryBox>();
+                Func<string[]> shown = () => entries.GetComponentsInChildren<EntryBox>().Select(box => box.nameLabel.text).ToArray();
+                Assert.Equal(2, boxes.Length);
+                Assert.Equal("Factions", entries.title.text);
+                Assert.Equal(new[] { "The Imperials" }, shown());
+
+                game.ServerPlayer.Missions[1] = new MissionCompletion { Number = 1, Level = 1, Star1 = 1 };
+                FetchUpdate(game);
+                boxes[1].ShowEntries();
+                EngineLoop.Step();
+                Assert.Equal("Places", entries.title.text);
+                Assert.Equal(new[] { "The Outpost" }, shown());
+                boxes[0].ShowEntries();
+                EngineLoop.Step();
+                Assert.Equal(new[] { "The Imperials", "The Raiders" }, shown());
+            }
+        }
+
+        // Job 36: news from the init reply is new once, then seen; the news box shows the latest.
+        [Fact]
+        public void NewsShownOnceAfterTutorial()
+        {
+            using (TestGame game = Boot()) {
+                Managers.Player.TutorialSetting = -1;
+                Assert.True(game.RunUntil(() => !Managers.Tutorial.InTutorial));
+                Assert.True(Managers.News.isNew);
+                Assert.False(Managers.News.isNew);
+                NewsBox box = Place<NewsBox>();
+                EngineLoop.Step();
+                Assert.Equal("Welcome to the front", box.TitleText.text);
+                Assert.Equal(Managers.News.CurrentNews.Last().Date, box.DateText.text);
+                Assert.StartsWith("Raiders threaten", box.DetailText.text);
+                Assert.False(box.PreviousArrow.gameObject.activeSelf);
+                Assert.False(box.NextArrow.gameObject.activeSelf);
+            }
+        }
+
+        // Job 22: a special event from the init reply opens its popup on the next screen while its
+        // end time is ahead, once, not during the tutorial nor once it has ended; its button goes
+        // to the missions.
+        [Fact]
+        public void SpecialEventShownWhileRunning()
+        {
+            using (TestGame game = Boot()) {
+                Managers.ScreenMgr.SpecialEventPopup = Place<EventPopup>(Prefabs());
+                long now = GameServer.Now();
+                game.Server.Event = new SpecialEvent { Banner = "event_banner", StartTime = now - 600, EndTime = now + 3000 };
+                Func<TScreen, EventPopup> visit = screen => {
+                    Assert.True(Managers.ScreenMgr.NavigateTo(screen));
+                    Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == screen));
+                    EventPopup shown = (EventPopup)UnityEngine.Object.FindObjectOfType(typeof(EventPopup));
+                    return shown != null && shown.time.text != "" ? shown : null;
+                };
+
+                FetchUpdate(game);
+                Assert.Null(visit(TScreen.Home)); // during the tutorial
+
+                Managers.Player.TutorialSetting = -1;
+                Assert.True(game.RunUntil(() => !Managers.Tutorial.InTutorial));
+                FetchUpdate(game);
+                EventPopup popup = visit(TScreen.Store);
+                Assert.EndsWith(" left", popup.time.text);
+                Assert.EndsWith("/3600", popup.timeBar.Label.text);
+                popup.EventButtonTapped();
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Mission));
+                Assert.Null(visit(TScreen.Home)); // shown once per reply
+
+                game.Server.Event.EndTime = now - 1;
+                FetchUpdate(game);
+                Assert.Null(visit(TScreen.Mission));
+            }
+        }
+
+        // Job 37: the tutorials move on the events the screens send, in order, pointing at the
+        // mission button and saving progress on the server until all are done (-1); a guide
+        // then starts once on its event and ends when confirmed.
+        [Fact]
+        public void TutorialFollowsGameEventsThenGuides()
+        {
+            using (TestGame game = Boot()) {
+                GameObject missionButton = new GameObject("MissionButton");
+                missionButton.AddComponent<TutorialElement>().ElementID = "missionButton1";
+                TutorialMessage message = (TutorialMessage)UnityEngine.Object.FindObjectOfType(typeof(TutorialMessage));
+                Func<int[]> at = () => new[] { Managers.Tutorial.CurrentTutorial.ID, Managers.Tutorial.CurrentStep.ID };
+                Assert.Equal(new[] { 1, 1 }, at());
+                Assert.True(Managers.Tutorial.HasMessagePending);
+
+                message.OKTapped();
+                Assert.Equal(new[] { 2, 1 }, at());
+                TutorialArrowPrompt arrow = (TutorialArrowPrompt)UnityEngine.Object.FindObjectOfType(typeof(TutorialArrowPrompt));
+                Assert.Equal("missionButton1", arrow.OriginID);
+                Assert.True(game.RunUntil(() => game.ServerPlayer.Flags["tutorial"] == 1));
+
+                Managers.Tutorial.SendEvent("inCombat", "1");
+                Assert.Equal(new[] { 2, 1 }, at()); // not the next step's event
+                Managers.Tutorial.SendEvent("popupOpen", "", "1", "missionPopup");
+                Assert.Equal(new[] { 2, 2 }, at());
+                Managers.Tutorial.SendEvent("inCombat", "1");
+                Assert.Equal(new[] { 2, 3 }, at());
+                Managers.Tutorial.SendEvent("completedMission", "1", "1");
+                Assert.Null(Managers.Tutorial.CurrentTutorial);
+                Assert.False(Managers.Tutorial.InTutorial);
+                Assert.True(game.RunUntil(() => game.ServerPlayer.Flags["tutorial"] == -1));
+
+                Managers.Tutorial.SendEvent("nav", "store");
+                Assert.Equal("Buy card packs here with gold or war bonds.", Managers.Tutorial.CurrentStep.Message);
+                message.OKTapped();
+                Assert.Null(Managers.Tutorial.CurrentStep);
+                Managers.Tutorial.SendEvent("nav", "store");
+                Assert.Null(Managers.Tutorial.CurrentStep); // a guide runs once
+            }
+        }
+
+        // Job 38: music, sound, autopilot and speed set through the player manager are kept by the
+        // server (speed within 1-4) and muted in the audio; an update reads back what the server
+        // holds.
+        [Fact]
+        public void SettingsKeptByServer()
+        {
+            using (TestGame game = Boot()) {
+                Managers.Player.MusicSetting = false;
+                Managers.Player.SoundSetting = false;
+                Managers.Player.AutoPilotSetting = true;
+                Managers.Player.CombatSpeedSetting = 7;
+                Dictionary<string, int> flags = game.ServerPlayer.Flags;
+                Assert.True(game.RunUntil(() => flags["music"] == 0 && flags["sound"] == 0 && flags["autopilot"] == 1 && flags["speed"] == 4
+                    && Managers.Audio.MusicMuted && Managers.Audio.SoundMuted));
+
+                flags["music"] = 1;
+                flags["speed"] = 2;
+                FetchUpdate(game);
+                Assert.Equal(new object[] { true, false, true, 2 }, new object[] {
+                    Managers.Player.MusicSetting, Managers.Player.SoundSetting, Managers.Player.AutoPilotSetting, Managers.Player.CombatSpeedSetting });
+                Assert.False(Managers.Audio.MusicMuted);
+            }
+        }
+
+        // Job 3: when the server stops answering, the managers shut down and the game goes to the
+        // lost-connection screen; its reconnect fails until the server answers again, then the
+        // game restarts through the reset screen and goes back to the missions.
+        [Fact]
+        public void LostConnectionReconnects()
+        {
+            using (TestGame game = Boot()) {
+                int port = new Uri(game.Server.Url).Port;
+                game.Server.Stop();
+                Managers.Initialization.ForceRefresh();
+                Assert.True(game.RunUntil(() => Application.loadedLevelName == "LostConnection" && Managers.ScreenMgr.Status == TManagerStatus.Shutdown));
+                Assert.Equal(TManagerStatus.Shutdown, Managers.Player.Status);
+
+                LostConnectionController screen = Place<LostConnectionController>();
+                screen.ReconnectTapped();
+                Assert.True(game.RunUntil(() => screen.ReconnectButton.gameObject.activeSelf));
+                Assert.False(screen.Gears.gameObject.activeSelf);
+
+                game.Server.Start(port);
+                screen.ReconnectTapped();
+                Assert.True(game.RunUntil(() => Application.loadedLevelName == "ResetScreen"));
+                Place<ResetController>();
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Mission));
+                Assert.Equal(TManagerStatus.Started, Managers.Player.Status);
+            }
+        }
+    }
+}
