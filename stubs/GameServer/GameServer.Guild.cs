@@ -10,7 +10,7 @@ namespace StandInServer
 {
     public partial class GameServer
     {
-        public const int MaxFactionMembers = 50, MaxFactionMinRating = 15000;
+        const int MaxFactionMembers = 50, MaxFactionMinRating = 15000;
         // News types (ServiceGuildMessageData): joined, kicked, left, new leader, chat.
         const int NewsJoined = 1, NewsKicked = 2, NewsLeft = 3, NewsNewLeader = 4, NewsChat = 5;
 
