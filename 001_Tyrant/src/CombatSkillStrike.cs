@@ -28,6 +28,12 @@ public class CombatSkillStrike : CombatSkill
         }
     }
 
+    // The effect and the sound the skill plays on its target.
+    protected virtual string TargetEffect
+    {
+        get { return "Strike"; }
+    }
+
     protected override void PlayActorAnimation(CombatCard actor)
     {
         // intentionally null
@@ -43,13 +49,13 @@ public class CombatSkillStrike : CombatSkill
         {
             SkillID = _skillID,
             Amount = 0,
-            EffectName = "Strike",
+            EffectName = TargetEffect,
             Duration = 1.0f,
             LoopForever = false,
             PlayImmediate = false
         };
 
         target.DoEffect(effect);
-        Managers.Audio.PlaySound("Strike");
+        Managers.Audio.PlaySound(TargetEffect);
     }
 }
