@@ -109,7 +109,6 @@ namespace Tyrant.Tests
             using (TestGame game = TestGame.Boot())
             using (Heard<ServiceCombatData> started = new Heard<ServiceCombatData>("COMBAT_STARTED"))
             using (Heard<List<DataObject>> achievements = new Heard<List<DataObject>>("ACHIEVEMENTS_COMPLETED")) {
-                game.ServerPlayer.ActiveDeckId = 2; // the starting deck that can win the first mission
                 int gold = Managers.Player.Gold, cards = Managers.Deck.GetNumInInventory(20);
 
                 ServiceCombatData battle = StartMission(game, started, 1);
@@ -181,7 +180,7 @@ namespace Tyrant.Tests
             using (Heard<GetRivalsResponse> rivals = new Heard<GetRivalsResponse>("HUNTING_RIVALS_UPDATED"))
             using (Heard<ServiceCombatData> started = new Heard<ServiceCombatData>("COMBAT_STARTED"))
             using (Heard<List<DataObject>> achievements = new Heard<List<DataObject>>("ACHIEVEMENTS_COMPLETED")) {
-                game.ServerPlayer.ActiveDeckId = 2;
+                game.ServerPlayer.ActiveDeckId = 2; // the starting deck that can beat this rival
                 int gold = Managers.Player.Gold, rating = Managers.Player.TrophyRating, points = Managers.Player.PromotionPoints;
                 ServiceRivalData rival = Next(game, rivals, Managers.Stats.GetRivalsData).rivals
                     .Cast<ServiceRivalData>().Single(r => r.name == "Sergeant Hale");
