@@ -38,18 +38,6 @@ namespace Tyrant.Tests
             protected override void FingerGestures_OnFingerTap(int finger, Vector2 position) { }
         }
 
-        // A new player's game, on the mission screen it starts on (whose load would clear objects
-        // placed before it).
-        static TestGame Boot()
-        {
-            TestGame game = TestGame.Boot();
-            if (!game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Mission)) {
-                game.Dispose();
-                throw new TimeoutException("the game did not reach the missions");
-            }
-            return game;
-        }
-
         // What a scene held for a script: the script on an object of its own (under parent), set up
         // by set, each component field still empty given a blank object (its fields filled the same
         // way), then activated so that Awake sees its fields.
@@ -121,7 +109,7 @@ namespace Tyrant.Tests
         [Fact]
         public void MissionMapShowsMissionsByProgress()
         {
-            using (TestGame game = Boot()) {
+            using (TestGame game = TestGame.Boot()) {
                 Transform prefabs = Prefabs();
                 LocationNavBar nav = Place<LocationNavBar>();
                 ComingSoonPopup comingSoon = Place<ComingSoonPopup>();
@@ -190,7 +178,7 @@ namespace Tyrant.Tests
         [Fact]
         public void CardsBrowseFilterAndReinforcements()
         {
-            using (TestGame game = Boot()) {
+            using (TestGame game = TestGame.Boot()) {
                 CardwallGrid wall = Grid<CardwallGrid>();
                 EngineLoop.Step();
                 wall.Refresh();
@@ -247,7 +235,7 @@ namespace Tyrant.Tests
         [Fact]
         public void CodexShowsEntriesOfDoneMissions()
         {
-            using (TestGame game = Boot()) {
+            using (TestGame game = TestGame.Boot()) {
                 EntryList entries = Place<EntryList>(null, list => list.gridElement = Place<EntryBox>(list.transform));
                 CategoryList categories = Place<CategoryList>(null, list => list.gridElement = Place<CategoryBox>(list.transform, box => {
                     box.categoryList = list;
@@ -280,7 +268,7 @@ namespace Tyrant.Tests
         [Fact]
         public void NewsShownOnceAfterTutorial()
         {
-            using (TestGame game = Boot()) {
+            using (TestGame game = TestGame.Boot()) {
                 Managers.Player.TutorialSetting = -1;
                 Assert.True(game.RunUntil(() => !Managers.Tutorial.InTutorial));
                 Assert.True(Managers.News.isNew);
@@ -301,7 +289,7 @@ namespace Tyrant.Tests
         [Fact]
         public void SpecialEventShownWhileRunning()
         {
-            using (TestGame game = Boot()) {
+            using (TestGame game = TestGame.Boot()) {
                 Managers.ScreenMgr.SpecialEventPopup = Place<EventPopup>(Prefabs());
                 long now = GameServer.Now();
                 game.Server.Event = new SpecialEvent { Banner = "event_banner", StartTime = now - 600, EndTime = now + 3000 };
@@ -337,7 +325,7 @@ namespace Tyrant.Tests
         [Fact]
         public void TutorialFollowsGameEventsThenGuides()
         {
-            using (TestGame game = Boot()) {
+            using (TestGame game = TestGame.Boot()) {
                 GameObject missionButton = new GameObject("MissionButton");
                 missionButton.AddComponent<TutorialElement>().ElementID = "missionButton1";
                 TutorialMessage message = (TutorialMessage)UnityEngine.Object.FindObjectOfType(typeof(TutorialMessage));
@@ -377,7 +365,7 @@ namespace Tyrant.Tests
         [Fact]
         public void SettingsKeptByServer()
         {
-            using (TestGame game = Boot()) {
+            using (TestGame game = TestGame.Boot()) {
                 Managers.Player.MusicSetting = false;
                 Managers.Player.SoundSetting = false;
                 Managers.Player.AutoPilotSetting = true;
@@ -401,7 +389,7 @@ namespace Tyrant.Tests
         [Fact]
         public void LostConnectionReconnects()
         {
-            using (TestGame game = Boot()) {
+            using (TestGame game = TestGame.Boot()) {
                 int port = new Uri(game.Server.Url).Port;
                 game.Server.Stop();
                 Managers.Initialization.ForceRefresh();

@@ -58,7 +58,7 @@ namespace Tyrant.Tests
         [Fact]
         public void HealRaisesHealthAndAStrikeToZeroKillsTheCard()
         {
-            using (TestGame game = BootToFirstScreen())
+            using (TestGame game = TestGame.Boot())
             {
                 BattleUIController battle = Battle();
                 battle.PlayerPanel.PlayCard(1, 30); // Heavy Walker, health 8
@@ -79,7 +79,7 @@ namespace Tyrant.Tests
         [Fact]
         public void StatusAppliedThenStoppedLeavesTheCardAsItWas()
         {
-            using (TestGame game = BootToFirstScreen())
+            using (TestGame game = TestGame.Boot())
             {
                 // The effect prefab the effects manager holds for the rally skill and status.
                 Managers.Effects.SkillEffects = new[] { (Transform)Resources.Load("FX/Rally", typeof(Transform)) };

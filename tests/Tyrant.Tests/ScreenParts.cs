@@ -1,20 +1,10 @@
 using UnityEngine;
-using Xunit;
 
 namespace Tyrant.Tests
 {
     // Builds the objects a screen's scene would hold, with the fields the inspector would set.
     static class ScreenParts
     {
-        // Boots the game and waits for its first screen, whose load would clear a screen built
-        // before it.
-        public static TestGame BootToFirstScreen()
-        {
-            TestGame game = TestGame.Boot();
-            Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen != TScreen.None));
-            return game;
-        }
-
         public static GameObject Child(GameObject parent, string name)
         {
             GameObject child = new GameObject(name);

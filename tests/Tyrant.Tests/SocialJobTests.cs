@@ -110,7 +110,7 @@ namespace Tyrant.Tests
         [Fact]
         public void LeaderboardShowsThePlayersRank()
         {
-            using (TestGame game = ScreenParts.BootToFirstScreen()) {
+            using (TestGame game = TestGame.Boot()) {
                 game.ServerPlayer.TrophyRating = 1200;
                 game.ServerPlayer.HuntingWins = 3;
                 game.Server.Players.Values.Single(p => p.Name == "Auriel").InstallDate -= 2 * 86400;
@@ -138,7 +138,7 @@ namespace Tyrant.Tests
         public void BattleCompletesAnAchievementOnce()
         {
             // The nav bar, and the popup's list with it, wake on the first screen.
-            using (TestGame game = ScreenParts.BootToFirstScreen()) {
+            using (TestGame game = TestGame.Boot()) {
                 AchievementPopup popup = Managers.ScreenMgr.MainNav.AchievementPopup;
                 int gold = Managers.Player.Gold;
 

@@ -17,7 +17,7 @@ namespace Tyrant.Tests
         [Fact]
         public void ArenaBoardShowsThePlayersPageCutsCellsAndTakesHeaderSorts()
         {
-            using (TestGame game = BootToFirstScreen())
+            using (TestGame game = TestGame.Boot())
             {
                 GameObject root = new GameObject("ArenaScreen");
                 root.SetActive(false);
@@ -63,7 +63,7 @@ namespace Tyrant.Tests
         [Fact]
         public void FusionPanelShowsOwnedAgainstRequiredCounts()
         {
-            using (TestGame game = BootToFirstScreen())
+            using (TestGame game = TestGame.Boot())
             {
                 // Iron Titan (50) fuses from two Heavy Walkers (30) and two Troopers (10); a new
                 // player's decks hold one Heavy Walker and two of the three Troopers.

@@ -9,7 +9,7 @@ using UnityEngine;
 namespace Tyrant.Tests
 {
     // Boots the game as example/ does, against a stand-in server of its own on a free loopback
-    // port. Use in a using block: Dispose shuts the managers down, resets the engine and stops the
+    // port, and waits for its first screen. Use in a using block: Dispose shuts the managers down, resets the engine and stops the
     // server.
     public sealed class TestGame : IDisposable
     {
@@ -33,9 +33,11 @@ namespace Tyrant.Tests
             PlayerPrefs.DeleteAll();
             EngineLoop.Reset();
             GameStart.Start(game.Server.Url);
-            if (!game.RunUntil(() => Managers.IsReady)) {
+            // The first screen's load clears what isn't kept across loads, so a test builds its
+            // screen objects after it.
+            if (!game.RunUntil(() => Managers.IsReady && Managers.ScreenMgr.CurrentScreen != TScreen.None)) {
                 game.Dispose();
-                throw new TimeoutException("the managers did not become ready");
+                throw new TimeoutException("the game did not reach its first screen");
             }
             return game;
         }
