@@ -156,10 +156,14 @@ public class ScreenManager : GameManager
 		Messenger.RemoveListener("DAILY_BONUS_AVAILABLE", OnDailyBonusAvailable);
 		Messenger.RemoveListener("SPECIAL_EVENT_AVAILABLE", OnEventAvailable);
 		Messenger.RemoveListener("NEW_REPORTS_AVAILABLE", OnReportsAvailable);
+		// A screen load still under way would otherwise complete after a restart, in place of the
+		// navigation asked for then.
+		StopAllCoroutines();
 	
 		_isLoading = false;
 		isFading = false;
 		_curScreen = TScreen.None;
+		_nextScreen = TScreen.None;
 		
 		HideShadow();
 		HideFadeToBlack();

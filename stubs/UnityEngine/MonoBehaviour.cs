@@ -54,16 +54,16 @@ namespace UnityEngine
         internal void Deactivate()
         {
             Disable();
-            StopCoroutines();
+            StopAllCoroutines();
         }
 
         internal void Destroyed()
         {
-            StopCoroutines();
+            StopAllCoroutines();
             if (awoken) Message("OnDestroy");
         }
 
-        private void StopCoroutines()
+        public void StopAllCoroutines()
         {
             foreach (Coroutine c in EngineLoop.coroutines)
                 if (ReferenceEquals(c.owner, this)) c.done = true;

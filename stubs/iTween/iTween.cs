@@ -4,7 +4,8 @@
 // `onupdate` with the value each frame; at the end `oncomplete` gets `oncompleteparams`. Both go
 // by SendMessage to the object, or to `onupdatetarget`/`oncompletetarget`. Keys are matched
 // without case. A `looptype` of "loop" restarts it for ever. A new tween of the same kind on an
-// object replaces the running one; Stop ends every tween on an object.
+// object replaces the running one, but value tweens run side by side; Stop ends every tween on an
+// object.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -53,7 +54,7 @@ public class iTween : MonoBehaviour
         running.RemoveAll(t => !t);
         foreach (iTween other in running.ToArray())
         {
-            if (other.gameObject == target && other.kind == kind)
+            if (other.gameObject == target && other.kind == kind && kind != Kind.ValueTo)
             {
                 other.End();
             }

@@ -351,7 +351,7 @@ namespace Tyrant.Tests
         }
 
         [Fact]
-        public void DebugScreen_AddsCurrencyAndResetsTheDailyBonus()
+        public void DebugScreen_AddsCurrencyResetsTheDailyBonusAndReloads()
         {
             using (TestGame game = TestGame.Boot())
             {
@@ -375,6 +375,15 @@ namespace Tyrant.Tests
                 Assert.True(game.RunUntil(() => !Managers.Initialization.LastResponse.Response.DailyBonus));
                 debug.ResetDailyBonusTapped();
                 Assert.True(game.RunUntil(() => Managers.Initialization.LastResponse.Response.DailyBonus));
+
+                // Force reload restarts the managers through the reset screen, and the screen it
+                // lands on offers the bonus.
+                debug.ForceReloadTapped();
+                Assert.True(game.RunUntil(() => Application.loadedLevelName == "ResetScreen"));
+                new GameObject("Reset").AddComponent<ResetController>();
+                Assert.True(game.RunUntil(() => Application.loadedLevelName == "MissionScreen"));
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Mission));
+                Assert.IsType<DailyBonusPopup>(UnityEngine.Object.FindObjectOfType(typeof(DailyBonusPopup)));
             }
         }
     }
