@@ -78,7 +78,8 @@ namespace Example
             return managers;
         }
 
-        // The nav bar and what its scripts dereference: buttons, labels and the achievement popup.
+        // The nav bar and what its scripts dereference: buttons, labels and the achievement popup with
+        // its labels and card reward.
         static NavBar NavBar(GameObject root)
         {
             GameObject go = Child(root, "MainNav");
@@ -96,6 +97,17 @@ namespace Example
             nav.WarBondText = Child(go, "WarBondText").AddComponent<tk2dTextMesh>();
             AchievementPopup achievements = Child(go, "AchievementPopup").AddComponent<AchievementPopup>();
             achievements.achievementList = Child(achievements.gameObject, "AchievementList").AddComponent<AchievementList>();
+            achievements.NameLabel = Child(achievements.gameObject, "NameLabel").AddComponent<tk2dTextMesh>();
+            achievements.DescriptionLabel = Child(achievements.gameObject, "DescriptionLabel").AddComponent<tk2dTextMesh>();
+            achievements.GoldLabel = Child(achievements.gameObject, "GoldLabel").AddComponent<tk2dTextMesh>();
+            achievements.WarBondLabel = Child(achievements.gameObject, "WarBondLabel").AddComponent<tk2dTextMesh>();
+            achievements.Portrait = Child(achievements.gameObject, "Portrait").AddComponent<tk2dSprite>();
+            achievements.ViewAchievementButton = Child(achievements.gameObject, "ViewAchievementButton").AddComponent<tk2dButton>();
+            InventoryCard reward = Child(achievements.gameObject, "CardReward").AddComponent<InventoryCard>();
+            reward.LevelIconTemplate = Child(reward.gameObject, "LevelIcon").AddComponent<tk2dSprite>();
+            reward.LevelIconsCenter = Child(reward.gameObject, "LevelIcons").transform;
+            reward.SkillSlots = new SkillDisplay[0];
+            achievements.CardReward = reward;
             achievements.navBar = nav;
             nav.AchievementPopup = achievements;
             return nav;

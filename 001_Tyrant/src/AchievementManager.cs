@@ -38,4 +38,8 @@ public class AchievementManager : GameManager {
 		Messenger<List<DataObject>>.Broadcast("ACHIEVEMENTS_COMPLETED", _completed);
 	}
 	
+	public void ClearCompleted() {
+		_completed = null;
+	}
+	
 }

@@ -1,7 +1,6 @@
 // The stand-in server's achievements: progress counted per player and sent with the replies.
 // Every reply to a signed-in player carries user_achievements (the ones still open), and
-// completed_achievements once with the reply after one completes (its reward granted), then
-// empty with the next reply, since the game holds screen changes while that list isn't empty.
+// completed_achievements once with the reply after one completes (its reward granted).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,7 +52,7 @@ namespace StandInServer
         {
             reply["user_achievements"] = UserAchievements(player);
             bool completed = player.Completed.Count > 0;
-            if (completed || player.CompletedSent)
+            if (completed)
                 reply["completed_achievements"] = new JsonArray(Achievements.Where(a => player.Completed.Contains(a.Id))
                     .Select(a => (JsonNode)AchievementJson(player, a)).ToArray());
             // The rewards are in this reply's state.
@@ -61,7 +60,6 @@ namespace StandInServer
                 reply["user_data"] = UserData(player);
             if (completed && reply.ContainsKey("user_cards"))
                 reply["user_cards"] = UserCards(player);
-            player.CompletedSent = completed;
             player.Completed.Clear();
         }
 
@@ -94,9 +92,7 @@ namespace StandInServer
     {
         // Achievement kind -> steps counted.
         public Dictionary<int, int> Progress = new Dictionary<int, int>();
-        // Achievements completed since the last reply, and whether the last reply sent some (the
-        // next one then sends the empty list).
-        public bool CompletedSent;
+        // Achievements completed since the last reply.
         public List<int> Completed = new List<int>();
     }
 }

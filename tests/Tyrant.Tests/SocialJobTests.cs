@@ -132,30 +132,37 @@ namespace Tyrant.Tests
             }
         }
 
-        // A battle (here forfeited) completes "First Blood": it leaves the popup's list, its gold is
-        // paid, and the completed list comes once, holding screen changes, then empty, freeing them.
+        // A battle (here forfeited) completes "First Blood" and pays its gold; the result's way out
+        // is held until the completed achievement's popup is closed, then goes on, and it is shown
+        // once; the nav bar's achievements then show the first one still open.
         [Fact]
-        public void BattleCompletesAnAchievementOnce()
+        public void BattleCompletesAnAchievementShownOnce()
         {
-            // The nav bar, and the popup's list with it, wake on the first screen.
             using (TestGame game = TestGame.Boot()) {
-                AchievementPopup popup = Managers.ScreenMgr.MainNav.AchievementPopup;
+                NavBar nav = Managers.ScreenMgr.MainNav;
                 int gold = Managers.Player.Gold;
 
+                Managers.Combat.CombatType = TCombatType.Mission;
                 Managers.Player.CurrentMission = Managers.Mission.MissionByID(1);
-                Managers.Combat.StartMission();
+                Assert.True(Managers.ScreenMgr.NavigateTo(TScreen.Battle));
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Battle));
+                Managers.Combat.StartCombat();
                 Assert.True(game.RunUntil(() => Managers.Combat.LastCombatData != null));
-                int open = popup.getNumAchievements();
-                Assert.True(open > 0);
                 Managers.Combat.ForfeitBattle();
                 Assert.True(game.RunUntil(() => Managers.Achievement.HasCompleted));
-                Assert.Equal(open - 1, popup.getNumAchievements());
                 Assert.Equal(gold + 100, Managers.Player.Gold);
-                Assert.False(Managers.ScreenMgr.NavigateTo(TScreen.Home));
+                Assert.False(Managers.ScreenMgr.IsPopupOpen);
 
-                Managers.Guild.updateGuild();
-                Assert.True(game.RunUntil(() => !Managers.Achievement.HasCompleted));
-                Assert.True(Managers.ScreenMgr.NavigateTo(TScreen.Home));
+                Assert.False(Managers.ScreenMgr.NavigateTo(TScreen.Mission));
+                AchievementPopup shown = UnityEngine.Object.FindObjectsOfType(typeof(AchievementPopup)).Cast<AchievementPopup>().Single(p => p != nav.AchievementPopup);
+                Assert.Equal("First Blood", shown.NameLabel.text);
+                Assert.Equal("100", shown.GoldLabel.text);
+                shown.CloseButtonTapped();
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Mission));
+                Assert.False(Managers.Achievement.HasCompleted);
+
+                nav.AchievementTapped();
+                Assert.Equal("Into the Field", nav.AchievementPopup.NameLabel.text);
             }
         }
 
