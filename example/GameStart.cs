@@ -38,17 +38,51 @@ namespace Example
             screens.ShadowBG = Child(root, "ShadowBG").AddComponent<tk2dSlicedSprite>();
             screens.FadeToBlackBG = Child(root, "FadeToBlackBG").AddComponent<tk2dSlicedSprite>();
             screens.MainNav = NavBar(root);
+            screens.MainNav.WarBondPopup = WarBondPopup(prefabs);
+            screens.DefaultInfoPopup = TextPopup<Popup>(prefabs, "InfoPopup");
+            NotificationDisplay notice = Child(prefabs, "Notice").AddComponent<NotificationDisplay>();
+            notice.BackgroundFrame = Part<tk2dSlicedSprite>(notice, "Frame");
+            notice.MessageSlot = Part<tk2dTextMesh>(notice, "Message");
+            screens.NotifyTemplate = notice;
+            screens.SpecialEventPopup = EventPopup(prefabs);
+            screens.NewReportsPopup = ReportsPopup(prefabs);
+
+            tk2dSprite levelIcon = Child(prefabs, "LevelIcon").AddComponent<tk2dSprite>();
             DailyBonusPopup bonus = Child(prefabs, "DailyBonusPopup").AddComponent<DailyBonusPopup>();
             bonus.OKButton = Child(bonus.gameObject, "OKButton").AddComponent<tk2dButton>();
             bonus.Message = Child(bonus.gameObject, "Message").AddComponent<tk2dTextMesh>();
-            UICard card = Child(prefabs, "DetailCard").AddComponent<UICard>();
-            card.LevelIconTemplate = Child(prefabs, "LevelIcon").AddComponent<tk2dSprite>();
-            card.LevelIconsCenter = Child(card.gameObject, "LevelIcons").transform;
-            bonus.DetailCard = card;
-            bonus.Categories = new DailyBonusCategory[0];
+            bonus.DetailCard = Card(prefabs, "DetailCard", levelIcon);
+            bonus.Categories = new DailyBonusCategory[5];
+            for (int day = 0; day < bonus.Categories.Length; day++) {
+                DailyBonusCategory category = Part<DailyBonusCategory>(bonus, "Day" + (day + 1));
+                category.CheckMark = Part<tk2dSprite>(category, "CheckMark");
+                category.Background = Part<tk2dSprite>(category, "Background");
+                bonus.Categories[day] = category;
+            }
+            // A crate for each of the server's three rewards, in their order.
+            for (int i = 0; i < 3; i++) {
+                Reward crate = Part<Reward>(bonus, "Crate" + i);
+                crate.BonusIndex = i;
+                crate.RewardAmountSlot = Part<tk2dTextMesh>(crate, "Amount");
+                crate.RewardAmountShadowSlot = Part<tk2dTextMesh>(crate, "AmountShadow");
+                crate.GoldSlot = Part<tk2dSprite>(crate, "Gold");
+                crate.WarBondSlot = Part<tk2dSprite>(crate, "WarBond");
+                crate.SalvagePointSlot = Part<tk2dSprite>(crate, "SalvagePoints");
+                crate.CardSlot = Card(crate.gameObject, "Card", levelIcon);
+                crate.HighlightSlot = Child(crate.gameObject, "Highlight").transform;
+                crate.CrateBackAnim = Part<tk2dAnimatedSprite>(crate, "CrateBack");
+                crate.CrateFrontAnim = Part<tk2dAnimatedSprite>(crate, "CrateFrontAnim");
+                crate.CrateFront = Part<tk2dSprite>(crate, "CrateFront");
+                crate.CrateXRay = Part<tk2dSprite>(crate, "CrateXRay");
+            }
             screens.SelectBonusPopup = bonus;
 
-            root.GetComponent<AuthenticationManager>().confPopup = Child(root, "ConfirmPopup").AddComponent<Popup>();
+            // The platform-link confirm and the linked profile it shows.
+            AuthenticationManager authentication = root.GetComponent<AuthenticationManager>();
+            authentication.confPopup = TextPopup<Popup>(root, "ConfirmPopup");
+            authentication.nameLabel = Part<tk2dTextMesh>(authentication.confPopup, "Name");
+            authentication.trophyLabel = Part<tk2dTextMesh>(authentication.confPopup, "Trophies");
+            authentication.starsLabel = Part<tk2dTextMesh>(authentication.confPopup, "Stars");
 
             AudioManager audio = root.GetComponent<AudioManager>();
             audio.musicSource = Child(root, "Music").AddComponent<AudioSource>();
@@ -66,6 +100,8 @@ namespace Example
             TutorialMessage message = Child(prefabs, "TutorialMessage").AddComponent<TutorialMessage>();
             message.OKButton = Child(message.gameObject, "OKButton").AddComponent<tk2dButton>();
             message.CloseButton = Child(message.gameObject, "CloseButton").AddComponent<tk2dButton>();
+            message.DetailTextSlot = Part<TextLabel>(message, "Detail");
+            message.ConfirmDisable = Child(prefabs, "TutorialConfirmDisable").AddComponent<TutorialConfirmDisable>();
             tutorial.MessagePopup = message;
             tutorial.DragPrompt = Child(prefabs, "TutorialDragPrompt").AddComponent<TutorialDragPrompt>();
             tutorial.ArrowPrompt = Child(prefabs, "TutorialArrowPrompt").AddComponent<TutorialArrowPrompt>();
@@ -99,6 +135,103 @@ namespace Example
             achievements.navBar = nav;
             nav.AchievementPopup = achievements;
             return nav;
+        }
+
+        // The war bond popup: its grid of the app store's products, a tile for each, and the gears
+        // shown while the products or a purchase are awaited.
+        static BuyWarBondPopup WarBondPopup(GameObject prefabs)
+        {
+            BuyWarBondPopup popup = Child(prefabs, "BuyWarBondPopup").AddComponent<BuyWarBondPopup>();
+            popup.Gears = Part<SpinningGears>(popup, "Gears");
+            popup.Gears.LoadingGearLarge = Part<tk2dSprite>(popup.Gears, "LargeGear");
+            popup.Gears.LoadingGearSmall = Part<tk2dSprite>(popup.Gears, "SmallGear");
+            popup.BuyButton = Part<tk2dButton>(popup, "BuyButton");
+            popup.storeGrid = Part<StoreGrid>(popup, "StoreGrid");
+            popup.storeGrid.gridRows = 1;
+            popup.storeGrid.gridCols = 3;
+            popup.storeGrid.cellWidth = 220;
+            popup.storeGrid.cellHeight = 260;
+            StoreGridBox tile = Part<StoreGridBox>(popup.storeGrid, "Tile");
+            tile.gameObject.AddComponent<tk2dSprite>();
+            tile.image = Part<tk2dSprite>(tile, "Image");
+            tile.wbIcon = Part<tk2dSprite>(tile, "WarBondIcon");
+            tile.costIcon = Part<tk2dSprite>(tile, "CostIcon");
+            tile.discountRibbon = Part<tk2dSprite>(tile, "DiscountRibbon");
+            tile.specialIcon = Part<tk2dSprite>(tile, "SpecialIcon");
+            tile.timeLeftRibbon = Part<tk2dSprite>(tile, "TimeLeftRibbon");
+            tile.blackOut = Part<tk2dSprite>(tile, "BlackOut");
+            tile.titleLabel = Part<tk2dTextMesh>(tile, "Title");
+            tile.costLabel = Part<tk2dTextMesh>(tile, "Cost");
+            tile.discountLabel = Part<tk2dTextMesh>(tile, "Discount");
+            popup.storeGrid.gridElement = tile;
+            return popup;
+        }
+
+        // The special event: its time left, as text and as a bar, and the bounds of its banner.
+        static EventPopup EventPopup(GameObject prefabs)
+        {
+            EventPopup popup = Child(prefabs, "EventPopup").AddComponent<EventPopup>();
+            popup.time = Part<tk2dTextMesh>(popup, "Time");
+            popup.timeBar = Part<ProgressBar>(popup, "TimeBar");
+            popup.timeBar.Label = Part<tk2dTextMesh>(popup.timeBar, "Label");
+            popup.timeBar.Gauge = Part<GaugeBar>(popup.timeBar, "Gauge");
+            popup.timeBar.Gauge.Gauge = Part<tk2dSlicedSprite>(popup.timeBar.Gauge, "Bar");
+            popup.refreshInterval = 1;
+            popup.boundX = 440;
+            popup.boundY = 160;
+            return popup;
+        }
+
+        // The new battle reports: a list of them, each with its revenge button and the popups that
+        // button may open first.
+        static BattleReportsPopup ReportsPopup(GameObject prefabs)
+        {
+            BattleReportsPopup popup = Child(prefabs, "NewReportsPopup").AddComponent<BattleReportsPopup>();
+            NewReportsList list = Part<NewReportsList>(popup, "Reports");
+            list.gridRows = 3;
+            list.gridCols = 1;
+            list.cellWidth = 500;
+            list.cellHeight = 90;
+            list.none = Part<tk2dTextMesh>(list, "None");
+            ReportBox box = Part<ReportBox>(list, "Report");
+            box.icon = Part<tk2dSprite>(box, "Icon");
+            box.nameLabel = Part<tk2dTextMesh>(box, "Name");
+            box.itemIcon = Part<tk2dSprite>(box, "ItemIcon");
+            box.spIcon = Part<tk2dSprite>(box, "SPIcon");
+            box.spText = Part<tk2dTextMesh>(box, "SP");
+            box.trophyIcon = Part<tk2dSprite>(box, "TrophyIcon");
+            box.trophyText = Part<tk2dTextMesh>(box, "Trophies");
+            box.timeLabel = Part<tk2dTextMesh>(box, "Time");
+            box.revengeButton = Part<tk2dButton>(box, "RevengeButton");
+            box.protectionPopup = Child(prefabs, "LoseProtectionPopup").AddComponent<LoseProtectionPopup>();
+            box.refillPopup = Child(prefabs, "StaminaRefillPopup").AddComponent<StaminaRefillPopup>();
+            box.refillPopup.WarBondSlot = Part<tk2dTextMesh>(box.refillPopup, "WarBonds");
+            box.refillPopup.confirmPopup = TextPopup<ConfirmPopup>(box.refillPopup.gameObject, "ConfirmPopup");
+            list.gridElement = box;
+            return popup;
+        }
+
+        // A popup whose code sets its title and message.
+        static T TextPopup<T>(GameObject parent, string name) where T : Popup
+        {
+            T popup = Child(parent, name).AddComponent<T>();
+            popup.TitleTextSlot = Part<TextLabel>(popup, "Title");
+            popup.DetailTextSlot = Part<TextLabel>(popup, "Detail");
+            return popup;
+        }
+
+        // A card slot, with what it builds its level icons from on waking.
+        static UICard Card(GameObject parent, string name, tk2dSprite levelIcon)
+        {
+            UICard card = Child(parent, name).AddComponent<UICard>();
+            card.LevelIconTemplate = levelIcon;
+            card.LevelIconsCenter = Child(card.gameObject, "LevelIcons").transform;
+            return card;
+        }
+
+        static T Part<T>(Component owner, string name) where T : Component
+        {
+            return Child(owner.gameObject, name).AddComponent<T>();
         }
 
         static GameObject Child(GameObject parent, string name)

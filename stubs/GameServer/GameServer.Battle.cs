@@ -1,5 +1,6 @@
 // Stands in for the game server's battle calls: missions, hunting, revenge, arena and resumed
-// battles, the rivals, the battle reports, arena matchmaking and the player's name.
+// battles, the rivals, the battle reports (each new one also sent once with the next init or update
+// reply, as latest_reports), arena matchmaking and the player's name.
 // A battle is plain: the signed-in player (the host) attacks and plays the card it sends, the enemy
 // plays its next deck card, and every card on a side's field hits the opposing commander (uid -1
 // the attacker's, -2 the defender's) for its attack until one falls.
@@ -46,6 +47,14 @@ namespace StandInServer
             Handle("cancelArena", request => { request.Player.ArenaSearch = false; return new JsonObject(); });
             Handle("setUserName", SetUserName);
             initFields.Add((player, reply) => reply["battle_to_resume"] = player.Battle != null && player.Battle.Won == null ? 1 : 0);
+            initFields.Add((player, reply) => {
+                JsonArray latest = new JsonArray();
+                foreach (Report report in player.Reports.Where(r => !r.Announced)) {
+                    report.Announced = true;
+                    latest.Add(ReportData(report));
+                }
+                reply["latest_reports"] = latest;
+            });
         }
 
         JsonObject StartMission(Request request)
@@ -131,14 +140,19 @@ namespace StandInServer
         {
             JsonArray reports = new JsonArray();
             foreach (Report report in Enumerable.Reverse(request.Player.Reports))
-                reports.Add(new JsonObject {
-                    ["time"] = report.Time.ToString(),
-                    ["data"] = new JsonObject {
-                        ["user_id"] = report.UserId.ToString(), ["name"] = report.Name, ["victory"] = report.Victory,
-                        ["rating"] = 0, ["sp"] = 0, ["item"] = 0, ["revenge"] = report.Revenge
-                    }
-                });
+                reports.Add(ReportData(report));
             return new JsonObject { ["battle_reports"] = reports };
+        }
+
+        static JsonObject ReportData(Report report)
+        {
+            return new JsonObject {
+                ["time"] = report.Time.ToString(),
+                ["data"] = new JsonObject {
+                    ["user_id"] = report.UserId.ToString(), ["name"] = report.Name, ["victory"] = report.Victory,
+                    ["rating"] = 0, ["sp"] = 0, ["item"] = 0, ["revenge"] = report.Revenge
+                }
+            };
         }
 
         // The rivals: the server's other players, shown a few at a time; a refresh shows the next ones.
@@ -454,6 +468,8 @@ namespace StandInServer
         public int UserId;
         public string Name;
         public bool Victory, Revenge;
+        // Sent in latest_reports already.
+        public bool Announced;
     }
 
     public partial class Player

@@ -290,7 +290,6 @@ namespace Tyrant.Tests
         public void SpecialEventShownWhileRunning()
         {
             using (TestGame game = TestGame.Boot()) {
-                Managers.ScreenMgr.SpecialEventPopup = Place<EventPopup>(Prefabs());
                 long now = GameServer.Now();
                 game.Server.Event = new SpecialEvent { Banner = "event_banner", StartTime = now - 600, EndTime = now + 3000 };
                 Func<TScreen, EventPopup> visit = screen => {
@@ -319,6 +318,31 @@ namespace Tyrant.Tests
             }
         }
 
+        // Job 9: a battle another player started against this one is shown in the new reports
+        // popup on the next screen; its revenge button starts a battle against that player.
+        [Fact]
+        public void NewBattleReportShownAndAvenged()
+        {
+            using (TestGame game = TestGame.Boot()) {
+                StandInServer.Player razor = game.Server.Players.Values.Single(p => p.Name == "Razor");
+                Report report = new Report { Time = GameServer.Now() - 60, UserId = razor.Id, Name = razor.Name, Revenge = true };
+                game.ServerPlayer.Reports.Add(report);
+                game.ServerPlayer.BonusDay = GameServer.Now() / 86400; // no daily bonus popup on top
+                FetchUpdate(game);
+                Assert.True(Managers.ScreenMgr.NavigateTo(TScreen.Home));
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Home));
+                BattleReportsPopup popup = TestGame.Shown<BattleReportsPopup>();
+                Assert.True(game.RunUntil(() => popup.GetComponentsInChildren<ReportBox>().Any(box => box.nameLabel.text != "")));
+                ReportBox shown = popup.GetComponentsInChildren<ReportBox>().Single();
+                Assert.Equal("Razor", shown.nameLabel.text);
+                Assert.True(shown.revengeButton.gameObject.activeSelf);
+
+                shown.OnBattleButton();
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Battle));
+                Assert.Equal(new[] { razor.Id.ToString(), report.Time.ToString() }, new[] { Managers.Combat.targetID, Managers.Combat.timestamp });
+            }
+        }
+
         // Job 37: the tutorials move on the events the screens send, in order, pointing at the
         // mission button and saving progress on the server until all are done (-1); a guide
         // then starts once on its event and ends when confirmed.
@@ -332,6 +356,7 @@ namespace Tyrant.Tests
                 Func<int[]> at = () => new[] { Managers.Tutorial.CurrentTutorial.ID, Managers.Tutorial.CurrentStep.ID };
                 Assert.Equal(new[] { 1, 1 }, at());
                 Assert.True(Managers.Tutorial.HasMessagePending);
+                Assert.Equal(Managers.Tutorial.CurrentStep.Message, message.DetailText);
 
                 message.OKTapped();
                 Assert.Equal(new[] { 2, 1 }, at());
@@ -359,14 +384,35 @@ namespace Tyrant.Tests
             }
         }
 
-        // Job 38: music, sound, autopilot and speed set through the player manager are kept by the
-        // server (speed within 1-4) and muted in the audio; an update reads back what the server
-        // holds.
+        // Job 37: the tutorial skipped from its message is done once the skip is confirmed.
+        [Fact]
+        public void TutorialSkippedFromItsMessage()
+        {
+            using (TestGame game = TestGame.Boot()) {
+                TutorialMessage message = (TutorialMessage)UnityEngine.Object.FindObjectOfType(typeof(TutorialMessage));
+                message.SkipTutorialTapped();
+                TutorialConfirmDisable confirm = (TutorialConfirmDisable)UnityEngine.Object.FindObjectOfType(typeof(TutorialConfirmDisable));
+                confirm.YesTapped();
+                Assert.True(game.RunUntil(() => !Managers.Tutorial.InTutorial && game.ServerPlayer.Flags["tutorial"] == -1));
+            }
+        }
+
+        // Job 38: music turned off by the home screen's button, with its notice, sound, autopilot
+        // and speed set through the player manager, are kept by the server (speed within 1-4) and
+        // muted in the audio; an update reads back what the server holds.
         [Fact]
         public void SettingsKeptByServer()
         {
             using (TestGame game = TestGame.Boot()) {
-                Managers.Player.MusicSetting = false;
+                // Only the home screen's setting buttons are built, so the screen is kept asleep.
+                GameObject screen = new GameObject("HomeScreen");
+                screen.SetActive(false);
+                HomeUIController home = ScreenParts.Part<HomeUIController>(screen, "Home");
+                home.MusicSettingButton = ScreenParts.Part<tk2dSprite>(screen, "Music");
+                home.SoundSettingButton = ScreenParts.Part<tk2dSprite>(screen, "Sound");
+                home.MusicSettingTapped();
+                NotificationDisplay notice = (NotificationDisplay)UnityEngine.Object.FindObjectOfType(typeof(NotificationDisplay));
+                Assert.Equal("Music Disabled", notice.MessageSlot.text);
                 Managers.Player.SoundSetting = false;
                 Managers.Player.AutoPilotSetting = true;
                 Managers.Player.CombatSpeedSetting = 7;

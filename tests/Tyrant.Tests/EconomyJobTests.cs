@@ -91,31 +91,36 @@ namespace Tyrant.Tests
         }
 
         [Fact]
-        public void BuyDeckSlot_ForGoldThenWarBonds_AndNotWithTooLittleGold()
+        public void BuyDeckSlot_ForGoldThenWarBonds_AndTooLittleGoldLeadsToWarBonds()
         {
             using (TestGame game = TestGame.Boot())
-            using (Heard<BuyUpgradeResponse> bought = new Heard<BuyUpgradeResponse>("STORE_UPGRADE_PURCHASE"))
             {
                 // As the swap-deck popup: after each purchase the decks are fetched again.
                 Callback<BuyUpgradeResponse> refresh = response => Managers.Deck.RefreshDecks();
                 Messenger<BuyUpgradeResponse>.AddListener("STORE_UPGRADE_PURCHASE", refresh);
                 try
                 {
+                    BuyDeckSlotPopup popup = ScreenParts.Part<BuyDeckSlotPopup>(new GameObject("SwapDeckPopup"), "BuyDeckSlotPopup");
                     game.ServerPlayer.Money = 100;
-                    Managers.Store.BuyUpgrade(Managers.Store.DeckSlotGoldUpgrade.UpgradeID);
-                    Assert.True(game.RunUntil(() => bought.Replies.Count == 1));
-                    Assert.False(bought.Replies[0].Response.Result);
-                    Assert.Equal("You do not have enough gold.", bought.Replies[0].Response.ResultMessage);
+                    popup.OpenPopup();
+                    popup.BuyButtonTapped();
+                    Assert.True(game.RunUntil(() => TestGame.Shown<Popup>() != null));
+                    Popup said = TestGame.Shown<Popup>();
+                    Assert.Equal(new[] { "Buy Upgrade", "You do not have enough gold." }, new[] { said.TitleText, said.DetailText });
                     Assert.Equal(2, game.ServerPlayer.Decks.Count);
+                    said.CloseButtonTapped();
+                    Assert.NotNull(TestGame.Shown<BuyWarBondPopup>());
 
                     game.ServerPlayer.Money = 1000;
-                    Managers.Store.BuyUpgrade(Managers.Store.DeckSlotGoldUpgrade.UpgradeID);
+                    popup.OpenPopup();
+                    popup.BuyButtonTapped();
                     Assert.True(game.RunUntil(() => Managers.Deck.Decks.Count == 3));
                     Assert.Equal(500, Managers.Player.Gold);
                     Assert.False(Managers.Store.DeckSlotGoldUpgrade.CanPurchase);
                     Assert.True(Managers.Store.DeckSlotWBUpgrade.CanPurchase);
 
-                    Managers.Store.BuyUpgrade(Managers.Store.DeckSlotWBUpgrade.UpgradeID);
+                    popup.OpenPopup();
+                    popup.BuyButtonTapped();
                     Assert.True(game.RunUntil(() => Managers.Deck.Decks.Count == 4));
                     Assert.Equal(100 - Managers.Store.DeckSlotWBUpgrade.WarBondCost, Managers.Player.WarBonds);
                     Assert.False(Managers.Store.DeckSlotWBUpgrade.CanPurchase);
@@ -303,50 +308,73 @@ namespace Tyrant.Tests
             }
         }
 
+        static Reward Crate(int index)
+        {
+            return TestGame.Shown<DailyBonusPopup>().GetComponentsInChildren<Reward>().Single(crate => crate.BonusIndex == index);
+        }
+
+        // The popup the first screen offers: a pick refused (the bonus was used meanwhile) shows
+        // the server's message; offered again on the next screen, the picked crate shows what the
+        // player got, and the others what they held.
         [Fact]
-        public void DailyBonus_GivesOneCratesReward_OnceADay()
+        public void DailyBonus_PickedFromACrate_OnceADay()
         {
             using (TestGame game = TestGame.Boot())
-            using (Heard<UseDailyBonusResponse> used = new Heard<UseDailyBonusResponse>("DAILY_BONUS_USED"))
-            using (Heard<string> failed = new Heard<string>("DAILY_BONUS_FAILED"))
             {
-                Assert.True(game.RunUntil(() => Managers.Reward.DailyBonusAvailable));
-                int gold = Managers.Player.Gold, warBonds = Managers.Player.WarBonds, points = Managers.Player.SalvagePoints;
-                Managers.Reward.UseDailyBonus();
-                Assert.True(game.RunUntil(() => used.Replies.Count == 1));
-                ServiceBonusResultData result = used.Replies[0].BonusResult;
-                Assert.Equal(3, result.Rewards.Count);
-                Assert.Equal(gold + result.Bonus.Money, Managers.Player.Gold);
-                Assert.Equal(warBonds + result.Bonus.Tokens, Managers.Player.WarBonds);
-                Assert.Equal(points + result.Bonus.SalvagePoints, Managers.Player.SalvagePoints);
+                long bonusDay = game.ServerPlayer.BonusDay;
+                game.ServerPlayer.BonusDay = DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400;
+                Crate(1).RewardTapped();
+                Assert.True(game.RunUntil(() => TestGame.Shown<Popup>() != null));
+                Popup said = TestGame.Shown<Popup>();
+                Assert.Equal(new[] { "Daily Bonus", "The daily bonus was already used today." }, new[] { said.TitleText, said.DetailText });
+                Assert.Null(TestGame.Shown<DailyBonusPopup>());
 
-                Managers.Reward.UseDailyBonus();
-                Assert.True(game.RunUntil(() => failed.Replies.Count == 1));
-                Assert.Equal(gold + result.Bonus.Money, game.ServerPlayer.Money);
+                game.ServerPlayer.BonusDay = bonusDay;
+                Assert.True(Managers.ScreenMgr.NavigateTo(TScreen.Home));
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Home));
+                DailyBonusPopup popup = TestGame.Shown<DailyBonusPopup>();
+                int gold = Managers.Player.Gold, warBonds = Managers.Player.WarBonds, points = Managers.Player.SalvagePoints;
+                Crate(1).RewardTapped();
+                Assert.True(game.RunUntil(() => popup.OKButton.gameObject.activeSelf));
+                int got = Managers.Player.Gold - gold + Managers.Player.WarBonds - warBonds + Managers.Player.SalvagePoints - points;
+                Assert.Equal(got.ToString(), Crate(1).RewardAmount);
+                Assert.False(popup.Message.gameObject.activeSelf);
+                Assert.True(game.RunUntil(() => Crate(0).RewardAmount == "100" && Crate(2).RewardAmount == "20"));
+                Assert.True(Crate(0).GoldSlot.gameObject.activeSelf);
+                Assert.True(Crate(2).SalvagePointSlot.gameObject.activeSelf);
             }
         }
 
+        static StoreGridBox[] Tiles()
+        {
+            BuyWarBondPopup popup = TestGame.Shown<BuyWarBondPopup>();
+            return popup == null ? new StoreGridBox[0] : popup.GetComponentsInChildren<StoreGridBox>();
+        }
+
+        // From the nav bar: the popup's tiles show the app store's products; an unpaid purchase
+        // fails with its message shown, a paid one is verified and credited.
         [Fact]
         public void BuyWarBonds_UnpaidFails_PaidIsVerifiedAndCredited()
         {
             using (TestGame game = TestGame.Boot())
-            using (Heard listed = new Heard("IAP_ITEMS_UPDATED"))
-            using (Heard paid = new Heard("IAP_PURCHASE_SUCCESS"))
-            using (Heard<string> failed = new Heard<string>("IAP_PURCHASE_FAILED"))
             {
-                Managers.IAP.RefreshItems();
-                Assert.True(game.RunUntil(() => listed.Count > 0));
-                WarBondData item = Managers.IAP.Items[0];
+                NavBar nav = Managers.ScreenMgr.MainNav;
+                nav.AddWarBondsTapped();
+                Assert.True(game.RunUntil(() => Tiles().Length == 3));
+                Assert.Equal(new[] { "50", "120", "300" }, Tiles().Select(tile => tile.titleLabel.text));
 
-                Managers.IAP.Purchase(item.ProductID);
-                Assert.True(game.RunUntil(() => failed.Replies.Count == 1));
-                Assert.Equal(100, Managers.Player.WarBonds);
+                Tiles()[0].OnTapped();
+                Assert.True(game.RunUntil(() => TestGame.Shown<Popup>() != null));
+                Assert.Equal("Transaction failed. The purchase of warbonds.50 was not paid.", TestGame.Shown<Popup>().DetailText);
+                Assert.Null(TestGame.Shown<BuyWarBondPopup>());
 
-                StoreKitBinding.MarkPurchasePaid(item.ProductID);
-                Managers.IAP.Purchase(item.ProductID);
-                Assert.True(game.RunUntil(() => paid.Count == 1));
-                Assert.Equal(100 + item.WarBondAmount, Managers.Player.WarBonds);
-                Assert.Equal(item.WarBondAmount, game.ServerPlayer.TokensBought);
+                StoreKitBinding.MarkPurchasePaid("warbonds.120");
+                nav.AddWarBondsTapped();
+                Assert.True(game.RunUntil(() => Tiles().Length == 3));
+                Tiles()[1].OnTapped();
+                Assert.True(game.RunUntil(() => nav.WarBondText.text == "220"));
+                Assert.Null(TestGame.Shown<BuyWarBondPopup>());
+                Assert.Equal(120, game.ServerPlayer.TokensBought);
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Example;
@@ -46,6 +47,14 @@ namespace Tyrant.Tests
         public bool RunUntil(Func<bool> condition, float timeoutSeconds = 20f)
         {
             return EngineLoop.RunUntil(condition, timeoutSeconds);
+        }
+
+        // The popup of exactly type T now on screen, or null: the screen manager moves a popup it
+        // hides below the screen.
+        public static T Shown<T>() where T : Popup
+        {
+            return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>()
+                .SingleOrDefault(popup => popup.GetType() == typeof(T) && popup.transform.position.y != -1000);
         }
 
         // The managers' own shutdown (their Shutdown removes the listeners their Startup added,
