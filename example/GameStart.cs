@@ -37,7 +37,8 @@ namespace Example
             screens.LoadingBG = Child(root, "LoadingBG").transform;
             screens.ShadowBG = Child(root, "ShadowBG").AddComponent<tk2dSlicedSprite>();
             screens.FadeToBlackBG = Child(root, "FadeToBlackBG").AddComponent<tk2dSlicedSprite>();
-            screens.MainNav = NavBar(root);
+            tk2dSprite levelIcon = Child(prefabs, "LevelIcon").AddComponent<tk2dSprite>();
+            screens.MainNav = NavBar(root, levelIcon);
             screens.MainNav.WarBondPopup = WarBondPopup(prefabs);
             screens.DefaultInfoPopup = TextPopup<Popup>(prefabs, "InfoPopup");
             NotificationDisplay notice = Child(prefabs, "Notice").AddComponent<NotificationDisplay>();
@@ -47,11 +48,10 @@ namespace Example
             screens.SpecialEventPopup = EventPopup(prefabs);
             screens.NewReportsPopup = ReportsPopup(prefabs);
 
-            tk2dSprite levelIcon = Child(prefabs, "LevelIcon").AddComponent<tk2dSprite>();
             DailyBonusPopup bonus = Child(prefabs, "DailyBonusPopup").AddComponent<DailyBonusPopup>();
             bonus.OKButton = Child(bonus.gameObject, "OKButton").AddComponent<tk2dButton>();
             bonus.Message = Child(bonus.gameObject, "Message").AddComponent<tk2dTextMesh>();
-            bonus.DetailCard = Card(prefabs, "DetailCard", levelIcon);
+            bonus.DetailCard = Card<UICard>(prefabs, "DetailCard", levelIcon);
             bonus.Categories = new DailyBonusCategory[5];
             for (int day = 0; day < bonus.Categories.Length; day++) {
                 DailyBonusCategory category = Part<DailyBonusCategory>(bonus, "Day" + (day + 1));
@@ -68,7 +68,7 @@ namespace Example
                 crate.GoldSlot = Part<tk2dSprite>(crate, "Gold");
                 crate.WarBondSlot = Part<tk2dSprite>(crate, "WarBond");
                 crate.SalvagePointSlot = Part<tk2dSprite>(crate, "SalvagePoints");
-                crate.CardSlot = Card(crate.gameObject, "Card", levelIcon);
+                crate.CardSlot = Card<UICard>(crate.gameObject, "Card", levelIcon);
                 crate.HighlightSlot = Child(crate.gameObject, "Highlight").transform;
                 crate.CrateBackAnim = Part<tk2dAnimatedSprite>(crate, "CrateBack");
                 crate.CrateFrontAnim = Part<tk2dAnimatedSprite>(crate, "CrateFrontAnim");
@@ -116,7 +116,7 @@ namespace Example
 
         // The nav bar and what its scripts dereference: buttons, labels and the achievement popup with
         // its labels and card reward.
-        static NavBar NavBar(GameObject root)
+        static NavBar NavBar(GameObject root, tk2dSprite levelIcon)
         {
             GameObject go = Child(root, "MainNav");
             NavBar nav = go.AddComponent<NavBar>();
@@ -132,18 +132,14 @@ namespace Example
             nav.GoldText = Child(go, "GoldText").AddComponent<tk2dTextMesh>();
             nav.WarBondText = Child(go, "WarBondText").AddComponent<tk2dTextMesh>();
             AchievementPopup achievements = Child(go, "AchievementPopup").AddComponent<AchievementPopup>();
-            achievements.achievementList = Child(achievements.gameObject, "AchievementList").AddComponent<AchievementList>();
-            achievements.NameLabel = Child(achievements.gameObject, "NameLabel").AddComponent<tk2dTextMesh>();
-            achievements.DescriptionLabel = Child(achievements.gameObject, "DescriptionLabel").AddComponent<tk2dTextMesh>();
-            achievements.GoldLabel = Child(achievements.gameObject, "GoldLabel").AddComponent<tk2dTextMesh>();
-            achievements.WarBondLabel = Child(achievements.gameObject, "WarBondLabel").AddComponent<tk2dTextMesh>();
-            achievements.Portrait = Child(achievements.gameObject, "Portrait").AddComponent<tk2dSprite>();
-            achievements.ViewAchievementButton = Child(achievements.gameObject, "ViewAchievementButton").AddComponent<tk2dButton>();
-            InventoryCard reward = Child(achievements.gameObject, "CardReward").AddComponent<InventoryCard>();
-            reward.LevelIconTemplate = Child(reward.gameObject, "LevelIcon").AddComponent<tk2dSprite>();
-            reward.LevelIconsCenter = Child(reward.gameObject, "LevelIcons").transform;
-            reward.SkillSlots = new SkillDisplay[0];
-            achievements.CardReward = reward;
+            achievements.achievementList = Part<AchievementList>(achievements, "AchievementList");
+            achievements.NameLabel = Part<tk2dTextMesh>(achievements, "NameLabel");
+            achievements.DescriptionLabel = Part<tk2dTextMesh>(achievements, "DescriptionLabel");
+            achievements.GoldLabel = Part<tk2dTextMesh>(achievements, "GoldLabel");
+            achievements.WarBondLabel = Part<tk2dTextMesh>(achievements, "WarBondLabel");
+            achievements.Portrait = Part<tk2dSprite>(achievements, "Portrait");
+            achievements.ViewAchievementButton = Part<tk2dButton>(achievements, "ViewAchievementButton");
+            achievements.CardReward = Card<InventoryCard>(achievements.gameObject, "CardReward", levelIcon);
             achievements.navBar = nav;
             nav.AchievementPopup = achievements;
             return nav;
@@ -232,12 +228,13 @@ namespace Example
             return popup;
         }
 
-        // A card slot, with what it builds its level icons from on waking.
-        static UICard Card(GameObject parent, string name, tk2dSprite levelIcon)
+        // A card slot, with what it builds its level icons from on waking and no skill slots.
+        static T Card<T>(GameObject parent, string name, tk2dSprite levelIcon) where T : UICard
         {
-            UICard card = Child(parent, name).AddComponent<UICard>();
+            T card = Child(parent, name).AddComponent<T>();
             card.LevelIconTemplate = levelIcon;
             card.LevelIconsCenter = Child(card.gameObject, "LevelIcons").transform;
+            card.SkillSlots = new SkillDisplay[0];
             return card;
         }
 
