@@ -12,10 +12,13 @@ namespace Example
         {
             GameObject root = new GameObject("Managers");
             root.SetActive(false);
-            Startup startup = root.AddComponent<Startup>();
             Managers managers = root.AddComponent<Managers>();
             root.AddComponent<AnalyticsManager>();
             root.AddComponent<GuildManager>();
+            // The bootloader is the first scene's own: it keeps the managers across loads and
+            // routes the first start, and goes with the first screen load, so that a restart is
+            // routed by the reset screen alone.
+            Startup startup = new GameObject("Startup").AddComponent<Startup>();
             startup.GlobalManagers = managers;
 
             // The camera lives under the Managers object, so that it outlasts each screen change.
