@@ -2,6 +2,7 @@
 // they are read from the same XML files the game downloads, so both sides agree on every id.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 
 namespace StandInServer
@@ -10,8 +11,22 @@ namespace StandInServer
     {
         public int Id, BaseId, PreviousId, Level, Attack, Health, Cost, Rarity, Faction;
         public string Name;
+        public List<SkillDef> Skills;
 
         public bool IsCommander { get { return Id >= 1000 && Id < 2000; } }
+
+        // The x of the card's skill of that id; 0 without it.
+        public int Skill(string id)
+        {
+            return Skills.Where(s => s.Id == id).Sum(s => s.X);
+        }
+    }
+
+    // A card's <skill id x all>.
+    public class SkillDef
+    {
+        public string Id;
+        public int X, All;
     }
 
     public class MissionDef
@@ -54,18 +69,21 @@ namespace StandInServer
                 CardDef card = new CardDef {
                     Id = Int(unit, "id"), Name = (string)unit.Element("name"), Level = 1,
                     Attack = Int(unit, "attack"), Health = Int(unit, "health"), Cost = Int(unit, "cost"),
-                    Rarity = Int(unit, "rarity"), Faction = Int(unit, "type")
+                    Rarity = Int(unit, "rarity"), Faction = Int(unit, "type"), Skills = Skills(unit)
                 };
                 card.BaseId = card.Id;
                 Cards[card.Id] = card;
-                // Each upgrade is a card of its own; what it leaves out comes from the step before.
+                // Each upgrade is a card of its own; what it leaves out comes from the step before (its
+                // skills, if it names any, replace those before).
                 foreach (XElement upgrade in unit.Elements("upgrade")) {
                     CardDef previous = card;
+                    List<SkillDef> skills = Skills(upgrade);
                     card = new CardDef {
                         Id = Int(upgrade, "card_id"), BaseId = previous.BaseId, PreviousId = previous.Id, Name = previous.Name,
                         Level = Int(upgrade, "level", previous.Level + 1), Attack = Int(upgrade, "attack", previous.Attack),
                         Health = Int(upgrade, "health", previous.Health), Cost = Int(upgrade, "cost", previous.Cost),
-                        Rarity = Int(upgrade, "rarity", previous.Rarity), Faction = Int(upgrade, "type", previous.Faction)
+                        Rarity = Int(upgrade, "rarity", previous.Rarity), Faction = Int(upgrade, "type", previous.Faction),
+                        Skills = skills.Count > 0 ? skills : previous.Skills
                     };
                     Cards[card.Id] = card;
                 }
@@ -116,6 +134,13 @@ namespace StandInServer
         static XElement Load(string folder, string file)
         {
             return XDocument.Load(Path.Combine(folder, file)).Root;
+        }
+
+        static List<SkillDef> Skills(XElement element)
+        {
+            return element.Elements("skill").Select(skill => new SkillDef {
+                Id = (string)skill.Attribute("id"), X = (int?)skill.Attribute("x") ?? 0, All = (int?)skill.Attribute("all") ?? 0
+            }).ToList();
         }
 
         static int Int(XElement element, string name, int fallback = 0)

@@ -1,8 +1,8 @@
 // Stands in for the game server's battle calls: missions, hunting, revenge, arena and resumed
 // battles, the rivals, the battle reports, arena matchmaking and the player's name.
 // A battle is plain: the signed-in player (the host) attacks and plays the card it sends, the enemy
-// plays its next deck card, and every card on a side's field hits the opposing commander (uid -1
-// the attacker's, -2 the defender's) for its attack until one falls.
+// plays its next deck card, and each card on a side's field uses its skills and hits the opposing
+// commander (uid -1 the attacker's, -2 the defender's) for its attack until one falls.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -238,9 +238,9 @@ namespace StandInServer
             battle.Id = nextBattleId++;
             battle.Host = player;
             battle.AttackCommander = deck.CommanderId;
-            battle.AttackHealth = Data.Cards[deck.CommanderId].Health;
             battle.DefendCommander = enemyCommander;
-            battle.DefendHealth = Data.Cards[enemyCommander].Health;
+            Enter(battle, -1);
+            Enter(battle, -2);
             foreach (int card in DeckCards(deck))
                 battle.AttackLibrary.Enqueue(AddCard(battle, battle.AttackDeck, card));
             foreach (int card in enemyCards)
@@ -281,9 +281,10 @@ namespace StandInServer
             if (uid != 0) {
                 battle.Hand.Remove(uid);
                 battle.AttackField.Add(uid);
+                Enter(battle, uid);
                 turn["plays"].AsArray().Add(new JsonObject { ["card_uid"] = uid, ["status"] = new JsonArray() });
             }
-            if (Strike(battle, turn, battle.AttackField, -2, ref battle.DefendHealth)) {
+            if (Act(battle, turn, true)) {
                 End(battle, true);
                 return false;
             }
@@ -291,30 +292,125 @@ namespace StandInServer
             if (battle.DefendLibrary.Count > 0) {
                 int card = battle.DefendLibrary.Dequeue();
                 battle.DefendField.Add(card);
+                Enter(battle, card);
                 enemyTurn["draws"].AsArray().Add(card);
                 enemyTurn["plays"].AsArray().Add(new JsonObject { ["card_uid"] = card, ["status"] = new JsonArray() });
             }
-            if (Strike(battle, enemyTurn, battle.DefendField, -1, ref battle.AttackHealth) || battle.Turns.Count >= MaxTurns) {
+            if (Act(battle, enemyTurn, false) || battle.Turns.Count >= MaxTurns) {
                 End(battle, false);
                 return false;
             }
             return true;
         }
 
-        // Each card on the field with attack hits the opposing commander; true once it has fallen.
-        bool Strike(Battle battle, JsonObject turn, List<int> field, int commander, ref int health)
+        // The card a uid stands for; -1 and -2 are the commanders.
+        CardDef CardOf(Battle battle, int uid)
         {
-            foreach (int uid in field) {
-                int attack = Data.Cards[battle.Cards[uid]].Attack;
-                if (attack <= 0 || health <= 0)
-                    continue;
-                health -= attack;
-                turn["actions"].AsArray().Add(new JsonObject {
-                    ["card_uid"] = uid, ["skill_id"] = "0", ["targets"] = new JsonArray(commander), ["value"] = attack,
-                    ["block"] = new JsonArray(), ["status"] = new JsonArray()
-                });
+            return Data.Cards[uid == -1 ? battle.AttackCommander : uid == -2 ? battle.DefendCommander : battle.Cards[uid]];
+        }
+
+        // A card comes onto the field (a commander at the start) with its full health and attack and its evades.
+        void Enter(Battle battle, int uid)
+        {
+            CardDef card = CardOf(battle, uid);
+            battle.Health[uid] = card.Health;
+            battle.Attack[uid] = card.Attack;
+            battle.Evades[uid] = card.Skill("evade");
+        }
+
+        // A side's commander, then each card on its field, uses its skills and then hits the opposing
+        // commander for its attack; true once a commander has fallen. Strike and leech aim at an enemy
+        // card, else the commander; heal at an own card that has lost health, rally at an own card that
+        // attacks, for the turn; with all, at every one of them. The other skills act in Hit.
+        bool Act(Battle battle, JsonObject turn, bool attacker)
+        {
+            List<int> own = attacker ? battle.AttackField : battle.DefendField, foes = attacker ? battle.DefendField : battle.AttackField;
+            int foe = attacker ? -2 : -1;
+            foreach (int uid in own.Prepend(attacker ? -1 : -2)) {
+                foreach (SkillDef skill in CardOf(battle, uid).Skills) {
+                    bool damage = skill.Id == "strike" || skill.Id == "leech";
+                    List<int> targets = damage ? (foes.Count > 0 ? foes.ToList() : new List<int> { foe })
+                        : skill.Id == "heal" ? own.Where(t => battle.Health[t] < CardOf(battle, t).Health).ToList()
+                        : skill.Id == "rally" ? own.Where(t => battle.Attack[t] > 0).ToList() : new List<int>();
+                    if (skill.All == 0)
+                        targets = targets.Take(1).ToList();
+                    if (damage && Hit(battle, turn, uid, skill.Id, targets, skill.X))
+                        return true;
+                    if (damage || targets.Count == 0)
+                        continue;
+                    JsonObject action = Action(turn, uid, skill.Id, targets, skill.X);
+                    foreach (int target in targets) {
+                        if (skill.Id == "heal")
+                            battle.Health[target] = Math.Min(battle.Health[target] + skill.X, CardOf(battle, target).Health);
+                        else {
+                            battle.Attack[target] += skill.X;
+                            action["status"].AsArray().Add(Status(target, "rally", skill.X));
+                            turn["end"].AsArray().Add(Status(target, "rally", skill.X));
+                        }
+                    }
+                }
+                if (battle.Attack[uid] > 0 && Hit(battle, turn, uid, "0", new List<int> { foe }, battle.Attack[uid]))
+                    return true;
             }
-            return health <= 0;
+            // The turn's rally ends with it.
+            foreach (JsonNode status in turn["end"].AsArray())
+                battle.Attack[(int)status["card_uid"]] -= (int)status["value"];
+            return false;
+        }
+
+        // A card deals damage with a skill or its attack ("0"). A target with evades left evades a skill;
+        // armored takes its x off the damage, less the dealer's pierce; leech heals the dealer by what it
+        // deals; berserk adds its x to the dealer's attack once it has dealt damage. A card brought to 0
+        // is killed and leaves the field. True once a commander has fallen.
+        bool Hit(Battle battle, JsonObject turn, int uid, string skillId, List<int> targets, int value)
+        {
+            CardDef card = CardOf(battle, uid);
+            foreach (int target in targets.Where(t => skillId != "0" && battle.Evades[t] > 0).ToList()) {
+                battle.Evades[target]--;
+                targets.Remove(target);
+                Action(turn, target, "evade", new[] { target }, CardOf(battle, target).Skill("evade"));
+            }
+            int pierce = card.Skill("pierce"), dealt = 0;
+            List<int> armored = targets.Where(t => CardOf(battle, t).Skill("armored") > 0).ToList();
+            if (pierce > 0 && armored.Count > 0)
+                Action(turn, uid, "pierce", armored, pierce);
+            foreach (IGrouping<int, int> hit in targets.GroupBy(t => Math.Max(0, CardOf(battle, t).Skill("armored") - pierce))) {
+                int damage = Math.Max(0, value - hit.Key);
+                JsonObject action = Action(turn, uid, skillId, hit, damage);
+                foreach (int target in hit) {
+                    if (hit.Key > 0)
+                        action["block"].AsArray().Add(new JsonObject { ["card_uid"] = target, ["skill"] = "armored", ["value"] = hit.Key });
+                    battle.Health[target] -= damage;
+                    dealt += damage;
+                    if (target > 0 && battle.Health[target] <= 0) {
+                        bool attacker = battle.AttackField.Remove(target);
+                        battle.DefendField.Remove(target);
+                        turn["removal"][attacker ? "attack_kill" : "defend_kill"].AsArray().Add(target);
+                    }
+                }
+                if (skillId == "leech")
+                    battle.Health[uid] = Math.Min(battle.Health[uid] + damage * hit.Count(), card.Health);
+            }
+            if (dealt > 0 && card.Skill("berserk") > 0) {
+                battle.Attack[uid] += card.Skill("berserk");
+                Action(turn, uid, "berserk", new[] { uid }, card.Skill("berserk"));
+            }
+            return battle.Health[-1] <= 0 || battle.Health[-2] <= 0;
+        }
+
+        static JsonObject Action(JsonObject turn, int uid, string skillId, IEnumerable<int> targets, int value)
+        {
+            JsonObject action = new JsonObject {
+                ["card_uid"] = uid, ["skill_id"] = skillId, ["targets"] = new JsonArray(targets.Select(t => (JsonNode)t).ToArray()),
+                ["value"] = value, ["block"] = new JsonArray(), ["status"] = new JsonArray()
+            };
+            turn["actions"].AsArray().Add(action);
+            return action;
+        }
+
+        static JsonObject Status(int uid, string flag, int value)
+        {
+            return new JsonObject { ["card_uid"] = uid, ["status_flag"] = flag, ["value"] = value };
         }
 
         static JsonObject NewTurn(Battle battle)
@@ -385,7 +481,7 @@ namespace StandInServer
             int highest = 1;
             JsonArray stars = new JsonArray(new JsonObject { ["star"] = 1, ["achieved"] = true });
             foreach (int[] star in missionStars[mission.Id]) {
-                bool achieved = star[1] == 1 ? battle.Turns.Count <= star[2] : battle.AttackHealth >= star[2];
+                bool achieved = star[1] == 1 ? battle.Turns.Count <= star[2] : battle.Health[-1] >= star[2];
                 if (achieved)
                     highest = Math.Max(highest, star[0]);
                 stars.Add(new JsonObject { ["star"] = star[0], ["achieved"] = achieved });
@@ -433,13 +529,15 @@ namespace StandInServer
         public Player Enemy;
         public bool Arena;
         public string EnemyName;
-        public int AttackCommander, DefendCommander, AttackHealth, DefendHealth;
+        public int AttackCommander, DefendCommander;
         // uid -> card id, for both sides, and each side's deck as the game reads it.
         public Dictionary<int, int> Cards = new Dictionary<int, int>();
         public JsonObject AttackDeck = new JsonObject(), DefendDeck = new JsonObject();
         // Cards not yet drawn, the host's hand, and the cards on each side's field, by uid.
         public Queue<int> AttackLibrary = new Queue<int>(), DefendLibrary = new Queue<int>();
         public List<int> Hand = new List<int>(), AttackField = new List<int>(), DefendField = new List<int>();
+        // Each card's health, attack and evades left on the field, by uid (the commanders too).
+        public Dictionary<int, int> Health = new Dictionary<int, int>(), Attack = new Dictionary<int, int>(), Evades = new Dictionary<int, int>();
         // The turn log, {"1":{...},"2":{...}}; the attacker has the odd turns.
         public JsonObject Turns = new JsonObject();
         // From the host's side; null while the battle goes on.
