@@ -1,5 +1,5 @@
 // Stands in for the game server's account and start-up calls: sign-in, init/update, user flags,
-// device token, analytics events, version, and the player's data, cards and decks.
+// device token, analytics events, version, the news, and the player's data, cards and decks.
 using System;
 using System.Text.Json.Nodes;
 
@@ -7,7 +7,12 @@ namespace StandInServer
 {
     public partial class GameServer
     {
-        static readonly string StartDate = DateTime.UtcNow.ToString("yyyy-MM-dd");
+        static readonly DateTime StartDay = DateTime.UtcNow.Date;
+
+        // Set by the server's start (--platform-link): the platform whose account on this device is
+        // linked to a profile of its own, and that profile.
+        string linkedPlatform;
+        Player linkedProfile;
 
         void AddAccountCalls()
         {
@@ -23,8 +28,16 @@ namespace StandInServer
             Handle("getUserDecks", request => new JsonObject { ["user_decks"] = UserDecks(request.Player) });
         }
 
+        void LinkPlatform(string platform)
+        {
+            linkedPlatform = platform;
+            linkedProfile = NewAccount("");
+        }
+
         // Signed in: the same account. Otherwise the account of this device, or a new one; the
-        // game adopts the new_user/new_password it is sent.
+        // game adopts the new_user/new_password it is sent. A device that has an account while its
+        // platform account is linked to another profile is sent that profile and platform_link,
+        // and the game asks the player which to keep.
         JsonObject GetUserAccount(Request request)
         {
             JsonObject reply = new JsonObject();
@@ -36,6 +49,10 @@ namespace StandInServer
                         player = known;
                 if (player == null)
                     player = NewAccount(udid);
+                else if (linkedProfile != null) {
+                    player = linkedProfile;
+                    reply["platform_link"] = linkedPlatform;
+                }
                 Recharge(player);
                 reply["new_user"] = player.Id.ToString();
                 reply["new_password"] = player.Password;
@@ -61,7 +78,7 @@ namespace StandInServer
                 ["max_stamina"] = MaxStamina,
                 ["daily_bonus"] = DailyBonusDays(player),
                 ["store_packs"] = StorePacks(),
-                ["store_promos"] = StorePromos(),
+                ["store_promos"] = StorePromos(player),
                 ["store_banner"] = StoreBanner(),
                 ["store_upgrades"] = StoreUpgrades(player),
                 ["wb_energy_cost"] = WarBondEnergyCost,
@@ -76,8 +93,11 @@ namespace StandInServer
                 },
                 ["faction"] = new JsonObject { ["faction_id"] = "0" },
                 ["news"] = new JsonArray(new JsonObject {
-                    ["id"] = 1, ["date"] = StartDate, ["title"] = "Welcome to the front",
+                    ["id"] = 1, ["date"] = StartDay.AddDays(-1).ToString("yyyy-MM-dd"), ["title"] = "Welcome to the front",
                     ["picture"] = "news_welcome", ["text"] = "Raiders threaten the Outpost. Every commander is needed."
+                }, new JsonObject {
+                    ["id"] = 2, ["date"] = StartDay.ToString("yyyy-MM-dd"), ["title"] = "The Xeno Cache is open",
+                    ["picture"] = "news_xeno_cache", ["text"] = "Draw its cards in the store until the cache is empty."
                 }),
                 ["tutorial_file"] = "tutorial1.xml",
                 ["mission_file"] = "missions.xml",

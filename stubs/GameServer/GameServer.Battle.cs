@@ -144,13 +144,14 @@ namespace StandInServer
             return new JsonObject { ["battle_reports"] = reports };
         }
 
+        // A hunt takes neither promotion points nor items from the one hunted.
         static JsonObject ReportData(Report report)
         {
             return new JsonObject {
                 ["time"] = report.Time.ToString(),
                 ["data"] = new JsonObject {
                     ["user_id"] = report.UserId.ToString(), ["name"] = report.Name, ["victory"] = report.Victory,
-                    ["rating"] = 0, ["sp"] = 0, ["item"] = 0, ["revenge"] = report.Revenge
+                    ["rating"] = report.Rating, ["sp"] = 0, ["item"] = 0, ["revenge"] = report.Revenge
                 }
             };
         }
@@ -465,7 +466,10 @@ namespace StandInServer
             }
             else {
                 int change = won ? Math.Max(5, 20 + (battle.Enemy.TrophyRating - player.TrophyRating) / 20) : -Math.Min(10, player.TrophyRating);
+                // The one hunted gains what the hunter loses, and loses what it wins, down to 0.
+                int enemyChange = Math.Max(-change, -battle.Enemy.TrophyRating);
                 player.TrophyRating += change;
+                battle.Enemy.TrophyRating += enemyChange;
                 reward["trophy_rating"] = change;
                 if (won) {
                     int gold = RivalGold(battle.Enemy);
@@ -475,7 +479,9 @@ namespace StandInServer
                     reward["gold"] = gold;
                     reward["sp"] = HuntingPromotion;
                 }
-                battle.Enemy.Reports.Add(new Report { Time = Now(), UserId = player.Id, Name = player.Name, Victory = !won, Revenge = true });
+                battle.Enemy.Reports.Add(new Report {
+                    Time = Now(), UserId = player.Id, Name = player.Name, Victory = !won, Rating = enemyChange, Revenge = true
+                });
             }
             battle.Rewards = reward;
             Progress(player, 2);
@@ -559,11 +565,11 @@ namespace StandInServer
         public JsonObject Rewards;
     }
 
-    // A battle another player started against this one.
+    // A battle another player started against this one, and the trophies it moved for this one.
     public class Report
     {
         public long Time;
-        public int UserId;
+        public int UserId, Rating;
         public string Name;
         public bool Victory, Revenge;
         // Sent in latest_reports already.

@@ -11,9 +11,11 @@ namespace StandInServer
     {
         public const int MaxDeckCards = 10, ShieldTime = 86400;
 
-        // The app store's war-bond products: id, war bonds given, icon and price in US dollars.
-        static readonly (string Id, int WarBonds, string Icon, string Price)[] WarBondProducts = {
-            ("warbonds.50", 50, "graphic_wb_1", "4.99"), ("warbonds.120", 120, "graphic_wb_3", "9.99"), ("warbonds.300", 300, "graphic_wb_5", "19.99")
+        // The app store's products: id, war bonds and cards given, icon and price in US dollars. A
+        // product with cards is a bundle, sold through its store promo and hidden from the war-bond list.
+        static readonly (string Id, int WarBonds, int[] Cards, string Icon, string Price)[] Products = {
+            ("warbonds.50", 50, new int[0], "graphic_wb_1", "4.99"), ("warbonds.120", 120, new int[0], "graphic_wb_3", "9.99"),
+            ("warbonds.300", 300, new int[0], "graphic_wb_5", "19.99"), ("bundle.fieldkit", 60, new[] { 30, 2001 }, "graphic_wb_3", "9.99")
         };
 
         // App-store transactions already credited: a receipt counts once.
@@ -25,7 +27,7 @@ namespace StandInServer
             Handle("setActiveDeck", SetActiveDeck);
             Handle("buyUpgrade", BuyUpgrade);
             Handle("getStoreData", request => new JsonObject {
-                ["store_packs"] = StorePacks(), ["store_promos"] = StorePromos(), ["store_banner"] = StoreBanner()
+                ["store_packs"] = StorePacks(), ["store_promos"] = StorePromos(request.Player), ["store_banner"] = StoreBanner()
             });
             Handle("buyPackGold", request => BuyPack(request, true));
             Handle("buyPackTokens", request => BuyPack(request, false));
@@ -128,7 +130,7 @@ namespace StandInServer
             reply["user_cards"] = UserCards(player);
             reply["user_items"] = UserItems(player);
             reply["store_packs"] = StorePacks();
-            reply["store_promos"] = StorePromos();
+            reply["store_promos"] = StorePromos(player);
             reply["store_banner"] = StoreBanner();
             reply["max_energy"] = MaxEnergy;
             reply["max_stamina"] = MaxStamina;
@@ -227,17 +229,25 @@ namespace StandInServer
         }
 
         // item_type, item_id, expected_cost: the cost the player was shown must be the offer's price.
-        // A given-card offer gives its card; the others cards drawn (three for a mini pack).
+        // A given-card offer gives its card, a gacha box a card drawn from what is left in the player's
+        // box; the others cards drawn (three for a mini pack). A bundle has no price here.
         JsonObject BuyPromo(Request request, bool gold)
         {
             Player player = request.Player;
             int id = request.Int("item_id"), type = request.Int("item_type");
             StorePromo promo = Promos.Find(p => p.Id == id && p.Type == type);
             int price = promo == null ? 0 : gold ? promo.GoldCost : promo.WarBondCost;
+            List<int> drawn = promo == null || promo.Box == null ? null : Drawn(player, promo);
+            List<int> left = drawn == null ? null
+                : promo.Box.SelectMany(card => Enumerable.Repeat(card.Key, card.Value - drawn.Count(c => c == card.Key))).ToList();
             string error = price <= 0 ? "There is no such offer."
                 : price != request.Int("expected_cost") ? "The price of this offer has changed."
+                : left != null && left.Count == 0 ? "This box is empty."
                 : gold ? Charge(player, price, 0) : Charge(player, 0, price);
-            List<int> cards = error != null ? null : promo.Type == 1 ? new List<int> { promo.Id } : PackCards(promo.Type == 3 ? 3 : 1);
+            List<int> cards = error != null ? null : promo.Type == 1 ? new List<int> { promo.Id }
+                : left != null ? new List<int> { left[Random.Shared.Next(left.Count)] } : PackCards(promo.Type == 3 ? 3 : 1);
+            if (error == null && drawn != null)
+                drawn.Add(cards[0]);
             return StoreReply(player, error, cards);
         }
 
@@ -405,16 +415,16 @@ namespace StandInServer
         JsonObject GetPurchaseIdentifiers(Request request)
         {
             JsonArray identifiers = new JsonArray();
-            foreach (var product in WarBondProducts)
+            foreach (var product in Products)
                 identifiers.Add(new JsonObject {
                     ["identifier"] = product.Id, ["warbonds"] = product.WarBonds, ["icon"] = product.Icon,
-                    ["discount"] = "", ["special_icon"] = "", ["web_picture"] = "", ["hidden"] = 0
+                    ["discount"] = "", ["special_icon"] = "", ["web_picture"] = "", ["hidden"] = product.Cards.Length > 0 ? 1 : 0
                 });
             return new JsonObject { ["identifiers"] = identifiers };
         }
 
         // platform, receipt_data: base64 of {"product_id":..,"quantity":..,"transaction_id":..}. A known
-        // product whose transaction was not credited before gives its war bonds.
+        // product whose transaction was not credited before gives its war bonds and cards.
         JsonObject VerifyPurchase(Request request)
         {
             Player player = request.Player;
@@ -429,17 +439,25 @@ namespace StandInServer
             catch (Exception) {
                 // not a receipt: refused below
             }
-            int product = Array.FindIndex(WarBondProducts, p => p.Id == productId);
+            int product = Array.FindIndex(Products, p => p.Id == productId);
             string error = product < 0 || quantity < 1 || string.IsNullOrEmpty(transaction) ? "The receipt is not valid."
                 : !usedTransactions.Add(transaction) ? "This purchase was already credited." : null;
             JsonObject reply = ReplyOrFail(error);
             if (error == null) {
-                int warBonds = WarBondProducts[product].WarBonds * quantity;
+                int warBonds = Products[product].WarBonds * quantity;
                 player.Tokens += warBonds;
                 player.TokensBought += warBonds;
+                JsonArray newCards = new JsonArray();
+                for (int i = 0; i < quantity; i++)
+                    foreach (int card in Products[product].Cards) {
+                        Give(player, card);
+                        newCards.Add(card);
+                    }
+                reply["new_cards"] = newCards;
+                reply["user_cards"] = UserCards(player);
                 reply["product_id"] = productId;
                 reply["quantity"] = quantity.ToString();
-                reply["expected_gross"] = WarBondProducts[product].Price;
+                reply["expected_gross"] = Products[product].Price;
                 reply["currency_type"] = "USD";
             }
             reply["user_data"] = UserData(player);

@@ -1,6 +1,6 @@
-// Stands in for the game server's special events: the one event scheduled on the server, sent with
-// every init and update reply as event_popup (its banner picture, start and end time); the game
-// shows it while the end time is ahead.
+// Stands in for the game server's special events: the one event scheduled by the server's start
+// (--event), sent from its start time on with every init and update reply as event_popup (its
+// banner picture, start and end time); the game shows it while the end time is ahead.
 using System.Text.Json.Nodes;
 
 namespace StandInServer
@@ -14,13 +14,19 @@ namespace StandInServer
 
     public partial class GameServer
     {
-        // Scheduled by whoever runs the server; null while there is none.
+        // Null while there is none.
         public SpecialEvent Event;
+
+        void ScheduleEvent(long fromNow, long length)
+        {
+            long start = Now() + fromNow;
+            Event = new SpecialEvent { Banner = "event_banner", StartTime = start, EndTime = start + length };
+        }
 
         void AddEventCalls()
         {
             initFields.Add((player, reply) => {
-                if (Event != null)
+                if (Event != null && Event.StartTime <= Now())
                     reply["event_popup"] = new JsonObject {
                         ["web_picture"] = Event.Banner, ["start_time"] = Event.StartTime, ["end_time"] = Event.EndTime
                     };

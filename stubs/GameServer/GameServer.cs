@@ -63,6 +63,27 @@ namespace StandInServer
             AddEventCalls();
         }
 
+        // The start options that follow the port on the command line; returns what is wrong with
+        // them, or null:
+        //   --event <from now> <for how long>   schedules the special event (seconds; from now may be negative)
+        //   --platform-link <platform>          this device's <platform> account is linked to a profile
+        public string Configure(params string[] options)
+        {
+            for (int i = 0; i < options.Length; i++) {
+                long fromNow, length;
+                if (options[i] == "--event" && i + 2 < options.Length && long.TryParse(options[i + 1], out fromNow)
+                    && long.TryParse(options[i + 2], out length) && length > 0) {
+                    ScheduleEvent(fromNow, length);
+                    i += 2;
+                }
+                else if (options[i] == "--platform-link" && i + 1 < options.Length)
+                    LinkPlatform(options[++i]);
+                else
+                    return "unknown or incomplete option: " + options[i];
+            }
+            return null;
+        }
+
         // The base URL the game is pointed at, e.g. http://127.0.0.1:8080/.
         public string Url { get; private set; }
 

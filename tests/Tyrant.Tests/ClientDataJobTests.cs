@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using StandInServer;
 using Tyrant.Data;
 using Tyrant.Utils;
 using UnityEngine;
 using Xunit;
+using static Tyrant.Tests.ScreenParts;
 
 namespace Tyrant.Tests
 {
@@ -36,49 +38,6 @@ namespace Tyrant.Tests
             protected override void FingerGestures_OnFingerDragMove(int finger, Vector2 position, Vector2 delta) { }
             protected override void FingerGestures_OnFingerDragEnd(int finger, Vector2 position) { }
             protected override void FingerGestures_OnFingerTap(int finger, Vector2 position) { }
-        }
-
-        // What a scene held for a script: the script on an object of its own (under parent), set up
-        // by set, each component field still empty given a blank object (its fields filled the same
-        // way), then activated so that Awake sees its fields.
-        static T Place<T>(Transform parent = null, Action<T> set = null) where T : Component
-        {
-            GameObject go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            go.transform.parent = parent;
-            T part = go.AddComponent<T>();
-            set?.Invoke(part);
-            Fill(part, 3);
-            go.SetActive(true);
-            return part;
-        }
-
-        static void Fill(Component part, int depth)
-        {
-            foreach (FieldInfo field in part.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
-                Type type = field.FieldType;
-                if (field.GetValue(part) as UnityEngine.Object != null)
-                    continue;
-                if (type.IsArray && typeof(Component).IsAssignableFrom(type.GetElementType()))
-                    field.SetValue(part, Array.CreateInstance(type.GetElementType(), 0));
-                else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && depth > 0) {
-                    GameObject go = new GameObject(field.Name);
-                    go.transform.parent = part.transform;
-                    Component blank = type == typeof(Transform) ? go.transform : go.AddComponent(type);
-                    field.SetValue(part, blank);
-                    Fill(blank, depth - 1);
-                }
-            }
-        }
-
-        // Templates are kept out of the scene, under the managers' object so that they outlast
-        // screen changes.
-        static Transform Prefabs()
-        {
-            GameObject prefabs = new GameObject("Prefabs");
-            prefabs.SetActive(false);
-            prefabs.transform.parent = Managers.ScreenMgr.transform;
-            return prefabs.transform;
         }
 
         static T Grid<T>() where T : PagedGrid
@@ -264,7 +223,8 @@ namespace Tyrant.Tests
             }
         }
 
-        // Job 36: news from the init reply is new once, then seen; the news box shows the latest.
+        // Job 36: news from the init reply is new once, then seen; the news box opens on the latest
+        // and its arrows page to the older item and back, each hidden at its end.
         [Fact]
         public void NewsShownOnceAfterTutorial()
         {
@@ -275,23 +235,29 @@ namespace Tyrant.Tests
                 Assert.False(Managers.News.isNew);
                 NewsBox box = Place<NewsBox>();
                 EngineLoop.Step();
-                Assert.Equal("Welcome to the front", box.TitleText.text);
+                Func<bool[]> arrows = () => new[] { box.PreviousArrow.gameObject.activeSelf, box.NextArrow.gameObject.activeSelf };
+                Assert.Equal("The Xeno Cache is open", box.TitleText.text);
                 Assert.Equal(Managers.News.CurrentNews.Last().Date, box.DateText.text);
+                Assert.Equal(new[] { true, false }, arrows());
+
+                box.PreviousTapped();
+                Assert.Equal("Welcome to the front", box.TitleText.text);
+                Assert.Equal(Managers.News.CurrentNews.First().Date, box.DateText.text);
                 Assert.StartsWith("Raiders threaten", box.DetailText.text);
-                Assert.False(box.PreviousArrow.gameObject.activeSelf);
-                Assert.False(box.NextArrow.gameObject.activeSelf);
+                Assert.Equal(new[] { false, true }, arrows());
+                box.NextTapped();
+                Assert.Equal("The Xeno Cache is open", box.TitleText.text);
+                Assert.Equal(new[] { true, false }, arrows());
             }
         }
 
-        // Job 22: a special event from the init reply opens its popup on the next screen while its
-        // end time is ahead, once, not during the tutorial nor once it has ended; its button goes
-        // to the missions.
+        // Job 22: a special event that the server's start scheduled (from 10 minutes ago, for an
+        // hour) opens its popup on the next screen while its end time is ahead, once, not during
+        // the tutorial nor once it has ended; its button goes to the missions.
         [Fact]
         public void SpecialEventShownWhileRunning()
         {
-            using (TestGame game = TestGame.Boot()) {
-                long now = GameServer.Now();
-                game.Server.Event = new SpecialEvent { Banner = "event_banner", StartTime = now - 600, EndTime = now + 3000 };
+            using (TestGame game = TestGame.Boot("--event", "-600", "3600")) {
                 Func<TScreen, EventPopup> visit = screen => {
                     Assert.True(Managers.ScreenMgr.NavigateTo(screen));
                     Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == screen));
@@ -312,21 +278,24 @@ namespace Tyrant.Tests
                 Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Mission));
                 Assert.Null(visit(TScreen.Home)); // shown once per reply
 
-                game.Server.Event.EndTime = now - 1;
+                game.Server.Event.EndTime = GameServer.Now() - 1;
                 FetchUpdate(game);
                 Assert.Null(visit(TScreen.Mission));
             }
         }
 
         // Job 9: a battle another player started against this one is shown in the new reports
-        // popup on the next screen; its revenge button starts a battle against that player.
+        // popup on the next screen, with the trophies it moved; its revenge button starts a battle
+        // against that player.
         [Fact]
         public void NewBattleReportShownAndAvenged()
         {
             using (TestGame game = TestGame.Boot()) {
-                StandInServer.Player razor = game.Server.Players.Values.Single(p => p.Name == "Razor");
-                Report report = new Report { Time = GameServer.Now() - 60, UserId = razor.Id, Name = razor.Name, Revenge = true };
-                game.ServerPlayer.Reports.Add(report);
+                // Another player hunts this one and retreats.
+                JsonObject other = game.Call("getUserAccount", "udid=other-device");
+                string credentials = "user_id=" + other["new_user"] + "&password=" + other["new_password"];
+                game.Call("startHuntingBattle", credentials + "&target_user_id=" + Managers.Authentication.UserID);
+                game.Call("forfeitBattle", credentials + "&host_id=0&battle_id=0");
                 game.ServerPlayer.BonusDay = GameServer.Now() / 86400; // no daily bonus popup on top
                 FetchUpdate(game);
                 Assert.True(Managers.ScreenMgr.NavigateTo(TScreen.Home));
@@ -334,12 +303,15 @@ namespace Tyrant.Tests
                 BattleReportsPopup popup = TestGame.Shown<BattleReportsPopup>();
                 Assert.True(game.RunUntil(() => popup.GetComponentsInChildren<ReportBox>().Any(box => box.nameLabel.text != "")));
                 ReportBox shown = popup.GetComponentsInChildren<ReportBox>().Single();
-                Assert.Equal("Razor", shown.nameLabel.text);
+                Assert.Equal((string)other["new_name"], shown.nameLabel.text);
+                Assert.Equal("+10", shown.trophyText.text);
+                Assert.Equal(1010, Managers.Player.TrophyRating);
                 Assert.True(shown.revengeButton.gameObject.activeSelf);
 
                 shown.OnBattleButton();
                 Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Battle));
-                Assert.Equal(new[] { razor.Id.ToString(), report.Time.ToString() }, new[] { Managers.Combat.targetID, Managers.Combat.timestamp });
+                Assert.Equal(new[] { (string)other["new_user"], game.ServerPlayer.Reports.Single().Time.ToString() },
+                    new[] { Managers.Combat.targetID, Managers.Combat.timestamp });
             }
         }
 

@@ -160,27 +160,64 @@ namespace Tyrant.Tests
             }
         }
 
+        // The store screen's promos, each bought through its popup: the card offer through the info
+        // popup (refused once the price shown has changed), a draw from the gacha box through the
+        // gacha popup, and the bundle through the app store, credited with its cards once paid.
         [Fact]
-        public void BuyPromo_GivesItsCard_AndRefusesAPriceThatChanged()
+        public void BuyPromo_CardGachaDrawAndBundle_ThroughTheirPopups()
         {
             using (TestGame game = TestGame.Boot())
             using (Heard<BuyResponse> bought = new Heard<BuyResponse>("STORE_PURCHASE"))
+            using (Heard listed = new Heard("IAP_ITEMS_UPDATED"))
+            using (Heard<string> unpaid = new Heard<string>("IAP_PURCHASE_FAILED"))
             {
-                ServicePromoItemData item = Managers.Store.GetPromoItem(40);
-                Managers.Store.BuyPromoItem(item);
-                Assert.True(game.RunUntil(() => bought.Replies.Count == 1));
-                Assert.Equal(40, bought.Replies[0].NewCards.Single().CardID);
-                Assert.Equal(1, Copies(40));
-                Assert.Equal(100 - item.WarBondCost, Managers.Player.WarBonds);
-                Assert.NotNull(Managers.Store.PromoItems);
+                StoreController store = ScreenParts.Place<StoreController>(null, s => {
+                    s.storeBanner = ScreenParts.Place<StoreBanner>(s.transform, banner => banner.storeController = s);
+                    s.WarBondPopup = Managers.ScreenMgr.MainNav.WarBondPopup;
+                });
+                Assert.True(game.RunUntil(() => listed.Count > 0));
+                InventoryCard shown = store.ConfirmSinglePopup.CardSlot;
 
-                // A price shown before the store changed it.
-                item = Managers.Store.GetPromoItem(40);
-                item.WarBondCost -= 5;
-                Managers.Store.BuyPromoItem(item);
-                Assert.True(game.RunUntil(() => bought.Replies.Count == 2));
-                Assert.False(bought.Replies[1].Response.Result);
+                store.BuyPromoItem(40);
+                Assert.Equal("Stalker", store.storeInfoPopup.TitleLabel.text);
+                store.storeInfoPopup.YesTapped();
+                Assert.True(game.RunUntil(() => bought.Replies.Count == 1));
+                Assert.Equal(40, shown.CardID);
+                Assert.Equal(1, Copies(40));
+                Assert.Equal(85, Managers.Player.WarBonds);
+
+                Managers.Store.GetPromoItem(40).WarBondCost -= 5;
+                store.BuyPromoItem(40);
+                store.storeInfoPopup.YesTapped();
+                Assert.True(game.RunUntil(() => TestGame.Shown<Popup>() != null));
+                Popup said = TestGame.Shown<Popup>();
+                Assert.Equal(new[] { "Purchase failed", "The price of this offer has changed." }, new[] { said.TitleText, said.DetailText });
+                said.CloseButtonTapped();
                 Assert.Equal(1, game.ServerPlayer.Cards[40]);
+
+                store.BuyPromoItem(90);
+                GachaPopup gacha = store.gachaPopup;
+                Assert.Equal("10 [85 Left]", gacha.cost.text);
+                gacha.PurchaseGacha();
+                Assert.True(game.RunUntil(() => bought.Replies.Count == 3));
+                Assert.Contains(shown.CardID, new[] { 20, 40, 2011 });
+                List<ServiceCardData> box = Managers.Store.GetPromoItem(90).gachaData.Cards.Cast<ServiceCardData>().ToList();
+                Assert.Equal(new[] { shown.CardID }, box.Where(c => c.NumUsed == 1).Select(c => c.CardID));
+                Assert.Equal("10 [75 Left]", gacha.cost.text);
+
+                ServicePromoItemData bundle = Managers.Store.GetPromoItem(91);
+                store.BuyPromoItem(91);
+                Assert.Equal(Managers.IAP.Items.Single(item => item.ProductID == bundle.Bundle).WarBondCost, store.storeInfoPopup.PriceText.text);
+                store.storeInfoPopup.YesTapped();
+                Assert.True(game.RunUntil(() => unpaid.Replies.Count == 1));
+                Assert.Equal(75, game.ServerPlayer.Tokens);
+
+                StoreKitBinding.MarkPurchasePaid(bundle.Bundle);
+                store.BuyPromoItem(91);
+                store.storeInfoPopup.YesTapped();
+                Assert.True(game.RunUntil(() => Managers.Player.WarBonds == 135));
+                Assert.Equal(30, shown.CardID);
+                Assert.Equal(new[] { 3, 2 }, new[] { Copies(30), Copies(2001) });
             }
         }
 

@@ -1,9 +1,7 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using Example;
 using StandInServer;
 using UnityEngine;
 using Xunit;
@@ -58,16 +56,58 @@ namespace Tyrant.Tests
                 string userId = Managers.Authentication.UserID;
                 game.ServerPlayer.Missions[1] = new MissionCompletion { Number = 1, Level = 1 };
 
-                IEnumerator shutdown = Managers.ShutdownManagers();
-                while (shutdown.MoveNext()) {
-                }
-                EngineLoop.Reset();
-                GameStart.Start(game.Server.Url);
-
+                game.Restart();
                 Assert.True(game.RunUntil(() => Managers.ScreenMgr != null && Managers.ScreenMgr.CurrentScreen == TScreen.Home));
                 Assert.Equal(userId, Managers.Authentication.UserID);
                 Assert.True(game.RunUntil(() => game.ServerPlayer.Flags["tutorial"] == -2));
             }
+        }
+
+        // Job 2: the server's start says this device's platform account is linked to a profile. A
+        // start with saved credentials shows that profile and waits for the player: Yes takes it.
+        [Fact]
+        public void LinkedPlatformProfileOffered_YesTakesIt()
+        {
+            using (TestGame game = TestGame.Boot("--platform-link", "Kongregate")) {
+                StandInServer.Player linked = Linked(game);
+                game.Restart();
+                AuthenticationManager auth = Managers.Authentication;
+                Assert.True(game.RunUntil(() => auth.nameLabel.text == linked.Name));
+                Assert.Contains("linked to your Kongregate account", auth.confPopup.DetailText);
+                Assert.Equal(new[] { "1000", "0" }, new[] { auth.trophyLabel.text, auth.starsLabel.text });
+                Assert.False(game.RunUntil(() => Managers.IsReady, 1f));
+
+                auth.OnConfirmYes();
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Mission));
+                Assert.Equal(linked.Id.ToString(), auth.UserID);
+                Assert.Equal(linked.Name, Managers.Player.PlayerName);
+            }
+        }
+
+        // No keeps the device's own account, and the next start does not ask again.
+        [Fact]
+        public void LinkedPlatformProfileOffered_NoKeepsTheDevicesAccountForGood()
+        {
+            using (TestGame game = TestGame.Boot("--platform-link", "Kongregate")) {
+                string own = Managers.Authentication.UserID;
+                game.Restart();
+                Assert.True(game.RunUntil(() => Managers.Authentication.nameLabel.text == Linked(game).Name));
+                Managers.Authentication.OnConfirmNo();
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Mission));
+                Assert.Equal(own, Managers.Authentication.UserID);
+
+                game.Restart();
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Mission));
+                Assert.Equal("", Managers.Authentication.nameLabel.text);
+                Assert.Equal(own, Managers.Authentication.UserID);
+            }
+        }
+
+        // The profile the server's start linked: the account neither the server's own nor this
+        // device's.
+        static StandInServer.Player Linked(TestGame game)
+        {
+            return game.Server.Players.Values.Single(p => !p.BuiltIn && p.Id.ToString() != Managers.Authentication.UserID);
         }
     }
 }
