@@ -68,12 +68,12 @@ namespace Tyrant.Tests
         [Fact]
         public void LinkedPlatformProfileOffered_YesTakesIt()
         {
-            using (TestGame game = TestGame.Boot("--platform-link", "Kongregate")) {
+            using (TestGame game = TestGame.Boot("--platform-link", "Sollenex")) {
                 StandInServer.Player linked = Linked(game);
                 game.Restart();
                 AuthenticationManager auth = Managers.Authentication;
                 Assert.True(game.RunUntil(() => auth.nameLabel.text == linked.Name));
-                Assert.Contains("linked to your Kongregate account", auth.confPopup.DetailText);
+                Assert.Contains("linked to your Sollenex account", auth.confPopup.DetailText);
                 Assert.Equal(new[] { "1000", "0" }, new[] { auth.trophyLabel.text, auth.starsLabel.text });
                 Assert.False(game.RunUntil(() => Managers.IsReady, 1f));
 
@@ -88,7 +88,7 @@ namespace Tyrant.Tests
         [Fact]
         public void LinkedPlatformProfileOffered_NoKeepsTheDevicesAccountForGood()
         {
-            using (TestGame game = TestGame.Boot("--platform-link", "Kongregate")) {
+            using (TestGame game = TestGame.Boot("--platform-link", "Sollenex")) {
                 string own = Managers.Authentication.UserID;
                 game.Restart();
                 Assert.True(game.RunUntil(() => Managers.Authentication.nameLabel.text == Linked(game).Name));
