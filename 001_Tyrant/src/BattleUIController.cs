@@ -436,7 +436,7 @@ public class BattleUIController : MonoBehaviour {
       Managers.Audio.PlaySound(VictorySound);
       
       // Show the victory UI
-      OutcomePopup.ShowVictory(rewards, _currentMission);
+      OutcomePopup.ShowVictory(rewards);
       
       // Add the card rewards to your inventory
       if (rewards.Item.Key > 0) {
@@ -458,7 +458,7 @@ public class BattleUIController : MonoBehaviour {
       Managers.Audio.PlaySound(DefeatSound);
       
       // Show the defeat UI
-      OutcomePopup.ShowDefeat(rewards, _currentMission);
+      OutcomePopup.ShowDefeat(rewards);
     }
   }
 
@@ -471,13 +471,13 @@ public class BattleUIController : MonoBehaviour {
       Managers.Audio.PlaySound(VictorySound);
       
       // Show the victory UI
-      OutcomePopup.ShowVictory(rewards, _currentMission);
+      OutcomePopup.ShowVictory(rewards);
     } else {
       // Play the defeat audio
       Managers.Audio.PlaySound(DefeatSound);
       
       // Show the defeat UI
-      OutcomePopup.ShowDefeat(rewards, _currentMission);
+      OutcomePopup.ShowDefeat(rewards);
     }
   }
   
@@ -490,13 +490,13 @@ public class BattleUIController : MonoBehaviour {
       Managers.Audio.PlaySound(VictorySound);
       
       // Show the victory UI
-      OutcomePopup.ShowVictory(rewards, _currentMission);
+      OutcomePopup.ShowVictory(rewards);
     } else {
       // Play the defeat audio
       Managers.Audio.PlaySound(DefeatSound);
       
       // Show the defeat UI
-      OutcomePopup.ShowDefeat(rewards, _currentMission);
+      OutcomePopup.ShowDefeat(rewards);
     }
   }
   

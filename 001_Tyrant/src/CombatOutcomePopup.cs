@@ -20,7 +20,7 @@ public class CombatOutcomePopup : Popup
     private Transform _effect;
     private Tyrant.Data.Mission _lastMission;
 
-    public void ShowDefeat(ServiceRewardData rewards, Tyrant.Data.Mission mission)
+    public void ShowDefeat(ServiceRewardData rewards, Tyrant.Data.Mission mission = null)
     {
         SetupDoAgain(mission);
         if (rewards != null)
@@ -46,7 +46,7 @@ public class CombatOutcomePopup : Popup
         _effect.localPosition = new Vector3(0, 245, -40);
     }
 
-    public void ShowVictory(ServiceRewardData rewards, Tyrant.Data.Mission mission)
+    public void ShowVictory(ServiceRewardData rewards, Tyrant.Data.Mission mission = null)
     {
         SetupDoAgain(mission);
         if (rewards != null)

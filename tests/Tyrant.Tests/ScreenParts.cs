@@ -38,7 +38,7 @@ namespace Tyrant.Tests
         {
             foreach (FieldInfo field in part.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
                 Type type = field.FieldType;
-                if (field.GetValue(part) as UnityEngine.Object != null)
+                if (field.GetValue(part) != null)
                     continue;
                 if (type.IsArray && typeof(Component).IsAssignableFrom(type.GetElementType()))
                     field.SetValue(part, Array.CreateInstance(type.GetElementType(), 0));
