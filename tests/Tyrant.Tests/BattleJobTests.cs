@@ -1,173 +1,234 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using System.Text.Json.Nodes;
-using Example;
-using Tyrant.Utils;
 using StandInServer;
 using UnityEngine;
 using Xunit;
+using static Tyrant.Tests.ScreenParts;
 
 namespace Tyrant.Tests
 {
-    // The battle jobs as their screens drive them: MissionDetailPopup, RivalBox, ReportBox,
-    // ArenaController, MatchmakingPopup and PlayerNamePopup set up Managers.Combat, and
-    // BattleUIController starts the battle, plays the chosen cards and listens for the outcome.
+    // The battle jobs as the player runs them: the mission detail popup, a rival's or a report's
+    // box and the arena's panel go to the battle screen, where cards are played from the hand
+    // popup until the outcome popup, whose OK goes back to the screen the battle came from.
     public class BattleJobTests
     {
-        // Records what the game broadcasts under one event name while a test runs.
-        sealed class Heard<T> : IDisposable
+        // The battle screen's scene, built once the game has loaded its level: the controller with
+        // its two areas (their unit panels' and hand popup's card slots) and popups, each other
+        // field given a blank part.
+        static BattleUIController BattleScreen(TestGame game)
         {
-            readonly string name;
-            readonly Callback<T> add;
-            public readonly List<T> Values = new List<T>();
-
-            public Heard(string name)
-            {
-                this.name = name;
-                add = Values.Add;
-                Messenger<T>.AddListener(name, add);
-            }
-
-            public T Last { get { return Values[Values.Count - 1]; } }
-
-            public void Dispose()
-            {
-                Messenger<T>.RemoveListener(name, add);
-            }
-        }
-
-        static T Next<T>(TestGame game, Heard<T> heard, Action act)
-        {
-            int count = heard.Values.Count;
-            act();
-            Assert.True(game.RunUntil(() => heard.Values.Count > count));
-            return heard.Last;
-        }
-
-        static ServiceCombatData StartCombat(TestGame game, Heard<ServiceCombatData> started)
-        {
-            return Next(game, started, Managers.Combat.StartCombat);
-        }
-
-        // MissionDetailPopup.BattleButtonTapped, then the battle screen's start.
-        static ServiceCombatData StartMission(TestGame game, Heard<ServiceCombatData> started, int missionId)
-        {
-            Managers.Combat.CombatType = TCombatType.Mission;
-            Managers.Player.CurrentMission = Managers.Mission.MissionByID(missionId);
-            return StartCombat(game, started);
-        }
-
-        // The player's hand: the cards drawn on its turns (it attacks, so the odd ones) not yet played.
-        static List<int> Hand(ServiceCombatData battle)
-        {
-            List<int> hand = new List<int>();
-            for (int i = 0; i < battle.Turns.Count; i += 2) {
-                hand.AddRange(battle.Turns[i].Draws.Select(d => d.CardUID));
-                foreach (ServiceCombatPlayData play in battle.Turns[i].Plays)
-                    hand.Remove(play.CardUID);
-            }
-            return hand;
-        }
-
-        // Plays the strongest card in hand, as the hand popup sends it, until the battle ends.
-        static ServiceCombatData PlayOut(TestGame game, ServiceCombatData battle)
-        {
-            using (Heard<ServiceCombatData> updated = new Heard<ServiceCombatData>("COMBAT_UPDATED")) {
-                while (!battle.HasOutcome) {
-                    int uid = Hand(battle).OrderByDescending(u => Managers.Card.GetCardByID(battle.CardMap.Single(c => c.CardUID == u).CardID).Attack).First();
-                    int turns = battle.Turns.Count;
-                    battle = Next(game, updated, () => Managers.Combat.PlayCard(uid, false));
-                    Assert.True(battle.Turns.Count > turns);
-                }
-            }
+            Assert.True(game.RunUntil(() => Application.loadedLevelName == "BattleScreen"));
+            BattleUIController battle = Place<BattleUIController>(null, c => {
+                c.PlayerPanel = Area<CombatPlayerPanel>(c.transform);
+                c.EnemyPanel = Area<CombatEnemyPanel>(c.transform);
+                c.OutcomePopup = Place<CombatOutcomePopup>(c.transform, p => p.Rewards = Place<RewardDisplay>(p.transform));
+            });
+            EngineLoop.Step(); // the parts' Start, which closes the hand and the popups
             return battle;
         }
 
-        // The gold of the achievements a battle completed, which the server pays with it.
-        static int AchievementGold(Heard<List<DataObject>> completed)
+        static T Area<T>(Transform parent) where T : CombatArea
         {
-            return completed.Values.SelectMany(list => list).Cast<ServiceAchievementData>().Sum(a => a.gold);
+            return Place<T>(parent, a => {
+                a.FieldUnit = Place<CombatUnitPanel>(a.transform, u => u.CardSlots = Cards(u.transform, 6));
+                a.BaseUnit = Place<CombatUnitPanel>(a.transform, u => u.CardSlots = Cards(u.transform, 6));
+                a.HandPopup = Place<CombatHandPopup>(a.transform, h => {
+                    h.gameObject.AddComponent<tk2dCameraAnchor>();
+                    h.CardSlots = Cards(h.transform, 3);
+                });
+            });
         }
 
-        // Another player's game, speaking to the server directly.
-        static JsonObject Call(TestGame game, string name, string form)
+        static CombatCard[] Cards(Transform parent, int count)
         {
-            using (HttpClient http = new HttpClient()) {
-                HttpResponseMessage reply = http.PostAsync(game.Server.Url + "api/" + name,
-                    new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded")).Result;
-                return JsonNode.Parse(reply.Content.ReadAsStringAsync().Result).AsObject();
+            return Enumerable.Range(0, count).Select(i => Place<CombatCard>(parent)).ToArray();
+        }
+
+        // The mission map's button and the mission's detail popup, whose Battle button goes to the
+        // battle screen.
+        static BattleUIController FromMission(TestGame game, int missionId)
+        {
+            MissionDetailPopup detail = Place<MissionDetailPopup>();
+            Place<MissionButton>(null, b => b.DestMission = Managers.Mission.MissionByID(missionId)).MissionButtonTapped();
+            detail.BattleButtonTapped();
+            return BattleScreen(game);
+        }
+
+        // The hunting screen, once loaded: its controller with the rivals' and reports' lists.
+        static HuntingController Hunting(TestGame game)
+        {
+            Assert.True(game.RunUntil(() => Application.loadedLevelName == "HuntingScreen"));
+            HuntingController hunting = Place<HuntingController>(null, h => {
+                h.rivalsList = Place<RivalsList>(h.transform, l => l.gridElement = Place<RivalBox>(l.transform, b => b.gameObject.AddComponent<TutorialElement>()));
+                h.reportsList = Place<ReportsList>(h.transform, l => l.gridElement = Place<ReportBox>(l.transform));
+            });
+            EngineLoop.Step(); // its Start, which opens the rivals' tab
+            return hunting;
+        }
+
+        // The arena's panel on the hunting screen, once loaded, with its popups and the battle info
+        // they refresh.
+        static ArenaController Arena(TestGame game)
+        {
+            Assert.True(game.RunUntil(() => Application.loadedLevelName == "HuntingScreen"));
+            BattleInfoPanel info = Place<BattleInfoPanel>();
+            return Place<ArenaController>(null, a => a.SelectPlayerName = Place<PlayerNamePopup>(a.transform, p => {
+                p.BattleInfo = info;
+                p.InvalidMessage = "Use 3 to 16 letters and digits.";
+            }));
+        }
+
+        // A player who confirms the tutorial's welcome, then skips the rest from its next message.
+        static void PastTheTutorial(TestGame game)
+        {
+            TutorialMessage message = (TutorialMessage)UnityEngine.Object.FindObjectOfType(typeof(TutorialMessage));
+            message.OKTapped();
+            Assert.True(game.RunUntil(() => game.ServerPlayer.Flags["tutorial"] == 1));
+            message.SkipTutorialTapped();
+            ((TutorialConfirmDisable)UnityEngine.Object.FindObjectOfType(typeof(TutorialConfirmDisable))).YesTapped();
+            Assert.True(game.RunUntil(() => !Managers.Tutorial.InTutorial && game.ServerPlayer.Flags["tutorial"] == -1));
+        }
+
+        // The mission's banter popup, closed with its OK once it shows.
+        static BattleUIController PastBanter(TestGame game, BattleUIController battle)
+        {
+            Assert.True(game.RunUntil(() => Shown(battle.BanterPopup)));
+            battle.BanterPopup.OKButtonTapped();
+            return battle;
+        }
+
+        // A popup the screen manager shows: it anchors it to the camera, and unanchors it to hide it.
+        static bool Shown(Popup popup)
+        {
+            tk2dCameraAnchor anchor = popup.GetComponent<tk2dCameraAnchor>();
+            return anchor != null && anchor.enabled;
+        }
+
+        // The hand popup stands open in front of the field, closed behind it (z 1000).
+        static bool Open(CombatHandPopup hand)
+        {
+            return hand.transform.position.z < 1000;
+        }
+
+        // The info popup (ScreenManager.Say) showing the message.
+        static Popup Said(TestGame game, string message)
+        {
+            Popup said = null;
+            Assert.True(game.RunUntil(() => (said = UnityEngine.Object.FindObjectsOfType(typeof(Popup)).Cast<Popup>()
+                .FirstOrDefault(p => p.DetailText == message && Shown(p))) != null));
+            return said;
+        }
+
+        // The cards the hand popup shows once it opens.
+        static int[] Hand(TestGame game, BattleUIController battle)
+        {
+            CombatHandPopup hand = battle.PlayerPanel.HandPopup;
+            Assert.True(game.RunUntil(() => Open(hand)));
+            return hand.CardSlots.Where(c => c.gameObject.activeSelf).Select(c => c.UniqueID).OrderBy(uid => uid).ToArray();
+        }
+
+        // Each time the hand popup opens, plays the strongest card it shows, until the outcome
+        // popup opens.
+        static CombatOutcomePopup Fight(TestGame game, BattleUIController battle)
+        {
+            CombatHandPopup hand = battle.PlayerPanel.HandPopup;
+            while (true) {
+                Assert.True(game.RunUntil(() => Open(hand) || Shown(battle.OutcomePopup)));
+                if (!Open(hand))
+                    return battle.OutcomePopup;
+                CombatCard card = hand.CardSlots.Where(c => c.gameObject.activeSelf).OrderByDescending(c => c.CardData.Attack).First();
+                hand.OnChooseHandCard(card.UniqueID, card.transform.position);
             }
         }
 
+        // The surrender button and the surrender popup's OK.
+        static CombatOutcomePopup Surrender(TestGame game, BattleUIController battle)
+        {
+            Assert.True(game.RunUntil(() => Open(battle.PlayerPanel.HandPopup)));
+            battle.SurrenderTapped();
+            battle.SurrenderPopup.OKButtonTapped();
+            Assert.True(game.RunUntil(() => Shown(battle.OutcomePopup)));
+            return battle.OutcomePopup;
+        }
+
+        // What an outcome of a battle that is not a mission shows: no "Do again", no stars.
+        static void NoMission(CombatOutcomePopup outcome)
+        {
+            Assert.False(outcome.DoAgainButton.gameObject.activeSelf);
+            Assert.False(outcome.OneStar.gameObject.activeSelf);
+            Assert.False(outcome.LevelLabel.gameObject.activeSelf);
+        }
+
+        // The outcome's OK, then the popups of the achievements the battle completed (each battle
+        // here is the player's first) closed: the game goes back to the screen.
+        static void Confirm(TestGame game, CombatOutcomePopup outcome, TScreen screen)
+        {
+            outcome.OKButtonTapped();
+            AchievementPopup shown;
+            while ((shown = UnityEngine.Object.FindObjectsOfType(typeof(AchievementPopup)).Cast<AchievementPopup>().FirstOrDefault(Shown)) != null)
+                shown.CloseButtonTapped();
+            Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == screen));
+        }
+
+        // The popup's text box opens the keyboard on its text; the keyboard's done submits it.
+        static void Type(PlayerNamePopup popup, string name)
+        {
+            popup.PlayerNameSlot.text = name;
+            popup.TextboxTapped();
+            popup.OKTapped();
+        }
+
+        // The tutorial's first mission, from the map, played card by card from the hand popup.
         [Fact]
         public void MissionBattlePlayedCardByCardIsWonAndRecorded()
         {
-            using (TestGame game = TestGame.Boot())
-            using (Heard<ServiceCombatData> started = new Heard<ServiceCombatData>("COMBAT_STARTED"))
-            using (Heard<List<DataObject>> achievements = new Heard<List<DataObject>>("ACHIEVEMENTS_COMPLETED")) {
-                int gold = Managers.Player.Gold, cards = Managers.Deck.GetNumInInventory(20);
+            using (TestGame game = TestGame.Boot()) {
+                int cards = Managers.Deck.GetNumInInventory(20);
+                ((TutorialMessage)UnityEngine.Object.FindObjectOfType(typeof(TutorialMessage))).OKTapped();
+                BattleUIController battle = PastBanter(game, FromMission(game, 1));
+                Assert.Equal(18, game.ServerPlayer.Energy);
 
-                ServiceCombatData battle = StartMission(game, started, 1);
-                Assert.Equal(Managers.Authentication.UserID, battle.HostID.ToString());
-                Assert.Equal(battle.BattleID, Managers.Combat.BattleID);
-                Assert.Equal(1011, battle.DefendCommanderID);
-                Assert.Equal(18, Managers.Player.Energy);
-                Assert.Equal(3, Hand(battle).Count);
-
-                battle = PlayOut(game, battle);
-                Assert.True(battle.IsWinner);
-                ServiceRewardData reward = battle.Rewards.Single();
-                Assert.Equal(30, reward.Gold);
-                Assert.Equal(new[] { 20 }, reward.Cards);
-                Assert.Equal("Victory over Warlord Krag!", reward.Message);
-                Assert.Equal(new[] { 1, 2, 3 }, reward.Stars.Select(s => s.Star));
-                Assert.True(reward.Stars[0].Achieved);
-                Assert.Equal(gold + reward.Gold + AchievementGold(achievements), Managers.Player.Gold);
+                CombatOutcomePopup outcome = Fight(game, battle);
+                Assert.Equal("30", outcome.Rewards.GoldTextSlot.text);
+                Assert.Equal(20, outcome.Rewards.CardSlot.CardID);
+                Assert.Equal("Level 1", outcome.LevelLabel.text);
+                Assert.Equal(game.ServerPlayer.Money, Managers.Player.Gold);
                 Assert.Equal(cards + 1, Managers.Deck.GetNumInInventory(20));
-
-                Assert.False(Managers.Player.HasCompletedMission(1));
-                Managers.Initialization.ForceRefresh();
-                Assert.True(game.RunUntil(() => Managers.Player.HasCompletedMission(1)));
-                Assert.Equal(1, Managers.Player.GetMissionCompletion(1).Completions);
+                Assert.True(Managers.Player.HasCompletedMission(1));
+                Assert.Equal(1, game.ServerPlayer.Missions[1].Number);
+                Confirm(game, outcome, TScreen.Mission);
             }
         }
 
         [Fact]
         public void ForfeitedMissionIsLostAndNotRecorded()
         {
-            using (TestGame game = TestGame.Boot())
-            using (Heard<ServiceCombatData> started = new Heard<ServiceCombatData>("COMBAT_STARTED"))
-            using (Heard<ServiceCombatData> updated = new Heard<ServiceCombatData>("COMBAT_UPDATED")) {
-                StartMission(game, started, 1);
-                ServiceCombatData battle = Next(game, updated, Managers.Combat.ForfeitBattle);
+            using (TestGame game = TestGame.Boot()) {
+                PastTheTutorial(game);
+                CombatOutcomePopup outcome = Surrender(game, PastBanter(game, FromMission(game, 1)));
 
-                Assert.True(battle.HasOutcome);
-                Assert.True(battle.IsLoser);
-                Assert.Equal("Defeated by Warlord Krag.", battle.Rewards.Single().Message);
-                Assert.Equal(0, battle.Rewards[0].Gold);
-                Assert.Same(battle, Managers.Combat.LastCombatData);
+                Assert.Equal("Defeated by Warlord Krag.", outcome.BattleMessageLabel.text);
+                Assert.Equal("2", outcome.DoAgainLabel.text);
+                Assert.True(outcome.DoAgainButton.gameObject.activeSelf);
                 Assert.False(game.ServerPlayer.Battle.Won.Value);
                 Assert.False(game.ServerPlayer.Missions.ContainsKey(1));
+                Assert.False(Managers.Player.HasCompletedMission(1));
+                Confirm(game, outcome, TScreen.Mission);
             }
         }
 
+        // The game's energy passes the popup's check; the server's, spent elsewhere, does not.
         [Fact]
         public void MissionWithTooLittleEnergyGivesTheServersError()
         {
-            using (TestGame game = TestGame.Boot())
-            using (Heard<string> error = new Heard<string>("COMBAT_ERROR")) {
+            using (TestGame game = TestGame.Boot()) {
                 game.ServerPlayer.Energy = 1;
                 game.ServerPlayer.EnergyTime = GameServer.Now();
+                FromMission(game, 1);
 
-                Assert.Equal("You need 2 energy for this mission.", Next(game, error, () => {
-                    Managers.Combat.CombatType = TCombatType.Mission;
-                    Managers.Player.CurrentMission = Managers.Mission.MissionByID(1);
-                    Managers.Combat.StartCombat();
-                }));
+                Said(game, "You need 2 energy for this mission.").CloseButtonTapped();
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Mission));
                 Assert.Null(game.ServerPlayer.Battle);
                 Assert.Equal(1, game.ServerPlayer.Energy);
             }
@@ -176,184 +237,173 @@ namespace Tyrant.Tests
         [Fact]
         public void HuntingWinMovesTrophyRatingAndPromotionPoints()
         {
-            using (TestGame game = TestGame.Boot())
-            using (Heard<GetRivalsResponse> rivals = new Heard<GetRivalsResponse>("HUNTING_RIVALS_UPDATED"))
-            using (Heard<ServiceCombatData> started = new Heard<ServiceCombatData>("COMBAT_STARTED"))
-            using (Heard<List<DataObject>> achievements = new Heard<List<DataObject>>("ACHIEVEMENTS_COMPLETED")) {
+            using (TestGame game = TestGame.Boot()) {
+                PastTheTutorial(game);
                 game.ServerPlayer.ActiveDeckId = 2; // the starting deck that can beat this rival
-                int gold = Managers.Player.Gold, rating = Managers.Player.TrophyRating, points = Managers.Player.PromotionPoints;
-                ServiceRivalData rival = Next(game, rivals, Managers.Stats.GetRivalsData).rivals
-                    .Cast<ServiceRivalData>().Single(r => r.name == "Sergeant Hale");
+                int rating = Managers.Player.TrophyRating, points = Managers.Player.PromotionPoints;
+                Managers.ScreenMgr.MainNav.HuntingTapped();
+                HuntingController hunting = Hunting(game);
+                RivalBox rival = null;
+                Assert.True(game.RunUntil(() => (rival = hunting.rivalsList.GetComponentsInChildren<RivalBox>()
+                    .FirstOrDefault(b => b.nameLabel.text == "Sergeant Hale")) != null));
+                string gold = rival.goldText.text;
+                rival.OnTapped();
 
-                // RivalBox.confirmBattle
-                Managers.Combat.CombatType = TCombatType.Hunting;
-                Managers.Combat.targetID = rival.user_id;
-                Managers.Combat.timestamp = string.Empty;
-                ServiceCombatData battle = StartCombat(game, started);
-                Assert.Equal(rival.name, battle.EnemyName);
-                Assert.Equal(rival.commander, battle.DefendCommanderID);
-                Assert.Equal(9, Managers.Player.Stamina);
-
-                battle = PlayOut(game, battle);
-                Assert.True(battle.IsWinner);
-                ServiceRewardData reward = battle.Rewards.Single();
-                Assert.True(reward.TrophyRating > 0);
-                Assert.Equal(rival.gold, reward.Gold);
-                Assert.Equal(rival.sp, reward.SP);
-                Assert.Equal(rating + reward.TrophyRating, Managers.Player.TrophyRating);
-                Assert.Equal(points + reward.SP, Managers.Player.PromotionPoints);
-                Assert.Equal(gold + reward.Gold + AchievementGold(achievements), Managers.Player.Gold);
+                BattleUIController battle = BattleScreen(game);
+                Assert.True(game.RunUntil(() => battle.EnemyPanel.PlayerName == "Sergeant Hale"));
+                Assert.Equal(9, game.ServerPlayer.Stamina);
+                CombatOutcomePopup outcome = Fight(game, battle);
+                NoMission(outcome);
+                Assert.Equal("Victory over Sergeant Hale!", outcome.BattleMessageLabel.text);
+                Assert.Equal(gold, outcome.Rewards.GoldTextSlot.text);
+                Assert.Equal("+1", outcome.Rewards.SPTextSlot.text);
+                Assert.Equal("+" + (Managers.Player.TrophyRating - rating), outcome.Rewards.TrophyTextSlot.text);
+                Assert.True(Managers.Player.TrophyRating > rating);
+                Assert.Equal(points + 1, Managers.Player.PromotionPoints);
                 Assert.Equal(1, Managers.Player.HuntingWins);
+                Confirm(game, outcome, TScreen.Hunting);
             }
         }
 
+        // The refresh bar's button shows other rivals for gold; without the gold the game refuses.
         [Fact]
         public void RivalsRefreshSpendsGoldForOtherRivals()
         {
-            using (TestGame game = TestGame.Boot())
-            using (Heard<GetRivalsResponse> rivals = new Heard<GetRivalsResponse>("HUNTING_RIVALS_UPDATED")) {
+            using (TestGame game = TestGame.Boot()) {
+                PastTheTutorial(game);
                 int gold = Managers.Player.Gold;
-                List<string> shown = Next(game, rivals, Managers.Stats.GetRivalsData).rivals.Cast<ServiceRivalData>().Select(r => r.user_id).ToList();
+                Managers.ScreenMgr.MainNav.HuntingTapped();
+                HuntingController hunting = Hunting(game);
+                Func<string[]> shown = () => hunting.rivalsList.GetComponentsInChildren<RivalBox>().Select(b => b.nameLabel.text).ToArray();
+                Assert.True(game.RunUntil(() => shown().Length == 3));
+                string[] before = shown();
 
-                List<string> refreshed = Next(game, rivals, Managers.Store.BuyRivalsRefresh).rivals.Cast<ServiceRivalData>().Select(r => r.user_id).ToList();
-                Assert.Equal(shown.Count, refreshed.Count);
-                Assert.NotEqual(shown, refreshed);
-                Assert.Equal(50, Managers.Store.rivalsRefreshCost);
-                Assert.Equal(gold - Managers.Store.rivalsRefreshCost, Managers.Player.Gold);
-            }
-        }
+                hunting.refreshBar.onBuyRefresh();
+                Assert.True(game.RunUntil(() => !shown().SequenceEqual(before)));
+                Assert.Equal("50", hunting.refreshBar.costLabel.text);
+                Assert.Equal(gold - 50, Managers.Player.Gold);
 
-        [Fact]
-        public void RivalsRefreshWithoutTheGoldIsRefusedOnTheClient()
-        {
-            using (TestGame game = TestGame.Boot())
-            using (Heard<GetRivalsResponse> rivals = new Heard<GetRivalsResponse>("HUNTING_RIVALS_UPDATED")) {
                 game.ServerPlayer.Money = 10;
-                Next(game, rivals, Managers.Stats.GetRivalsData);
-                Assert.Equal(10, Managers.Player.Gold);
-
-                Managers.Store.BuyRivalsRefresh();
-                Assert.False(game.RunUntil(() => rivals.Values.Count > 1, 1f));
+                Managers.Initialization.ForceRefresh();
+                Assert.True(game.RunUntil(() => Managers.Player.Gold == 10));
+                hunting.refreshBar.onBuyRefresh();
+                Said(game, "You do not have enough Gold.");
                 Assert.Equal(10, game.ServerPlayer.Money);
-                Assert.Equal(0, game.ServerPlayer.RivalsStart);
             }
         }
 
+        // Another player hunts this one and retreats; the report offers revenge once.
         [Fact]
         public void RevengeBattleStartsFromAReportOnce()
         {
-            using (TestGame game = TestGame.Boot())
-            using (Heard<GetReportsResponse> reports = new Heard<GetReportsResponse>("BATTLE_REPORTS_UPDATED"))
-            using (Heard<ServiceCombatData> started = new Heard<ServiceCombatData>("COMBAT_STARTED"))
-            using (Heard<string> error = new Heard<string>("COMBAT_ERROR")) {
-                // Another player hunts this one and retreats.
-                JsonObject other = Call(game, "getUserAccount", "udid=other-device");
+            using (TestGame game = TestGame.Boot()) {
+                JsonObject other = game.Call("getUserAccount", "udid=other-device");
                 string credentials = "user_id=" + other["new_user"] + "&password=" + other["new_password"];
-                Assert.True((bool)Call(game, "startHuntingBattle", credentials + "&target_user_id=" + Managers.Authentication.UserID)["result"]);
-                Assert.True((bool)Call(game, "forfeitBattle", credentials + "&host_id=0&battle_id=0")["result"]);
+                Assert.True((bool)game.Call("startHuntingBattle", credentials + "&target_user_id=" + Managers.Authentication.UserID)["result"]);
+                Assert.True((bool)game.Call("forfeitBattle", credentials + "&host_id=0&battle_id=0")["result"]);
 
-                ServiceReportData report = (ServiceReportData)Next(game, reports, Managers.Stats.GetReportsData).reports.Single();
-                Assert.Equal((string)other["new_user"], report.user_id);
-                Assert.Equal((string)other["new_name"], report.name);
-                Assert.True(report.victory);
-                Assert.True(report.revenge);
+                PastTheTutorial(game);
+                Managers.ScreenMgr.MainNav.HuntingTapped();
+                Func<ReportBox> report = () => {
+                    HuntingController hunting = Hunting(game);
+                    hunting.ReportsTapped();
+                    ReportBox box = null;
+                    Assert.True(game.RunUntil(() => (box = hunting.reportsList.GetComponentInChildren<ReportBox>()) != null
+                        && box.nameLabel.text == (string)other["new_name"]));
+                    return box;
+                };
+                ReportBox first = report();
+                Assert.True(first.revengeButton.gameObject.activeSelf);
+                first.OnBattleButton();
 
-                // ReportBox.confirmBattle
-                Managers.Combat.CombatType = TCombatType.Hunting;
-                Managers.Combat.targetID = report.user_id;
-                Managers.Combat.timestamp = report.time;
-                ServiceCombatData battle = StartCombat(game, started);
-                Assert.Equal(report.name, battle.EnemyName);
-                Assert.False(game.ServerPlayer.Reports.Single().Revenge);
-
-                Assert.Equal("There is no revenge to take for that report.", Next(game, error, Managers.Combat.StartCombat));
+                BattleUIController battle = BattleScreen(game);
+                Assert.True(game.RunUntil(() => battle.EnemyPanel.PlayerName == (string)other["new_name"]));
+                CombatOutcomePopup outcome = Surrender(game, battle);
+                NoMission(outcome);
+                Confirm(game, outcome, TScreen.Hunting);
+                Assert.False(report().revengeButton.gameObject.activeSelf);
             }
         }
 
+        // The arena's Battle button searches, the matchmaking popup's Cancel ends the search; the
+        // next search is matched on a poll and fought.
         [Fact]
         public void ArenaSearchIsCancelledThenMatchedAndFought()
         {
-            using (TestGame game = TestGame.Boot())
-            using (Heard<StartArenaResponse> arenaStarted = new Heard<StartArenaResponse>("ARENA_STARTED"))
-            using (Heard<UpdateArenaResponse> arenaUpdated = new Heard<UpdateArenaResponse>("ARENA_UPDATED"))
-            using (Heard<CancelArenaResponse> canceled = new Heard<CancelArenaResponse>("ARENA_CANCELED"))
-            using (Heard<ServiceCombatData> started = new Heard<ServiceCombatData>("COMBAT_STARTED")) {
-                // ArenaController.BattleTapped, then MatchmakingPopup.CancelTapped: the next poll finds no search.
-                Assert.False(Next(game, arenaStarted, Managers.Combat.StartArena).MatchmakingData.MatchFound);
-                Assert.True(Next(game, canceled, Managers.Combat.CancelArena).Response.Result);
-                Assert.False(Next(game, arenaUpdated, Managers.Combat.UpdateArena).Response.Result);
-
-                // A new search is matched on the next poll, and the battle screen fetches the battle.
-                Next(game, arenaStarted, Managers.Combat.StartArena);
-                ServiceMatchmakingData match = Next(game, arenaUpdated, Managers.Combat.UpdateArena).MatchmakingData;
-                Assert.True(match.MatchFound);
-                Assert.Equal(TCombatType.Arena, Managers.Combat.CombatType);
-                StandInServer.Player opponent = game.Server.FindPlayer(match.UserID);
-                Assert.True(opponent.BuiltIn);
-
-                ServiceCombatData battle = StartCombat(game, started);
-                Assert.Equal(match.BattleID, battle.BattleID);
-                Assert.Equal(opponent.Name, battle.EnemyName);
+            using (TestGame game = TestGame.Boot()) {
+                PastTheTutorial(game);
                 int rating = Managers.Player.ArenaRating;
-                battle = PlayOut(game, battle);
-                Assert.Equal(rating + battle.Rewards.Single().ArenaRating, Managers.Player.ArenaRating);
-                Assert.Equal(1, Managers.Player.ArenaBattles);
+                Managers.ScreenMgr.MainNav.HuntingTapped();
+                ArenaController arena = Arena(game);
+                arena.BattleTapped();
+                Assert.True(game.RunUntil(() => Shown(arena.MatchmakingDisplay)));
+                arena.MatchmakingDisplay.CancelTapped();
+                Assert.False(Shown(arena.MatchmakingDisplay));
+                Assert.False(game.RunUntil(() => Application.loadedLevelName == "BattleScreen", 1f));
+                Assert.False(game.ServerPlayer.ArenaSearch);
 
-                Managers.Combat.GetArenaData();
-                Assert.True(game.RunUntil(() => Managers.Player.BattlesFought == 1));
+                arena.BattleTapped();
+                BattleUIController battle = BattleScreen(game);
+                Assert.True(game.RunUntil(() => battle.EnemyPanel.PlayerName != ""));
+                Assert.True(game.Server.Players.Values.Single(p => p.Name == battle.EnemyPanel.PlayerName).BuiltIn);
+                CombatOutcomePopup outcome = Fight(game, battle);
+                NoMission(outcome);
+                int change = Managers.Player.ArenaRating - rating;
+                Assert.NotEqual(0, change);
+                Assert.Equal((change > 0 ? "+" : "") + change, outcome.Rewards.ArenaTextSlot.text);
+                Confirm(game, outcome, TScreen.Hunting);
+
+                BattleInfoPanel info = Arena(game).SelectPlayerName.BattleInfo;
+                Assert.True(game.RunUntil(() => info.RewardsText.text == "1 of 10 battles"));
             }
         }
 
+        // The arena asks a new player for a name; the name typed in its popup is checked, then set.
         [Fact]
         public void PlayerNameIsCheckedAndSet()
         {
-            using (TestGame game = TestGame.Boot())
-            using (Heard<string> failed = new Heard<string>("SET_PLAYER_NAME_FAILED")) {
-                int succeeded = 0;
-                Callback success = () => succeeded++;
-                Messenger.AddListener("SET_PLAYER_NAME_SUCCESS", success);
-                try {
-                    Assert.Equal(1, Managers.Player.NameChanges); // the Arena asks for a name
-                    Assert.Equal("A name has 3 to 16 letters and digits.", Next(game, failed, () => Managers.Combat.SetPlayerName("Ace!")));
+            using (TestGame game = TestGame.Boot()) {
+                PastTheTutorial(game);
+                Managers.ScreenMgr.MainNav.HuntingTapped();
+                PlayerNamePopup popup = Arena(game).SelectPlayerName;
+                Assert.True(game.RunUntil(() => Shown(popup)));
 
-                    Managers.Combat.SetPlayerName("Vanguard7");
-                    Assert.True(game.RunUntil(() => succeeded == 1));
-                    Assert.Equal("Vanguard7", Managers.Player.PlayerName);
-                    Assert.Equal(0, Managers.Player.NameChanges);
-                    Assert.Equal("Vanguard7", game.ServerPlayer.Name);
-                }
-                finally {
-                    Messenger.RemoveListener("SET_PLAYER_NAME_SUCCESS", success);
-                }
+                Type(popup, "Ace!");
+                Said(game, popup.InvalidMessage).CloseButtonTapped();
+                Assert.Equal(1, game.ServerPlayer.NameChanges);
+                Assert.True(Shown(popup));
+
+                Type(popup, "Vanguard7");
+                Assert.True(game.RunUntil(() => !Shown(popup)));
+                Assert.Equal("Vanguard7", Managers.Player.PlayerName);
+                Assert.Equal("Vanguard7", popup.BattleInfo.PlayerName.text);
+                Assert.Equal("Vanguard7", game.ServerPlayer.Name);
+                Assert.Equal(0, game.ServerPlayer.NameChanges);
             }
         }
 
-        // The game restarts during a battle: the start goes to the battle screen in Resume, which
-        // asks for battle 0,0 (the ids are not known after a restart) and plays on with them.
+        // The game restarts during a battle: the start goes back to the battle screen, which
+        // replays the battle to the same hand and plays on.
         [Fact]
         public void UnfinishedBattleIsResumedAfterARestart()
         {
-            using (TestGame game = TestGame.Boot())
-            using (Heard<ServiceCombatData> started = new Heard<ServiceCombatData>("COMBAT_STARTED")) {
-                ServiceCombatData battle = StartMission(game, started, 1);
+            using (TestGame game = TestGame.Boot()) {
+                PastTheTutorial(game);
+                // A player who has fought and won before: this battle completes no achievement, whose
+                // popup the nav bar, not yet woken when the start goes straight to the battle, would hold.
+                game.ServerPlayer.Progress[2] = game.ServerPlayer.Progress[4] = 1;
+                BattleUIController battle = PastBanter(game, FromMission(game, 1));
+                int[] hand = Hand(game, battle);
 
-                IEnumerator shutdown = Managers.ShutdownManagers();
-                while (shutdown.MoveNext()) {
-                }
-                EngineLoop.Reset();
-                GameStart.Start(game.Server.Url);
-                Assert.True(game.RunUntil(() => Managers.IsReady));
-                Assert.True(Managers.Initialization.LastResponse.battleToResume);
+                game.Restart();
+                battle = BattleScreen(game);
                 Assert.Equal(TCombatType.Resume, Managers.Combat.CombatType);
+                Assert.Equal(hand, Hand(game, battle));
 
-                ServiceCombatData resumed = StartCombat(game, started);
-                Assert.Equal(0, Managers.Combat.BattleID);
-                Assert.Equal(battle.BattleID, resumed.BattleID);
-                Assert.Equal(battle.Turns.Count, resumed.Turns.Count);
-                Assert.Equal(Hand(battle), Hand(resumed));
-
-                PlayOut(game, resumed);
+                CombatOutcomePopup outcome = Fight(game, battle);
+                NoMission(outcome);
                 Assert.NotNull(game.ServerPlayer.Battle.Won);
+                Confirm(game, outcome, TScreen.Home);
             }
         }
     }
