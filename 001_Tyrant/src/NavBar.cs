@@ -35,7 +35,6 @@ public class NavBar : MonoBehaviour
         Messenger<int>.AddListener("OPEN_BUY_WARBONDS", new Callback<int>(OnOpenBuyWarbonds));
         Messenger.AddListener("SCREEN_LOADED", new Callback(Refresh));
 		Messenger<List<DataObject>>.AddListener("ACHIEVEMENTS_UPDATED", new Callback<List<DataObject>>(onAchievementsUpdated));
-		Messenger<List<DataObject>>.AddListener("ACHIEVEMENTS_COMPLETED", new Callback<List<DataObject>>(OnAchievementsCompleted));
 
 		// This sets only the starting visibility. Later changes arrive through
 		// ACHIEVEMENTS_UPDATED.
@@ -58,21 +57,6 @@ public class NavBar : MonoBehaviour
         Managers.Audio.PlaySound(ButtonTapSound);
         var popUp = Instantiate(WarBondPopup) as BuyWarBondPopup;
         popUp.OpenPopup(minAmountNeeded);
-    }
-
-    /// <summary>
-    /// Each completed achievement is shown in a copy of the achievement popup, through the popup
-    /// queue, and then counts as shown: closing the last copy lets a held screen change go on.
-    /// </summary>
-    void OnAchievementsCompleted(List<DataObject> completed)
-    {
-        foreach (DataObject achievement in completed)
-        {
-            var popUp = Instantiate(AchievementPopup) as AchievementPopup;
-            popUp.LoadAchievement(achievement as ServiceAchievementData);
-            popUp.OpenPopup();
-        }
-        Managers.Achievement.ClearCompleted();
     }
 
 	void OnPlayerCurrencyUpdated() 
@@ -155,7 +139,6 @@ public class NavBar : MonoBehaviour
         Messenger<int>.RemoveListener("OPEN_BUY_WARBONDS", new Callback<int>(OnOpenBuyWarbonds));
         Messenger.RemoveListener("SCREEN_LOADED", new Callback(Refresh));
 		Messenger<List<DataObject>>.RemoveListener("ACHIEVEMENTS_UPDATED", new Callback<List<DataObject>>(onAchievementsUpdated));
-		Messenger<List<DataObject>>.RemoveListener("ACHIEVEMENTS_COMPLETED", new Callback<List<DataObject>>(OnAchievementsCompleted));
     }
 
     public void Refresh()

@@ -120,6 +120,7 @@ public class ScreenManager : GameManager
 		Messenger.AddListener("DAILY_BONUS_AVAILABLE", OnDailyBonusAvailable);
 		Messenger.AddListener("SPECIAL_EVENT_AVAILABLE", OnEventAvailable);
 		Messenger.AddListener("NEW_REPORTS_AVAILABLE", OnReportsAvailable);
+		Messenger<List<DataObject>>.AddListener("ACHIEVEMENTS_COMPLETED", OnAchievementsCompleted);
 
 		// The timer fires after each interval. OnSnapToWholePixels stops it and SnapToWholePixels
 		// restarts it, so snaps never overlap.
@@ -156,6 +157,7 @@ public class ScreenManager : GameManager
 		Messenger.RemoveListener("DAILY_BONUS_AVAILABLE", OnDailyBonusAvailable);
 		Messenger.RemoveListener("SPECIAL_EVENT_AVAILABLE", OnEventAvailable);
 		Messenger.RemoveListener("NEW_REPORTS_AVAILABLE", OnReportsAvailable);
+		Messenger<List<DataObject>>.RemoveListener("ACHIEVEMENTS_COMPLETED", OnAchievementsCompleted);
 		// A screen load still under way would otherwise complete after a restart, in place of the
 		// navigation asked for then.
 		StopAllCoroutines();
@@ -190,6 +192,21 @@ public class ScreenManager : GameManager
 	{
 		BattleReportsPopup popup = Instantiate(NewReportsPopup) as BattleReportsPopup;
 		popup.OpenPopup();
+	}
+
+	/// <summary>
+	/// Each completed achievement is shown in a copy of the nav bar's achievement popup, and then
+	/// counts as shown: closing the last copy lets a held screen change go on.
+	/// </summary>
+	void OnAchievementsCompleted(List<DataObject> completed)
+	{
+		foreach (DataObject achievement in completed)
+		{
+			AchievementPopup popup = Instantiate(MainNav.AchievementPopup) as AchievementPopup;
+			popup.LoadAchievement(achievement as ServiceAchievementData);
+			popup.OpenPopup();
+		}
+		Managers.Achievement.ClearCompleted();
 	}
 
 	/// <summary>

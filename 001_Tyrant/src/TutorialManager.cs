@@ -97,8 +97,9 @@ public class TutorialManager : GameManager
     public bool HasMessagePending
     {
         get {
-            // Nothing counts as pending until the step's prerequisites are met.
-            if(CurrentStep == null || !CurrentStep.PreReqSatisfied)
+            // Nothing counts as pending until the step's prerequisites are met, nor a tutorial's
+            // step once the tutorials are off (skipped from a message), which no one confirms.
+            if(CurrentStep == null || !CurrentStep.PreReqSatisfied || (Disabled && !_currentGuide))
                 return false;
 
             return (CurrentStep.MessageConfirmRequired && !CurrentStep.MessageConfirmed);

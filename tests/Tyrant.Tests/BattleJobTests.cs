@@ -79,12 +79,10 @@ namespace Tyrant.Tests
             }));
         }
 
-        // A player who confirms the tutorial's welcome, then skips the rest from its next message.
+        // A player who skips the tutorial from its welcome message.
         static void PastTheTutorial(TestGame game)
         {
             TutorialMessage message = (TutorialMessage)UnityEngine.Object.FindObjectOfType(typeof(TutorialMessage));
-            message.OKTapped();
-            Assert.True(game.RunUntil(() => game.ServerPlayer.Flags["tutorial"] == 1));
             message.SkipTutorialTapped();
             ((TutorialConfirmDisable)UnityEngine.Object.FindObjectOfType(typeof(TutorialConfirmDisable))).YesTapped();
             Assert.True(game.RunUntil(() => !Managers.Tutorial.InTutorial && game.ServerPlayer.Flags["tutorial"] == -1));
@@ -389,9 +387,6 @@ namespace Tyrant.Tests
         {
             using (TestGame game = TestGame.Boot()) {
                 PastTheTutorial(game);
-                // A player who has fought and won before: this battle completes no achievement, whose
-                // popup the nav bar, not yet woken when the start goes straight to the battle, would hold.
-                game.ServerPlayer.Progress[2] = game.ServerPlayer.Progress[4] = 1;
                 BattleUIController battle = PastBanter(game, FromMission(game, 1));
                 int[] hand = Hand(game, battle);
 
