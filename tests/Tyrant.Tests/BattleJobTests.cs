@@ -188,6 +188,13 @@ namespace Tyrant.Tests
                 Assert.Equal(18, game.ServerPlayer.Energy);
 
                 CombatOutcomePopup outcome = Fight(game, battle);
+                // A card's skill as the server's battle log has it: the enemy card it strikes shows
+                // the health that the strikes left.
+                JsonObject[] strikes = game.ServerPlayer.Battle.Turns.Select(turn => turn.Value["actions"].AsArray())
+                    .SelectMany(actions => actions).Select(a => a.AsObject()).Where(a => (string)a["skill_id"] == "strike").ToArray();
+                int struck = (int)strikes.First()["targets"][0];
+                CombatCard target = battle.EnemyPanel.FieldUnit.CardSlots.Single(c => c.UniqueID == struck);
+                Assert.Equal(target.CardData.Health - strikes.Where(a => (int)a["targets"][0] == struck).Sum(a => (int)a["value"]), target.Health);
                 Assert.Equal("30", outcome.Rewards.GoldTextSlot.text);
                 Assert.Equal(20, outcome.Rewards.CardSlot.CardID);
                 Assert.Equal("Level 1", outcome.LevelLabel.text);
