@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's WWW and WWWForm: real HTTP through one shared HttpClient. The
 // request starts when the WWW is made (GET, or POST of the form's fields url-encoded); a
-// coroutine that yields it resumes when it is done.
+// coroutine that yields it resumes when it is done. Requests to a server go over one connection,
+// so they reach it in the order the game made them.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -27,7 +28,7 @@ namespace UnityEngine
 
     public sealed class WWW
     {
-        private static readonly HttpClient client = new HttpClient();
+        private static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { MaxConnectionsPerServer = 1 });
         internal static int inFlight;
 
         private readonly Task _request;
