@@ -388,7 +388,7 @@ namespace Tyrant.Tests
         }
 
         // The game restarts during a battle: the start goes back to the battle screen, which
-        // replays the battle to the same hand and plays on.
+        // replays the battle to the same hand; its autopilot, kept by the server, plays it out.
         [Fact]
         public void UnfinishedBattleIsResumedAfterARestart()
         {
@@ -402,10 +402,13 @@ namespace Tyrant.Tests
                 Assert.Equal(TCombatType.Resume, Managers.Combat.CombatType);
                 Assert.Equal(hand, Hand(game, battle));
 
-                CombatOutcomePopup outcome = Fight(game, battle);
-                NoMission(outcome);
+                battle.AutoPilotTapped();
+                Assert.Equal("Autoplay Enabled", ((NotificationDisplay)UnityEngine.Object.FindObjectOfType(typeof(NotificationDisplay))).MessageSlot.text);
+                Assert.True(game.RunUntil(() => Shown(battle.OutcomePopup)));
+                NoMission(battle.OutcomePopup);
                 Assert.NotNull(game.ServerPlayer.Battle.Won);
-                Confirm(game, outcome, TScreen.Home);
+                Assert.Equal(1, game.ServerPlayer.Flags["autopilot"]);
+                Confirm(game, battle.OutcomePopup, TScreen.Home);
             }
         }
     }
