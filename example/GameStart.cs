@@ -30,7 +30,10 @@ namespace Example
             GameObject prefabs = Child(root, "Prefabs");
             prefabs.SetActive(false);
 
-            root.GetComponent<AppManager>().DevUrl = serverUrl;
+            // The development scene: its server given here, and its debug button shown.
+            AppManager app = root.GetComponent<AppManager>();
+            app.DevUrl = serverUrl;
+            app.ResetButtonActive = true;
             root.GetComponent<DataManager>().XmlUrl = new string[] {
                 "assets/tutorial1.xml", "assets/missions.xml", "assets/cards.xml", "assets/items.xml",
                 "assets/fusion.xml", "assets/codex.xml", "assets/levels.xml"
@@ -231,10 +234,16 @@ namespace Example
             return popup;
         }
 
-        // A card slot, with what it builds its level icons from on waking and no skill slots.
+        // A card slot: its frame, picture, type icon and numbers, what it builds its level icons
+        // from on waking, and no skill slots.
         static T Card<T>(GameObject parent, string name, tk2dSprite levelIcon) where T : UICard
         {
             T card = Child(parent, name).AddComponent<T>();
+            card.FrameSlot = Part<tk2dSprite>(card, "Frame");
+            card.PictureSlot = Part<tk2dSprite>(card, "Picture");
+            card.CardTypeIconSlot = Part<tk2dSprite>(card, "TypeIcon");
+            card.AttackNumberSlot = Part<tk2dTextMesh>(card, "Attack");
+            card.HealthNumberSlot = Part<tk2dTextMesh>(card, "Health");
             card.LevelIconTemplate = levelIcon;
             card.LevelIconsCenter = Child(card.gameObject, "LevelIcons").transform;
             card.SkillSlots = new SkillDisplay[0];

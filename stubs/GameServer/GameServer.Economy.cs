@@ -370,7 +370,9 @@ namespace StandInServer
             return StoreReply(player, error, error == null ? new List<int> { id } : null, id);
         }
 
-        // Once a day: three crates whose rewards grow with the run of days; the player gets one of them.
+        // Once a day: three crates whose rewards grow with the run of days; the player gets one of
+        // them. The middle crate holds a card drawn from the card file on odd days of the run, war
+        // bonds on even days.
         JsonObject UseDailyBonus(Request request)
         {
             Player player = request.Player;
@@ -379,19 +381,22 @@ namespace StandInServer
             if (days == 0)
                 reply = Fail("The daily bonus was already used today.");
             else {
-                // gold, war bonds, salvage points
-                int[][] crates = { new[] { 100 * days, 0, 0 }, new[] { 0, days, 0 }, new[] { 0, 0, 20 * days } };
+                // gold, war bonds, salvage points, card
+                int[] middle = days % 2 == 1 ? new[] { 0, 0, 0, PackCards(1)[0] } : new[] { 0, days, 0, 0 };
+                int[][] crates = { new[] { 100 * days, 0, 0, 0 }, middle, new[] { 0, 0, 20 * days, 0 } };
                 int[] bonus = crates[Random.Shared.Next(crates.Length)];
                 player.Money += bonus[0];
                 player.Tokens += bonus[1];
                 player.Salvage = Math.Min(MaxSalvage, player.Salvage + bonus[2]);
+                if (bonus[3] != 0)
+                    Give(player, bonus[3]);
                 player.BonusDay = Now() / 86400;
                 player.BonusDays = days;
                 JsonArray rewards = new JsonArray();
                 foreach (int[] crate in crates)
-                    rewards.Add(new JsonObject { ["money"] = crate[0], ["tokens"] = crate[1], ["salvage"] = crate[2] });
+                    rewards.Add(new JsonObject { ["money"] = crate[0], ["tokens"] = crate[1], ["salvage"] = crate[2], ["card"] = crate[3] });
                 reply = new JsonObject { ["bonus_result"] = new JsonObject {
-                    ["bonus"] = new JsonObject { ["money"] = bonus[0], ["tokens"] = bonus[1], ["salvage"] = bonus[2] }, ["rewards"] = rewards
+                    ["bonus"] = new JsonObject { ["money"] = bonus[0], ["tokens"] = bonus[1], ["salvage"] = bonus[2], ["card"] = bonus[3] }, ["rewards"] = rewards
                 } };
             }
             reply["user_data"] = UserData(player);

@@ -223,6 +223,35 @@ namespace Tyrant.Tests
             }
         }
 
+        // The player's tenth battle (here surrendered) completes "Veteran", whose reward is a card:
+        // the outcome's OK is held by its popup, shown once with the card, until the popup is
+        // closed; the nav bar's achievements then show the first one still open.
+        [Fact]
+        public void TenthBattleCompletesAnAchievementShownOnceWithItsCard()
+        {
+            using (TestGame game = TestGame.Boot()) {
+                PastTheTutorial(game);
+                game.ServerPlayer.Progress[2] = 9;
+                CombatOutcomePopup outcome = Surrender(game, PastBanter(game, FromMission(game, 1)));
+
+                outcome.OKButtonTapped();
+                AchievementPopup[] shown = null;
+                Assert.True(game.RunUntil(() => (shown = UnityEngine.Object.FindObjectsOfType(typeof(AchievementPopup)).Cast<AchievementPopup>().Where(Shown).ToArray()).Length > 0));
+                Assert.Equal("Veteran", Assert.Single(shown).NameLabel.text);
+                Assert.Equal(40, shown[0].CardReward.CardID);
+                Assert.True(shown[0].CardReward.gameObject.activeSelf);
+                Assert.Equal(TScreen.Battle, Managers.ScreenMgr.CurrentScreen);
+                shown[0].CloseButtonTapped();
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Mission));
+                Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType(typeof(AchievementPopup)).Cast<AchievementPopup>(), Shown);
+                Assert.False(Managers.Achievement.HasCompleted);
+
+                NavBar nav = Managers.ScreenMgr.MainNav;
+                nav.AchievementTapped();
+                Assert.Equal("Into the Field", nav.AchievementPopup.NameLabel.text);
+            }
+        }
+
         // The game's energy passes the popup's check; the server's, spent elsewhere, does not.
         [Fact]
         public void MissionWithTooLittleEnergyGivesTheServersError()

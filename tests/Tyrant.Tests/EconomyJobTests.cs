@@ -352,7 +352,7 @@ namespace Tyrant.Tests
 
         // The popup the first screen offers: a pick refused (the bonus was used meanwhile) shows
         // the server's message; offered again on the next screen, the picked crate shows what the
-        // player got, and the others what they held.
+        // player got, and the others what they held: the first day's middle crate, a card.
         [Fact]
         public void DailyBonus_PickedFromACrate_OnceADay()
         {
@@ -370,15 +370,24 @@ namespace Tyrant.Tests
                 Assert.True(Managers.ScreenMgr.NavigateTo(TScreen.Home));
                 Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Home));
                 DailyBonusPopup popup = TestGame.Shown<DailyBonusPopup>();
-                int gold = Managers.Player.Gold, warBonds = Managers.Player.WarBonds, points = Managers.Player.SalvagePoints;
-                Crate(1).RewardTapped();
+                int gold = Managers.Player.Gold, points = Managers.Player.SalvagePoints;
+                var owned = new Dictionary<int, int>(game.ServerPlayer.Cards);
+                Crate(0).RewardTapped();
                 Assert.True(game.RunUntil(() => popup.OKButton.gameObject.activeSelf));
-                int got = Managers.Player.Gold - gold + Managers.Player.WarBonds - warBonds + Managers.Player.SalvagePoints - points;
-                Assert.Equal(got.ToString(), Crate(1).RewardAmount);
                 Assert.False(popup.Message.gameObject.activeSelf);
-                Assert.True(game.RunUntil(() => Crate(0).RewardAmount == "100" && Crate(2).RewardAmount == "20"));
-                Assert.True(Crate(0).GoldSlot.gameObject.activeSelf);
+                Assert.True(game.RunUntil(() => Crate(1).CardSlot.CardID != 0 && Crate(2).RewardAmount == "20"));
+                int card = Crate(1).CardSlot.CardID;
+                Assert.True(Crate(1).CardSlot.gameObject.activeSelf);
                 Assert.True(Crate(2).SalvagePointSlot.gameObject.activeSelf);
+                int got = Managers.Player.Gold - gold + Managers.Player.SalvagePoints - points;
+                if (got == 0) {
+                    // The card was the bonus: the picked crate shows it, and the next update brings it.
+                    Assert.Equal(card, Crate(0).CardSlot.CardID);
+                    Assert.Equal(owned.GetValueOrDefault(card) + 1, game.ServerPlayer.Cards[card]);
+                    Assert.True(game.RunUntil(() => Copies(card) == game.ServerPlayer.Cards[card]));
+                }
+                else
+                    Assert.Equal(got.ToString(), Crate(0).RewardAmount);
             }
         }
 
@@ -420,6 +429,10 @@ namespace Tyrant.Tests
         {
             using (TestGame game = TestGame.Boot())
             {
+                NavBar nav = Managers.ScreenMgr.MainNav;
+                Assert.True(nav.DebugButton.gameObject.activeSelf);
+                nav.DebugTapped();
+                Assert.True(game.RunUntil(() => Application.loadedLevelName == "DebugScreen"));
                 GameObject screen = new GameObject("Debug");
                 DebugController debug = screen.AddComponent<DebugController>();
                 debug.UserIDSlot = screen.AddComponent<tk2dTextMesh>();

@@ -132,40 +132,6 @@ namespace Tyrant.Tests
             }
         }
 
-        // A battle (here forfeited) completes "First Blood" and pays its gold; the result's way out
-        // is held until the completed achievement's popup is closed, then goes on, and it is shown
-        // once; the nav bar's achievements then show the first one still open.
-        [Fact]
-        public void BattleCompletesAnAchievementShownOnce()
-        {
-            using (TestGame game = TestGame.Boot()) {
-                NavBar nav = Managers.ScreenMgr.MainNav;
-                int gold = Managers.Player.Gold;
-
-                Managers.Combat.CombatType = TCombatType.Mission;
-                Managers.Player.CurrentMission = Managers.Mission.MissionByID(1);
-                Assert.True(Managers.ScreenMgr.NavigateTo(TScreen.Battle));
-                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Battle));
-                Managers.Combat.StartCombat();
-                Assert.True(game.RunUntil(() => Managers.Combat.LastCombatData != null));
-                Managers.Combat.ForfeitBattle();
-                Assert.True(game.RunUntil(() => Managers.Achievement.HasCompleted));
-                Assert.Equal(gold + 100, Managers.Player.Gold);
-                Assert.False(Managers.ScreenMgr.IsPopupOpen);
-
-                Assert.False(Managers.ScreenMgr.NavigateTo(TScreen.Mission));
-                AchievementPopup shown = UnityEngine.Object.FindObjectsOfType(typeof(AchievementPopup)).Cast<AchievementPopup>().Single(p => p != nav.AchievementPopup);
-                Assert.Equal("First Blood", shown.NameLabel.text);
-                Assert.Equal("100", shown.GoldLabel.text);
-                shown.CloseButtonTapped();
-                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Mission));
-                Assert.False(Managers.Achievement.HasCompleted);
-
-                nav.AchievementTapped();
-                Assert.Equal("Into the Field", nav.AchievementPopup.NameLabel.text);
-            }
-        }
-
         // The cells of the shown row holding the name, or null.
         static string[] Row(Table board, string name)
         {
