@@ -235,8 +235,8 @@ namespace Example
         }
 
         // A card slot: its frame, picture, type icon and numbers, what it builds its level icons
-        // from on waking, and no skill slots.
-        static T Card<T>(GameObject parent, string name, tk2dSprite levelIcon) where T : UICard
+        // from on waking, and no skill slots. Screens' scenes hold card slots of the same parts.
+        public static T Card<T>(GameObject parent, string name, tk2dSprite levelIcon) where T : UICard
         {
             T card = Child(parent, name).AddComponent<T>();
             card.FrameSlot = Part<tk2dSprite>(card, "Frame");

@@ -3,29 +3,11 @@ using Tyrant.Session;
 using Tyrant.Utils;
 using Tyrant.Data;
 
-public class CombatSkillStrike : CombatSkill
+// A skill that deals its damage as the plain attack does, with an effect and a sound of its own.
+public class CombatSkillStrike : CombatSkillAttack
 {
     public CombatSkillStrike(BattleUIController controller, string skillID) : base(controller, skillID)
     {
-    }
-
-    protected override void DoActionOnCard(ServiceCombatActionData action, CombatCard actor, CombatCard target)
-    {
-        base.DoActionOnCard(action, actor, target);
-
-        if(target == null)
-            return;
-
-        int ownerUID = target.UniqueID;
-        // As with the plain attack, a negative unique id also lowers the opponent area's health.
-        if (ownerUID < 0)
-        {
-            _controller.OpponentArea.AdjustHealth(-action.Value);
-        }
-        if (target.TakeDamage(action.Value) <= 0)
-        {
-            _controller.GetOwnerArea(ownerUID).KillCard(ownerUID);
-        }
     }
 
     // The effect and the sound the skill plays on its target.

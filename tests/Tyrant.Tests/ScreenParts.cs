@@ -62,19 +62,11 @@ namespace Tyrant.Tests
             return prefabs.transform;
         }
 
-        // A card with the slots its loading and refreshing use.
+        // A card with the slots its loading and refreshing use, built as the start builds its own,
+        // beside the level icon it copies.
         public static T Card<T>(GameObject parent, string name) where T : UICard
         {
-            T card = Part<T>(parent, name);
-            card.FrameSlot = Part<tk2dSprite>(card.gameObject, "Frame");
-            card.PictureSlot = Part<tk2dSprite>(card.gameObject, "Picture");
-            card.CardTypeIconSlot = Part<tk2dSprite>(card.gameObject, "TypeIcon");
-            card.AttackNumberSlot = Part<tk2dTextMesh>(card.gameObject, "Attack");
-            card.HealthNumberSlot = Part<tk2dTextMesh>(card.gameObject, "Health");
-            card.LevelIconTemplate = Part<tk2dSprite>(card.gameObject, "LevelIcon");
-            card.LevelIconsCenter = Child(card.gameObject, "LevelIcons").transform;
-            card.SkillSlots = new SkillDisplay[0];
-            return card;
+            return Example.GameStart.Card<T>(parent, name, Part<tk2dSprite>(parent, name + "LevelIcon"));
         }
     }
 }
