@@ -864,9 +864,6 @@ public class BattleUIController : MonoBehaviour {
       if (HandleOutcome()) {
         Debug.Log("Current turn is the last turn="+_currentTurn+" max is "+_combatData.Turns.Count);
         _combatTimer.StopTimer();
-        if (Managers.Combat.CombatType == TCombatType.Arena) {
-          _pollTimer.StartTimer();
-        }
       } else {
         _combatTimer.StartTimer();
       }
@@ -968,8 +965,7 @@ public class BattleUIController : MonoBehaviour {
   }
   
   void OnPollTimer() {
-    // Fires once per start: it stops itself before fetching, and DoPhasePlay or DoPhaseEnd
-    // restarts it.
+    // Fires once per start: it stops itself before fetching, and DoPhasePlay restarts it.
     _pollTimer.StopTimer();
     Managers.Combat.GetBattleResults();
   }

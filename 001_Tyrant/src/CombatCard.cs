@@ -324,7 +324,7 @@ public class CombatCard : UICard {
 	}
 
 	public void showTimerOverlay() {
-		cardOverlay.gameObject.SetActive(false);
+		cardOverlay.gameObject.SetActive(true);
 	}
 
 	public void DecrementTimeLeft(int amount) {

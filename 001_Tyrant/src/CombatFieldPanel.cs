@@ -29,9 +29,9 @@ public class CombatFieldPanel : MonoBehaviour {
 	/// </summary>
 	private float Edge {
 		get {
-			// Measured in screen pixels. On a 1024-pixel-wide screen, the right pan moves the
-			// field to x = -1024.
-			return -Screen.width;
+			// The field's overhang past the screen: a 1024-wide field on a 960-wide screen pans
+			// right to x = -64.
+			return Managers.ScreenMgr.ActiveCamera.ScreenExtents.width - Managers.ScreenMgr.ActiveCamera.nativeResolutionWidth;
 		}
 	}
 
@@ -114,8 +114,9 @@ public class CombatFieldPanel : MonoBehaviour {
 		
 		// If we're cutting off the right of the card, scroll
 		if(x + CARD_MARGIN > FIELD_WIDTH) {
-			// For example, a card at x = 750 gives 750 + 120 > 800, so x = 800 - 750 - 120 = -70.
-			x = FIELD_WIDTH - x - CARD_MARGIN;
+			// For example, a card at x = 750 on a field at -20 gives 750 + 120 > 800, so the field
+			// moves by 800 - 750 - 120 = -70, to x = -90.
+			x = this.transform.position.x + FIELD_WIDTH - x - CARD_MARGIN;
 		}
 		// If we're cutting off the left of the card, scroll it back
 		else if(x < LEFT_MARGIN) {

@@ -106,12 +106,13 @@ public class CombatHandPopup : MonoBehaviour
 
     protected void RejectSelected()
     {
-        _selectedCard.transform.position = _startDragPos;
+        _selectedCard.transform.localPosition = _startDragPos;
     }
 
     /// <summary>
-    /// Does nothing unless the hand is open and the card is active. The drop point is read before
-    /// the card snaps back to its start position, and it travels with the selection broadcast.
+    /// Returns the card to its slot unless the hand is open and the card is active. The drop point
+    /// is read before the card snaps back to its start position, and it travels with the selection
+    /// broadcast.
     /// </summary>
     protected void PlaySelected()
     {
@@ -121,7 +122,7 @@ public class CombatHandPopup : MonoBehaviour
             Managers.Audio.PlaySound(CardSelectedSound);
             _selectedCard.Hide();
             Vector3 dropPosition = _selectedCard.transform.position;
-            _selectedCard.transform.position = _startDragPos;
+            _selectedCard.transform.localPosition = _startDragPos;
             OnChooseHandCard(_selectedCard.UniqueID, dropPosition);
             Managers.Tutorial.SendEvent("playedCard", "1");
             Managers.Tutorial.SendEvent("cardInField", _selectedCard.CardID.ToString());
@@ -143,6 +144,10 @@ public class CombatHandPopup : MonoBehaviour
                 }
             }
             Debug.Log("selected card id: " + _selectedCard.UniqueID);
+        }
+        else
+        {
+            RejectSelected();
         }
     }
 
@@ -505,7 +510,7 @@ public class CombatHandPopup : MonoBehaviour
         }
         _selectedCard = card.GetComponent<CombatCard>();
         _dragFingerIndex = fingerIndex;
-        _startDragPos = _selectedCard.transform.position;
+        _startDragPos = _selectedCard.transform.localPosition;
     }
 
     protected void FingerGestures_OnFingerDragMove(int fingerIndex, Vector2 fingerPos, Vector2 delta)
@@ -549,7 +554,6 @@ public class CombatHandPopup : MonoBehaviour
         }
         else
         {
-            Managers.Audio.PlaySound(CardSelectedSound);
             PlaySelected();
         }
         _isDragging = false;

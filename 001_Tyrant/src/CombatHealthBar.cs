@@ -43,7 +43,14 @@ public class CombatHealthBar : MonoBehaviour
         // Health is always kept within 0..Capacity.
         _value = Mathf.Clamp(value, 0, Capacity);
 
-        DisplayValue(_value);
+        if (Animate)
+        {
+            DoAnimation(lastValue, _value);
+        }
+        else
+        {
+            DisplayValue(_value);
+        }
     }
 
     private void DoAnimation(float fromValue, float toValue)

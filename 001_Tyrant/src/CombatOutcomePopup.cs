@@ -62,6 +62,10 @@ public class CombatOutcomePopup : Popup
                 BattleMessageLabel.gameObject.SetActive(false);
             }
         }
+        else
+        {
+            BattleMessageLabel.gameObject.SetActive(false);
+        }
 
         ShowStars(mission);        
         OpenPopup();

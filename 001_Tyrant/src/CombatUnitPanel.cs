@@ -250,6 +250,7 @@ public class CombatUnitPanel : MonoBehaviour
 			time = 0f;
 		}
 
+		_isBusy = true;
 		Hashtable args = new Hashtable();
 		args.Add("position", dest);
 		args.Add("time", time);

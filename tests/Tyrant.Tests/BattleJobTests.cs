@@ -195,6 +195,8 @@ namespace Tyrant.Tests
                 int struck = (int)strikes.First()["targets"][0];
                 CombatCard target = battle.EnemyPanel.FieldUnit.CardSlots.Single(c => c.UniqueID == struck);
                 Assert.Equal(target.CardData.Health - strikes.Where(a => (int)a["targets"][0] == struck).Sum(a => (int)a["value"]), target.Health);
+                // The cards on the player's field show their timer overlay.
+                Assert.Contains(battle.PlayerPanel.FieldUnit.CardSlots, c => c.IsActive && c.cardOverlay.gameObject.activeSelf);
                 Assert.Equal("30", outcome.Rewards.GoldTextSlot.text);
                 Assert.Equal(20, outcome.Rewards.CardSlot.CardID);
                 Assert.Equal("Level 1", outcome.LevelLabel.text);
@@ -360,7 +362,7 @@ namespace Tyrant.Tests
         }
 
         // The arena's Battle button searches, the matchmaking popup's Cancel ends the search; the
-        // next search is matched on a poll and fought.
+        // next search is matched on a poll and fought, and the ended battle stays at its last turn.
         [Fact]
         public void ArenaSearchIsCancelledThenMatchedAndFought()
         {
@@ -381,6 +383,10 @@ namespace Tyrant.Tests
                 Assert.True(game.RunUntil(() => battle.EnemyPanel.PlayerName != ""));
                 Assert.True(game.Server.Players.Values.Single(p => p.Name == battle.EnemyPanel.PlayerName).BuiltIn);
                 CombatOutcomePopup outcome = Fight(game, battle);
+                string turn = battle.TurnLabel.text;
+                float ended = Time.time;
+                Assert.True(game.RunUntil(() => Time.time > ended + 10));
+                Assert.Equal(turn, battle.TurnLabel.text);
                 NoMission(outcome);
                 int change = Managers.Player.ArenaRating - rating;
                 Assert.NotEqual(0, change);
@@ -389,6 +395,29 @@ namespace Tyrant.Tests
 
                 BattleInfoPanel info = Arena(game).SelectPlayerName.BattleInfo;
                 Assert.True(game.RunUntil(() => info.RewardsText.text == "1 of 10 battles"));
+            }
+        }
+
+        // The day's arena battles all fought hide the rewards bar; opened after the server's new
+        // day, the arena shows the bar again with the count.
+        [Fact]
+        public void ArenaRewardsBarComesBackOnANewDay()
+        {
+            using (TestGame game = TestGame.Boot()) {
+                PastTheTutorial(game);
+                game.ServerPlayer.ArenaBattlesFought = 10;
+                Managers.ScreenMgr.MainNav.HuntingTapped();
+                BattleInfoPanel info = Arena(game).SelectPlayerName.BattleInfo;
+                Assert.True(game.RunUntil(() => info.RewardsText.text == info.NoRewardsMessage));
+                Assert.False(info.RewardsBar.gameObject.activeSelf);
+
+                game.ServerPlayer.ArenaBattlesFought = 0;
+                Managers.ScreenMgr.MainNav.HomeTapped();
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Home));
+                Managers.ScreenMgr.MainNav.HuntingTapped();
+                info = Arena(game).SelectPlayerName.BattleInfo;
+                Assert.True(game.RunUntil(() => info.RewardsText.text == "0 of 10 battles"));
+                Assert.True(info.RewardsBar.gameObject.activeSelf);
             }
         }
 

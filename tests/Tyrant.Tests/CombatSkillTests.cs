@@ -76,6 +76,42 @@ namespace Tyrant.Tests
             }
         }
 
+        // A card played to the field keeps its unit busy until it has slid into its slot.
+        [Fact]
+        public void UnitIsBusyWhileAPlayedCardSlides()
+        {
+            using (TestGame game = TestGame.Boot())
+            {
+                BattleUIController battle = Battle();
+                battle.PlayerPanel.PlayCard(1, 30);
+                Assert.True(battle.PlayerPanel.FieldUnit.IsBusy);
+                Assert.True(game.RunUntil(() => !battle.PlayerPanel.FieldUnit.IsBusy, 5f));
+            }
+        }
+
+        // On a field wider than the screen, the pan goes right by the overhang and back; a card cut
+        // off on the right of a field already panned is brought into view.
+        [Fact]
+        public void FieldPansByItsOverhangAndToACutOffCard()
+        {
+            using (TestGame game = TestGame.Boot())
+            {
+                Managers.ScreenMgr.ActiveCamera.nativeResolutionWidth = Screen.width + 128;
+                CombatFieldPanel field = Battle().FieldPanel;
+                field.TogglePan();
+                Assert.True(game.RunUntil(() => field.transform.position.x == -128, 5f));
+                field.TogglePan();
+                Assert.True(game.RunUntil(() => field.transform.position.x == 0, 5f));
+
+                field.transform.position = new Vector3(-200, 0, 0);
+                CombatCard card = NewCombatCard(field.gameObject, "Card");
+                card.Activate();
+                card.transform.localPosition = new Vector3(950, 0, 0);
+                field.PanTo(card);
+                Assert.True(game.RunUntil(() => card.transform.position.x == 680, 5f));
+            }
+        }
+
         [Fact]
         public void StatusAppliedThenStoppedLeavesTheCardAsItWas()
         {
