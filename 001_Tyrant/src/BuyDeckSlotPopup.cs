@@ -86,6 +86,7 @@ public class BuyDeckSlotPopup : Popup
         if (goldUpgradeData.CanPurchase)
         {
             GoldIcon.gameObject.SetActive(true);
+            GoldText.gameObject.SetActive(true);
             GoldText.text = goldUpgradeData.GoldCost.ToString();
 
             WarBondIcon.gameObject.SetActive(false);
@@ -94,6 +95,7 @@ public class BuyDeckSlotPopup : Popup
         else if (wbUpgradeData.CanPurchase)
         {
             WarBondIcon.gameObject.SetActive(true);
+            WarBondText.gameObject.SetActive(true);
             WarBondText.text = wbUpgradeData.WarBondCost.ToString();
 
             GoldIcon.gameObject.SetActive(false);

@@ -101,6 +101,8 @@ public class CommanderSlot : MonoBehaviour
 	/// </summary>
 	public void SetEmpty()
 	{
+		_commander = null;
+		_cardID = 0;
 		portrait.gameObject.SetActive(false);
 		Deselect();
 	}
@@ -148,6 +150,11 @@ public class CommanderSlot : MonoBehaviour
 	/// </summary>
 	public void Tapped()
 	{
+        // An empty slot does nothing.
+        if (_commander == null)
+        {
+            return;
+        }
         // Checks run in order: owned does nothing, then no promotion points, then locked, and only
         // then a purchase. The message about points therefore shows even for a locked commander.
         Tyrant.Data.Card _card = Managers.Deck.GetCommanderLevel(_commander.card);

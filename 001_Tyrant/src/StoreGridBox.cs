@@ -29,6 +29,7 @@ public class StoreGridBox : SwipeElement {
     LocalTimer _timer;
     GameObject sprite;
 
+    int imageRequest;
     StoreData storeData;
     bool isWarBondPackage;
     WarBondData wbData;
@@ -36,6 +37,7 @@ public class StoreGridBox : SwipeElement {
     long endTime;
 
     public override void UpdateElement(int index, Tyrant.Utils.DataObject data) {
+        int request = ++imageRequest;
         // Ribbons and icons start hidden and are shown again only when the new data asks for them,
         // so a recycled tile never keeps a previous entry's badges.
         timeLeftRibbon.gameObject.SetActive(false);
@@ -69,7 +71,7 @@ public class StoreGridBox : SwipeElement {
             // "0" counts as no web picture, the same as null or empty.
             if(!string.IsNullOrEmpty(wbData.WebPicture) && wbData.WebPicture != "0") {
                 Managers.Sprite.SwapSprite(image, TSprite.UI, "black_pixel");
-                Managers.Sprite.LoadCachedSprite(wbData.WebPicture, ImageLoaded, true);
+                Managers.Sprite.LoadCachedSprite(wbData.WebPicture, s => ImageLoaded(s, request), true);
             } else {
                 image.gameObject.SetActive(true);
                 Managers.Sprite.SwapSprite(image, TSprite.UI, wbData.WarBondIcon);
@@ -100,6 +102,8 @@ public class StoreGridBox : SwipeElement {
                 elem.OverrideMessagePosition = true;
                 elem.MessagePosition = tk2dBaseSprite.Anchor.LowerCenter;
                 elem.MessageOffset.y = 170;
+            } else {
+                this.gameObject.GetComponent<TutorialElement>().ElementID = null;
             }
 
 
@@ -169,7 +173,7 @@ public class StoreGridBox : SwipeElement {
                 }
             }else if (!string.IsNullOrEmpty(storeData.WebImage)) {
 				Managers.Sprite.SwapSprite (image, TSprite.UI, "black_pixel");
-				Managers.Sprite.LoadCachedSprite(storeData.WebImage, ImageLoaded, true);
+				Managers.Sprite.LoadCachedSprite(storeData.WebImage, s => ImageLoaded(s, request), true);
 			} else {
 				Managers.Sprite.SwapSprite (image, TSprite.UI, storeData.ItemImage);
 
@@ -215,10 +219,15 @@ public class StoreGridBox : SwipeElement {
     }
 
     /// <summary>
-    /// Callback for LoadCachedSprite. The sprite is kept so the next UpdateElement can detach it.
-    /// Same size thresholds as the tile image.
+    /// Callback for LoadCachedSprite. The sprite is kept so the next UpdateElement can detach it;
+    /// one that arrives after a later UpdateElement is dropped. Same size thresholds
+    /// as the tile image.
     /// </summary>
-    void ImageLoaded(GameObject sprite) {
+    void ImageLoaded(GameObject sprite, int request) {
+        if (request != imageRequest) {
+            Destroy(sprite);
+            return;
+        }
         this.sprite = sprite;
         sprite.transform.parent = image.transform;
         sprite.transform.localPosition = Vector3.zero;

@@ -85,6 +85,8 @@ public class old_CommanderSlot : MonoBehaviour
 
 	public void SetEmpty()
     {
+        _commander = null;
+        _cardID = 0;
         portrait.gameObject.SetActive(false);
         Deselect();
     }
@@ -120,6 +122,12 @@ public class old_CommanderSlot : MonoBehaviour
 
     public void Tapped()
     {
+        // An empty slot does nothing.
+        if (_commander == null)
+        {
+            return;
+        }
+
         // The lock icon's visibility is the only test for whether the commander can be opened.
         if (lockImage.gameObject.activeSelf)
         {

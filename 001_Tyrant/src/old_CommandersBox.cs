@@ -38,15 +38,27 @@ public class old_CommandersBox : GridElement
         {
             slot1.SetCommander(faction_commanders.commanders[0]);
         }
+        else
+        {
+            slot1.SetEmpty();
+        }
 
         if (faction_commanders.commanders.Count >= 2)
         {
             slot2.SetCommander(faction_commanders.commanders[1]);
         }
+        else
+        {
+            slot2.SetEmpty();
+        }
 
         if (faction_commanders.commanders.Count >= 3)
         {
             slot3.SetCommander(faction_commanders.commanders[2]);
+        }
+        else
+        {
+            slot3.SetEmpty();
         }
     }
 

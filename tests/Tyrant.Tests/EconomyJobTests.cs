@@ -100,8 +100,11 @@ namespace Tyrant.Tests
                 Messenger<BuyUpgradeResponse>.AddListener("STORE_UPGRADE_PURCHASE", refresh);
                 try
                 {
-                    BuyDeckSlotPopup popup = ScreenParts.Part<BuyDeckSlotPopup>(new GameObject("SwapDeckPopup"), "BuyDeckSlotPopup");
+                    // As the swap-deck popup on a tap of a locked slot: the price shown, then the popup.
+                    BuyDeckSlotPopup popup = ScreenParts.Place<BuyDeckSlotPopup>(new GameObject("SwapDeckPopup").transform);
                     game.ServerPlayer.Money = 100;
+                    popup.Refresh();
+                    Assert.Equal(new[] { true, false }, new[] { popup.GoldText.gameObject.activeSelf, popup.WarBondText.gameObject.activeSelf });
                     popup.OpenPopup();
                     popup.BuyButtonTapped();
                     Assert.True(game.RunUntil(() => TestGame.Shown<Popup>() != null));
@@ -112,6 +115,7 @@ namespace Tyrant.Tests
                     Assert.NotNull(TestGame.Shown<BuyWarBondPopup>());
 
                     game.ServerPlayer.Money = 1000;
+                    popup.Refresh();
                     popup.OpenPopup();
                     popup.BuyButtonTapped();
                     Assert.True(game.RunUntil(() => Managers.Deck.Decks.Count == 3));
@@ -119,6 +123,9 @@ namespace Tyrant.Tests
                     Assert.False(Managers.Store.DeckSlotGoldUpgrade.CanPurchase);
                     Assert.True(Managers.Store.DeckSlotWBUpgrade.CanPurchase);
 
+                    popup.Refresh();
+                    Assert.Equal(new[] { false, true }, new[] { popup.GoldText.gameObject.activeSelf, popup.WarBondText.gameObject.activeSelf });
+                    Assert.Equal(Managers.Store.DeckSlotWBUpgrade.WarBondCost.ToString(), popup.WarBondText.text);
                     popup.OpenPopup();
                     popup.BuyButtonTapped();
                     Assert.True(game.RunUntil(() => Managers.Deck.Decks.Count == 4));
@@ -345,6 +352,41 @@ namespace Tyrant.Tests
             }
         }
 
+        static FactionCommanders Faction(params int[] cardIds)
+        {
+            FactionCommanders faction = new FactionCommanders();
+            foreach (int cardId in cardIds)
+                faction.AddCommander(Managers.Item.GetAllBlueprints().Single(b => b.card == cardId));
+            return faction;
+        }
+
+        // The commander screen's row of a faction shown again for a faction with fewer commanders:
+        // the slots left over are empty, and a tap on one buys nothing.
+        [Fact]
+        public void CommandersRow_ForAFactionWithFewerCommanders_EmptiesTheSlotsLeftOver()
+        {
+            using (TestGame game = TestGame.Boot())
+            {
+                CommandersBox row = ScreenParts.Place<CommandersBox>(null, b => {
+                    b.slot1 = ScreenParts.Place<CommanderSlot>(b.transform, s => { s.gameObject.AddComponent<tk2dSprite>(); s.mainPanel = b; });
+                    b.slot2 = ScreenParts.Place<CommanderSlot>(b.transform, s => { s.gameObject.AddComponent<tk2dSprite>(); s.mainPanel = b; });
+                    b.slot3 = ScreenParts.Place<CommanderSlot>(b.transform, s => { s.gameObject.AddComponent<tk2dSprite>(); s.mainPanel = b; });
+                });
+                row.UpdateElement(0, Faction(1001, 1011, 1021));
+                row.UpdateElement(0, Faction(1031));
+                Assert.Equal(new[] { true, false, false }, new[] { row.slot1, row.slot2, row.slot3 }.Select(s => s.portrait.gameObject.activeSelf));
+                row.slot2.Tapped();
+                Assert.NotEqual("Unlock Commander", row.confirmPopup.TitleText);
+
+                old_CommandersBox oldRow = ScreenParts.Place<old_CommandersBox>(null, b => {
+                    b.slot2 = ScreenParts.Place<old_CommanderSlot>(b.transform, s => { s.gameObject.AddComponent<tk2dSprite>(); s.mainPanel = b; });
+                });
+                oldRow.UpdateElement(0, Faction(1001, 1011));
+                oldRow.UpdateElement(0, Faction(1031));
+                Assert.False(oldRow.slot2.portrait.gameObject.activeSelf);
+            }
+        }
+
         static Reward Crate(int index)
         {
             return TestGame.Shown<DailyBonusPopup>().GetComponentsInChildren<Reward>().Single(crate => crate.BonusIndex == index);
@@ -388,6 +430,29 @@ namespace Tyrant.Tests
                 }
                 else
                     Assert.Equal(got.ToString(), Crate(0).RewardAmount);
+            }
+        }
+
+        // A store tile the grid moves on to another entry: the tutorial's pointer at the first pack
+        // and a picture still on its way for an earlier entry stay off it.
+        [Fact]
+        public void StoreTile_MovedToAnotherEntry_KeepsNoneOfTheEarlierOnes()
+        {
+            using (TestGame game = TestGame.Boot())
+            {
+                StoreGridBox tile = ScreenParts.Place<StoreGridBox>(null, t => {
+                    t.gameObject.AddComponent<tk2dSprite>();
+                    t.gameObject.AddComponent<TutorialElement>();
+                });
+                tile.UpdateElement(0, new StoreData { ItemTitle = "Pack", ItemImage = "pack", Cost = "200", CostIcon = "icon_gold", PackID = 1 });
+                Assert.Equal("buyCardButton", tile.GetComponent<TutorialElement>().ElementID);
+                tile.UpdateElement(0, new StoreData { ItemTitle = "Offer", WebImage = "offer_a.png", Cost = "", CostIcon = "", PromoID = 40 });
+                Assert.Null(tile.GetComponent<TutorialElement>().ElementID);
+
+                tile.UpdateElement(0, new StoreData { ItemTitle = "Offer", WebImage = "offer_b.png", Cost = "", CostIcon = "", PromoID = 41 });
+                Assert.True(game.RunUntil(() => tile.image.transform.childCount > 0));
+                game.RunUntil(() => false, 0.5f);
+                Assert.Equal(1, tile.image.transform.childCount);
             }
         }
 
