@@ -44,11 +44,11 @@ using Tyrant;
             }
 
             // Set before the check so that callers get empty upgrades, not null, when
-            // store_upgrades or either currency is absent.
+            // store_upgrades, its deck slot entry or either currency is absent.
             DeckSlotWBUpgrade = new ServiceUpgradeData();
             DeckSlotGoldUpgrade = new ServiceUpgradeData();
 
-            if (json.HasField("store_upgrades"))
+            if (json.HasField("store_upgrades") && json.GetField("store_upgrades").HasField("2"))
             {
 
                 var upgradesJson = json.GetField("store_upgrades");

@@ -140,10 +140,11 @@ public class InitResponse : APIResponse
 		TutorialFile = JSONUtils.ToJSONString( json, "tutorial_file", "tutorial1.xml" );
 		MissionFile = JSONUtils.ToJSONString( json, "mission_file", "missions.xml" );
 
-		// Both upgrades start as empty objects, so they are non-null even without store_upgrades.
+		// Both upgrades start as empty objects, so they are non-null even without store_upgrades
+		// or its deck slot entry.
 		DeckSlotWBUpgrade = new ServiceUpgradeData();
 		DeckSlotGoldUpgrade = new ServiceUpgradeData();
-		if( json.HasField( "store_upgrades" ) )
+		if( json.HasField( "store_upgrades" ) && json["store_upgrades"].HasField( "2" ) )
 		{
 			JSONObject store_upgrades = json["store_upgrades"];
 			// Deck slot upgrades sit under key "2" of store_upgrades.

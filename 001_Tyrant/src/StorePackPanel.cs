@@ -60,6 +60,11 @@ public class StorePackPanel : MonoBehaviour {
             }
 
         }
+
+        // Buttons with no pack left show no price.
+        for (int a = _storePacks.Count; a < costLabels.Length; a++) {
+            costLabels[a].text = "";
+        }
     }
 
     public void BuyPack1() {
@@ -72,10 +77,14 @@ public class StorePackPanel : MonoBehaviour {
         BuyPack(2);
     }
     /// <summary>
-    /// button indexes _storePacks directly and uses the same currency rule as Refresh.
+    /// button indexes _storePacks directly and uses the same currency rule as Refresh. A button
+    /// with no pack behind it does nothing.
     /// </summary>
     public void BuyPack(int button) {
         Managers.Audio.PlaySound(ButtonTappedSound);
+        if(_storePacks == null || button >= _storePacks.Count) {
+            return;
+        }
         if(_storePacks[button].WarBondCost > 0) {
             _controller.BuyPackTokens(_storePacks[button].PackID, true);
         } else {

@@ -268,7 +268,7 @@ public class StorePackPopup : Popup {
 
     /// <summary>
     /// iTween callback. _animCompleteCount is the slot just reached and counts up to the card
-    /// count. Rarity 1, 2 and unknown values play the common sound.
+    /// count. Rarity 1 and unknown values play the common sound, rarity 2 and 3 the rare one.
     /// </summary>
     protected virtual void OnCardAnimationComplete() {
         PositionCardOverPack();
@@ -278,7 +278,7 @@ public class StorePackPopup : Popup {
                 Managers.Audio.PlaySound(CardRevealCommonSound);
                 break;
             case 2:
-                Managers.Audio.PlaySound(CardRevealCommonSound);
+                Managers.Audio.PlaySound(CardRevealRareSound);
                 break;
             case 3:
                 Managers.Audio.PlaySound(CardRevealRareSound);
@@ -361,7 +361,6 @@ public class StorePackPopup : Popup {
             if (CardSlots[cardIndex].CardData.Rarity == 2)
             {
                 AttachCardEffect(CardSlots[cardIndex], UncommonCardEffect);
-                Managers.Audio.PlaySound(CardRevealRareSound);
             }
             else if (CardSlots[cardIndex].CardData.Rarity == 3)
             {

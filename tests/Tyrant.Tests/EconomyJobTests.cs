@@ -167,6 +167,27 @@ namespace Tyrant.Tests
             }
         }
 
+        // The store's pack panel has three buttons: one tapped before the packs are shown, or with
+        // no pack behind it, does nothing, and a button whose pack is no longer offered shows no price.
+        [Fact]
+        public void PackPanel_ButtonsWithNoPackShowAndBuyNothing()
+        {
+            using (TestGame game = TestGame.Boot())
+            {
+                StorePackPanel panel = ScreenParts.Place<StorePackPanel>(null, p => {
+                    p.packIcons = Enumerable.Range(0, 3).Select(i => ScreenParts.Part<tk2dSprite>(p.gameObject, "Pack" + i)).ToArray();
+                    p.currencyIcons = Enumerable.Range(0, 3).Select(i => ScreenParts.Part<tk2dSprite>(p.gameObject, "Currency" + i)).ToArray();
+                    p.costLabels = Enumerable.Range(0, 3).Select(i => ScreenParts.Part<tk2dTextMesh>(p.gameObject, "Cost" + i)).ToArray();
+                });
+                panel.BuyPack1();
+                List<ServiceStorePackData> offered = Managers.Store.StorePacks;
+                panel.Refresh(null, offered.Concat(new[] { new ServiceStorePackData { PackID = 3, GoldCost = 100, Picture = "pack_core" } }).ToList());
+                panel.Refresh(null, offered);
+                Assert.Equal(new[] { "200", "30", "" }, panel.costLabels.Select(label => label.text));
+                panel.BuyPack3();
+            }
+        }
+
         // The store screen's promos, each bought through its popup: the card offer through the info
         // popup (refused once the price shown has changed), a draw from the gacha box through the
         // gacha popup, and the bundle through the app store, credited with its cards once paid.

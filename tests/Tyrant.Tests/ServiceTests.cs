@@ -114,6 +114,20 @@ namespace Tyrant.Tests
             }
         }
 
+        // A deck slot upgrade reply whose store_upgrades has no deck slot entry: no slot to buy.
+        [Fact]
+        public void UpgradeReplyWithNoDeckSlotEntryOffersNoSlot()
+        {
+            using (TestGame game = TestGame.Boot())
+            {
+                BuyUpgradeResponse bought = null;
+                Exchange(new TyrantMobileService(url).BuyUpgrade(7, r => bought = r), 200,
+                    @"{""result"":true,""version"":""1"",""user_data"":{},""store_upgrades"":{}}");
+                Assert.True(game.RunUntil(() => bought != null, 10f));
+                Assert.False(bought.DeckSlotGoldUpgrade.CanPurchase || bought.DeckSlotWBUpgrade.CanPurchase);
+            }
+        }
+
         [Fact]
         public void ErrorStatusBroadcastsConnectionError()
         {
