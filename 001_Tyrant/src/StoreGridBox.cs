@@ -56,6 +56,14 @@ public class StoreGridBox : SwipeElement {
             sprite = null;
         }
 
+        image.scale = Vector3.one;
+
+        // Remove children left by a previous AnimImage instance; Destroy takes effect at the
+        // end of the frame.
+        foreach(Transform t in image.transform) {
+            Destroy(t.gameObject);
+        }
+
         string discount;
         string special;
 
@@ -139,14 +147,6 @@ public class StoreGridBox : SwipeElement {
             endTime = storeData.EndTime;
 
             // set image
-
-            image.scale = Vector3.one;
-
-            // Remove children left by a previous AnimImage instance; Destroy takes effect at the
-            // end of the frame.
-            foreach(Transform t in image.transform) {
-                Destroy(t.gameObject);
-            }
 
             if (!string.IsNullOrEmpty(storeData.AnimImage)) {
                 Managers.Sprite.SwapSprite(image, TSprite.UI, "black_pixel");
