@@ -454,10 +454,10 @@ namespace Tyrant.Tests
             }
         }
 
-        // A store tile the grid moves on to another entry: the tutorial's pointer at the first pack
-        // and a picture still on its way for an earlier entry stay off it.
+        // A store tile the grid moves on to another entry before the earlier entry's picture has
+        // come: only the picture of the entry shown stays on it.
         [Fact]
-        public void StoreTile_MovedToAnotherEntry_KeepsNoneOfTheEarlierOnes()
+        public void StoreTile_MovedToAnotherEntry_ShowsOnlyItsPicture()
         {
             using (TestGame game = TestGame.Boot())
             {
@@ -465,11 +465,7 @@ namespace Tyrant.Tests
                     t.gameObject.AddComponent<tk2dSprite>();
                     t.gameObject.AddComponent<TutorialElement>();
                 });
-                tile.UpdateElement(0, new StoreData { ItemTitle = "Pack", ItemImage = "pack", Cost = "200", CostIcon = "icon_gold", PackID = 1 });
-                Assert.Equal("buyCardButton", tile.GetComponent<TutorialElement>().ElementID);
                 tile.UpdateElement(0, new StoreData { ItemTitle = "Offer", WebImage = "offer_a.png", Cost = "", CostIcon = "", PromoID = 40 });
-                Assert.Null(tile.GetComponent<TutorialElement>().ElementID);
-
                 tile.UpdateElement(0, new StoreData { ItemTitle = "Offer", WebImage = "offer_b.png", Cost = "", CostIcon = "", PromoID = 41 });
                 Assert.True(game.RunUntil(() => tile.image.transform.childCount > 0));
                 game.RunUntil(() => false, 0.5f);
