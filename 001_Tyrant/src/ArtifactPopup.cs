@@ -49,7 +49,7 @@ public class ArtifactBox : GridElement {
             checkImage.gameObject.SetActive(false);
         }
         
-        nameLabel.text = _cardDetail.name;
+        nameLabel.text = _cardDetail.CardData.Name;
 
     }
 
@@ -126,9 +126,6 @@ public class ArtifactsPanel : PagedGrid {
             // with 8 cells per page, index 9 lands on page 1.
             if(bp.req <= Managers.Player.HuntingLevel && index > selected){
                 selected = index;
-                if(selected >7){
-                    selected = 7;
-                }
                 
                 int check = Mathf.FloorToInt(index/(gridRows * gridCols));
                 if(check > _page){

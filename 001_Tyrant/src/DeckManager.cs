@@ -355,8 +355,10 @@ public class DeckManager : GameManager
 			Debug.LogError("invalid card id: " + cardID);
 			return null;
 		}
-		// The entry stays in the deck at zero or below. GetNumInDeck then adds that value as-is.
+		// The last copy takes the entry out of the deck.
 		card.Quantity--;
+		if(card.Quantity <= 0)
+			deck.Cards.Remove(card);
 
 		return card;
 	}

@@ -30,7 +30,7 @@ public class DeckPanel: CardPanel
 	protected Card _commanderCard;
 	protected TDeckMode _mode;
 	
-	protected int _selectedDetailUID;
+	protected int _selectedDetailUID = -1;
 	
 	/// <summary>
 	/// Gestures are blocked outside Edit mode, while a popup is open, or during the tutorial.

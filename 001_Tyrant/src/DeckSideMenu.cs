@@ -76,7 +76,7 @@ public class DeckSideMenu: MonoBehaviour
     
     private void SlideComplete()
     {
-		if (transform.position == _origPos && ActivateCompleteSound != null)
+		if (transform.localPosition == _origPos && ActivateCompleteSound != null)
 			Managers.Audio.PlaySound(ActivateCompleteSound);
 	}
 	

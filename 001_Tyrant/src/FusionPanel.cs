@@ -225,8 +225,8 @@ public class FusionPanel : PagedGrid
 		if (newCards.Count > 0)
 		{
 			DoFusionFX();
+			_locked = true;
 		}
-		_locked = true;
 		Refresh();
 	}
 

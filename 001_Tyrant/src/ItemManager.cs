@@ -138,7 +138,7 @@ private List<Tyrant.Data.ReinforceGroup> _groups;
     }
     
     private static int CompareID( Blueprint a, Blueprint b ) {
-        return a.ID > b.ID ? 1 : -1;
+        return a.ID.CompareTo( b.ID );
     }
     
     private void OnDataLoaded() {

@@ -60,7 +60,7 @@ public abstract class PagedCardPanel : CardPanel
 
     protected override int VisualIndexToDataIndex ( int visualIndex )
     {
-        return Mathf.Clamp ( visualIndex * (_currentPage + 1), 0, _filteredCardData.Count );
+        return Mathf.Clamp ( AdjustCardIndex(visualIndex), 0, _filteredCardData.Count - 1 );
     }
 
     protected virtual void DeterminePages()

@@ -97,6 +97,7 @@ public class Reward : MonoBehaviour {
     private void HideAll()
     {
         RewardAmountSlot.gameObject.SetActive( false );
+        RewardAmountShadowSlot.gameObject.SetActive( false );
         GoldSlot.gameObject.SetActive( false );
         WarBondSlot.gameObject.SetActive( false );
         SalvagePointSlot.gameObject.SetActive( false );

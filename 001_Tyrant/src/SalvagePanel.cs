@@ -161,6 +161,7 @@ public class SalvagePanel : MonoBehaviour
 			HideSalvageUpgrade();
 		else
 			RefreshSalvageUpgrade(inventoryCard.CardID);
+		Refresh();
     }
 	#endregion
 	
@@ -362,6 +363,7 @@ public class SalvagePanel : MonoBehaviour
 	public void SalvageConfirmTapped()
 	{
 		ConfirmSalvage.ClosePopup();
+		_locked = true;
 		// Lets later common and uncommon salvages skip the popup until Refresh finds the cap would
 		// be passed.
 		_salvageConfirmed = true;

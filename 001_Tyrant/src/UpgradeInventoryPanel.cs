@@ -94,7 +94,7 @@ public class UpgradeInventoryPanel : PagedCardPanel
 
                         if (_currentPage > 0)
                         {
-                            selected = _selectedIndex % (_currentPage * CardPageSize);
+                            selected = i % (_currentPage * CardPageSize);
                         }
 
                         // can't be bigger that the cells we have

@@ -48,7 +48,7 @@ namespace Tyrant.Tests
         static int Copies(int cardId) { return Managers.Deck.GetInventoryForCard(cardId).Quantity; }
 
         [Fact]
-        public void EditDeck_SavesTheDeck_NeverSendsOverTenCards_AndTakesBackARefusedOne()
+        public void EditDeck_SavesTheDeck_NeverSendsOverTenCards_TakesBackARefusedOne_AndDropsCardsTakenOut()
         {
             using (TestGame game = TestGame.Boot())
             using (Heard updates = new Heard("DECK_UPDATED"))
@@ -75,6 +75,31 @@ namespace Tyrant.Tests
                 Assert.True(game.RunUntil(() => updates.Count == 2));
                 Assert.Equal(1, game.ServerPlayer.Decks[0].Cards[20]);
                 Assert.Contains(Managers.Deck.GetDeckByID(1).Cards, c => c.CardID == 20 && c.Quantity == 1);
+
+                // Every Scrapper taken out of the decks: one from deck 1, both from deck 2.
+                Managers.Deck.RemoveCardFromDeck(1, 20);
+                Managers.Deck.RemoveCardFromDeck(2, 20);
+                Managers.Deck.RemoveCardFromDeck(2, 20);
+                Assert.DoesNotContain(Managers.Deck.GetAllDeckCards(), c => c.CardID == 20);
+            }
+        }
+
+        // The edit menu slides in from its hidden place beside the deck and sounds when it is in.
+        [Fact]
+        public void EditMenu_SoundsOnceSlidIn()
+        {
+            using (TestGame game = TestGame.Boot())
+            {
+                GameObject deck = new GameObject("DeckPanel");
+                deck.transform.position = new Vector3(300, 200, 0);
+                DeckSideMenu menu = ScreenParts.Place<DeckSideMenu>(deck.transform, m => {
+                    m.gameObject.AddComponent<tk2dSprite>();
+                    m.ActivateCompleteSound = new AudioClip();
+                });
+                Managers.Audio.soundfxSource.Stop();
+                menu.Activate();
+                game.RunUntil(() => false, 0.5f);
+                Assert.Same(menu.ActivateCompleteSound, Managers.Audio.soundfxSource.clip);
             }
         }
 
@@ -317,6 +342,88 @@ namespace Tyrant.Tests
             }
         }
 
+        // A card with its play time, which the salvage panel compares with the next card's.
+        static InventoryCard TimedCard(GameObject root, string name)
+        {
+            InventoryCard card = ScreenParts.Card<InventoryCard>(root, name);
+            card.TimeLabelSlot = ScreenParts.Part<tk2dTextMesh>(card.gameObject, "Time");
+            card.ClockIconSlot = ScreenParts.Part<tk2dSprite>(card.gameObject, "Clock");
+            return card;
+        }
+
+        // The upgrade screen's inventory and salvage panels over the player's cards and points as
+        // the server now holds them.
+        static SalvagePanel UpgradeScreen(TestGame game, int salvagePoints, params int[] cards)
+        {
+            foreach (int card in cards)
+                game.ServerPlayer.Cards[card] = (game.ServerPlayer.Cards.TryGetValue(card, out int owned) ? owned : 0) + 1;
+            game.ServerPlayer.Salvage = salvagePoints;
+            Managers.Initialization.ForceRefresh();
+            Assert.True(game.RunUntil(() => Managers.Player.SalvagePoints == salvagePoints));
+
+            GameObject root = new GameObject("UpgradeScreen");
+            root.SetActive(false);
+            UpgradeInventoryPanel inventory = ScreenParts.Part<UpgradeInventoryPanel>(root, "Inventory");
+            inventory.CardTemplate = ScreenParts.Card<InventoryCard>(ScreenParts.Prefabs().gameObject, "Card").transform;
+            inventory.CardAnchor = ScreenParts.Child(root, "Cards").transform;
+            inventory.cardCountLabel = ScreenParts.Part<tk2dTextMesh>(root, "Count");
+            SalvagePanel panel = ScreenParts.Place<SalvagePanel>(root.transform, p => {
+                p.Inventory = inventory;
+                p.SalvageCard = TimedCard(root, "SalvageCard");
+                p.NextUpgradeCard = TimedCard(root, "NextCard");
+            });
+            root.SetActive(true);
+            EngineLoop.Step();
+            return panel;
+        }
+
+        // Salvage asks once, and no second salvage starts while the first one's effect plays; a
+        // card selected later whose points would pass the cap asks again.
+        [Fact]
+        public void SalvageScreen_AsksOnce_TakesNoTapDuringItsEffect_AndAsksBeforeTheCap()
+        {
+            using (TestGame game = TestGame.Boot())
+            {
+                // Eleven cards outside the decks: a Trooper (5 points) first, a Bunker of level 2
+                // (20 points) first on the second page.
+                SalvagePanel panel = UpgradeScreen(game, 980, 10, 11, 12, 20, 21, 2011, 2012, 31, 2001, 2002);
+                Assert.Equal(10, panel.SalvageCard.CardID);
+                panel.SalvageTapped();
+                Assert.NotNull(TestGame.Shown<ConfirmSalvagePopup>());
+                panel.SalvageConfirmTapped();
+                panel.SalvageTapped();
+                game.RunUntil(() => false, 1f);
+                Assert.Equal(3, game.ServerPlayer.Cards[10]);
+                Assert.Equal("985/1000", panel.SalvagePointsLabel.text);
+
+                panel.Inventory.NextArrowTapped();
+                Assert.Equal(2002, panel.SalvageCard.CardID);
+                panel.SalvageTapped();
+                Assert.NotNull(TestGame.Shown<ConfirmSalvagePopup>());
+                game.RunUntil(() => false, 0.5f);
+                Assert.Equal(985, game.ServerPlayer.Salvage);
+            }
+        }
+
+        // An upgrade on the second page selects the upgraded card, not the copy left.
+        [Fact]
+        public void UpgradeScreen_SelectsTheUpgradedCardOnTheSecondPage()
+        {
+            using (TestGame game = TestGame.Boot())
+            {
+                // Ten cards outside the decks on the first page, then two Stalkers and the next
+                // level's.
+                SalvagePanel panel = UpgradeScreen(game, 100, 11, 12, 20, 21, 2011, 2012, 31, 2002, 40, 40, 41);
+                panel.Inventory.NextArrowTapped();
+                Assert.Equal(40, panel.SalvageCard.CardID);
+                panel.UpgradeTapped();
+                Assert.True(game.RunUntil(() => game.ServerPlayer.Cards[41] == 2));
+                game.RunUntil(() => false, 2f);
+                Assert.Equal(41, panel.Inventory.SelectedCard.CardID);
+                Assert.Equal(41, panel.SalvageCard.CardID);
+            }
+        }
+
         [Fact]
         public void FuseCard_SpendsTheRecipesCards()
         {
@@ -345,11 +452,26 @@ namespace Tyrant.Tests
             using (TestGame game = TestGame.Boot())
             using (Heard<BuyResponse> crafted = new Heard<BuyResponse>("STORE_PURCHASE"))
             {
-                // As the commander screen: the items fetched, then the blueprint completed.
+                // As the commander screen: the items fetched, then the blueprint completed. The
+                // screen opens on the last blueprint unlocked, and each cell is named by its card.
                 game.ServerPlayer.Items[3] = 2;
                 Managers.Item.getItems();
                 Assert.True(game.RunUntil(() => Managers.Item.GetNumOwned(3) == 2));
-                Managers.Store.CraftItem(2);
+                ArtifactsPanel panel = ScreenParts.Place<ArtifactsPanel>(null, p => {
+                    p.gridRows = 2;
+                    p.items = Enumerable.Range(0, 8).Select(i => ScreenParts.Part<tk2dSprite>(p.gameObject, "Item" + i)).ToArray();
+                    p.cardSlot = ScreenParts.Card<InventoryCard>(p.gameObject, "CardSlot");
+                    p.gridElement = ScreenParts.Place<ArtifactBox>(p.transform, box => {
+                        box.cardTemplate = ScreenParts.Card<InventoryCard>(box.gameObject, "Card");
+                        box.mainPanel = p;
+                    });
+                });
+                EngineLoop.Step();
+                EngineLoop.Step();
+                Assert.Equal(new[] { "Commander Vex", "Warlord Krag", "Overmind Zyx", "Seraph Auriel" },
+                    panel.GetComponentsInChildren<ArtifactBox>().Select(box => box.nameLabel.text));
+                Assert.Equal(1011, panel.cardSlot.CardID);
+                panel.CompleteTapped();
                 Assert.True(game.RunUntil(() => crafted.Replies.Count == 1));
                 Assert.Equal(1011, crafted.Replies[0].NewCards.Single().CardID);
                 Assert.Equal(1011, crafted.Replies[0].NewCommander);
