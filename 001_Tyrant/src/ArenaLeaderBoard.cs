@@ -88,6 +88,8 @@ public class ArenaLeaderBoard: Table {
         // The timer is reset here so the parsing time is logged apart from the download time.
         _starttime = Time.realtimeSinceStartup;
 
+        // A newer response replaces the rows still being built from an older one.
+        StopAllCoroutines();
         StartCoroutine(ProcessRankingData(response));
     }
 
@@ -226,7 +228,8 @@ public class ArenaLeaderBoard: Table {
     protected override void RefreshColumnDecorator(int colIndex, int rowIndex, tk2dTextMesh col) {
         if(colIndex == 1) {
 
-            tk2dSprite sprite = col.GetComponentInChildren<tk2dSprite>();
+            // The badge is the cell's only child, found even while hidden.
+            tk2dSprite sprite = col.transform.childCount > 0 ? col.transform.GetChild(0).GetComponent<tk2dSprite>() : null;
             if(sprite == null) { return; }
 
             rowIndex ++;

@@ -115,7 +115,7 @@ public class GuildController : MonoBehaviour {
 	// For when player is not in a guild: User wants to view Guild Invites
 	public void onNoGuildInvitesTapped() {
 		setTab("noGuildInvites");
-		onRecruitsUpdated();
+		onMyGuildUpdated();
 	}
 
 

@@ -16,7 +16,7 @@ public class GuildManager : GameManager
 
     private long last_activity_id = 0;
 
-	public bool IsInGuild { get { return this.myGuildData == null || this.myGuildData.guild_id != "0"; } }
+	public bool IsInGuild { get { return this.myGuildData != null && this.myGuildData.guild_id != "0"; } }
 	
 	#endregion
 	

@@ -76,6 +76,8 @@ public class Leaderboard : Table {
         // Reset so the parsing time is logged apart from the download time.
         _starttime = Time.realtimeSinceStartup;
 
+        // A newer response replaces the rows still being built from an older one.
+        StopAllCoroutines();
         StartCoroutine(ProcessRankingData(response));
     }
 

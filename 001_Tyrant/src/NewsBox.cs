@@ -22,8 +22,13 @@ public class NewsBox : MonoBehaviour
     void Start()
     {
         _news = Managers.News.CurrentNews;
-        // With no news the box stays blank. Refresh would index into an empty list.
-        if( _news.Count == 0 ) { return; }
+        // With no news the box stays blank and its arrows hidden. Refresh would index into an empty list.
+        if( _news.Count == 0 )
+        {
+            PreviousArrow.gameObject.SetActive( false );
+            NextArrow.gameObject.SetActive( false );
+            return;
+        }
         // MoveTo takes an offset, so from index 0 this jumps to the last item. For example, 5
         // items gives index 4.
         MoveTo( _news.Count-1 );

@@ -24,6 +24,7 @@ public class ServiceGuildMemberData : ServiceData
 		guild_id = JSONUtils.ToJSONString(data, "faction_id", string.Empty);
 		user_id = JSONUtils.ToJSONString(data, "user_id", string.Empty);
 		name = JSONUtils.ToJSONString(data, "name", string.Empty);
+		level = JSONUtils.ToJSONInt(data, "level", 0);
 		rating = JSONUtils.ToJSONInt(data, "rating", 0);
 		// Without commander_id the member gets commander 1000 rather than 0.
 		commander_id = JSONUtils.ToJSONInt(data, "commander_id", 1000);

@@ -105,6 +105,35 @@ namespace Tyrant.Tests
             }
         }
 
+        // The leader kicks the player from another game; the player, still on the guild screen,
+        // confirms leaving: the server says the player is in no guild, and the screen shows so.
+        [Fact]
+        public void KickedPlayerLeavesOnTheGuildScreen()
+        {
+            using (TestGame game = TestGame.Boot()) {
+                GuildController screen = ScreenParts.Place<GuildController>(null, c => {
+                    c.tabs = new List<TabButton>();
+                    c.inGuildFrame = ScreenParts.Child(c.gameObject, "InGuild");
+                    c.noGuildFrame = ScreenParts.Child(c.gameObject, "NoGuild");
+                });
+                EngineLoop.Step();
+                Managers.Guild.loadRecruitingGuilds();
+                Assert.True(game.RunUntil(() => Managers.Guild.topGuilds != null));
+                Managers.Guild.joinGuild(Managers.Guild.topGuilds.Single().guild_id);
+                Assert.True(game.RunUntil(() => screen.inGuildFrame.activeSelf));
+                // The screen then asks for the guild it now shows.
+                ServiceGuildData joined = Managers.Guild.myGuildData;
+                Assert.True(game.RunUntil(() => Managers.Guild.myGuildData != joined));
+
+                ServiceGuildData skyguard = Managers.Guild.myGuildData;
+                Call(game, game.Server.FindPlayer(skyguard.leader_id), "kickFactionMember", "target_user_id=" + Managers.Authentication.UserID);
+                screen.confirmLeaveGuild();
+                Assert.True(game.RunUntil(() => Managers.Guild.myGuildData != skyguard));
+                Assert.True(screen.noGuildFrame.activeSelf);
+                Assert.False(screen.inGuildFrame.activeSelf);
+            }
+        }
+
         // The rankings popup's board of the last day: a player not seen in it is left out, the
         // player's row shows its rank by trophies, then by wins once that column's header is tapped.
         [Fact]

@@ -60,6 +60,43 @@ namespace Tyrant.Tests
             }
         }
 
+        // A reply comes while the rows of the one before are still being built, one a frame (a sort
+        // or period tapped meanwhile): each board shows the newer reply's rows only.
+        [Fact]
+        public void BoardsShowOnlyTheNewerOfTwoReplies()
+        {
+            using (TestGame game = TestGame.Boot())
+            {
+                GameObject root = new GameObject("RankingPopup");
+                root.SetActive(false);
+                ArenaLeaderBoard arena = Part<ArenaLeaderBoard>(root, "Arena");
+                arena.WaitingGears = Part<SpinningGears>(root, "ArenaGears");
+                arena.RatingIcon = Part<tk2dSprite>(root, "RatingIcon");
+                Leaderboard hunting = Part<Leaderboard>(root, "Hunting");
+                hunting.BoardID = "hunting";
+                hunting.WaitingGears = Part<SpinningGears>(root, "HuntingGears");
+                root.SetActive(true);
+                Assert.True(game.RunUntil(() => !hunting.WaitingGears.gameObject.activeSelf));
+
+                foreach (string[] names in new[] { new[] { "Ace", "Bolt", "Cobra" }, new[] { "Cobra", "Bolt", "Ace" } })
+                {
+                    foreach (string board in new[] { "arena", "hunting" })
+                    {
+                        string rows = string.Join(",", names.Select((name, i) => "{\"name\":\"" + name + "\",\"wins\":" + (9 - i) + "}"));
+                        Messenger<GetRankingResponse>.Broadcast("RANKINGS_RETRIEVED", new GetRankingResponse(new JSONObject(
+                            "{\"result\":true,\"rank_board\":\"" + board + "\",\"rank_type\":\"wins\",\"ranking_types\":[{\"col_key\":\"name\",\"name\":\"Name\"},{\"col_key\":\"wins\",\"name\":\"Wins\"}],"
+                            + "\"rankings\":[" + rows + "]}")));
+                    }
+                    EngineLoop.Step();
+                }
+                Assert.True(game.RunUntil(() => !arena.WaitingGears.gameObject.activeSelf && !hunting.WaitingGears.gameObject.activeSelf));
+                foreach (Table board in new Table[] { arena, hunting })
+                    Assert.Equal(new[] { "Cobra", "Bolt", "Ace" }, board.GetComponentsInChildren<tk2dTextMesh>()
+                        .Where(t => t.transform.localPosition.x == 0 && t.transform.localPosition.y < 0)
+                        .OrderByDescending(t => t.transform.localPosition.y).Select(t => t.text));
+            }
+        }
+
         [Fact]
         public void FusionPanelShowsOwnedAgainstRequiredCounts()
         {
