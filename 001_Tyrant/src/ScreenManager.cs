@@ -51,6 +51,7 @@ public class ScreenManager : GameManager
 	TScreen _curScreen = TScreen.None;
 	TScreen _nextScreen = TScreen.None;
 	bool _isLoading = false;
+	bool _isLoadingScreen = false;
 	ArrayList _queuedNavigate;
 	
 	Stack _popupQueue;
@@ -163,6 +164,7 @@ public class ScreenManager : GameManager
 		StopAllCoroutines();
 	
 		_isLoading = false;
+		_isLoadingScreen = false;
 		isFading = false;
 		_curScreen = TScreen.None;
 		_nextScreen = TScreen.None;
@@ -269,6 +271,11 @@ public class ScreenManager : GameManager
 	public bool NavigateTo(TScreen screen, bool force = false, string param = "")
 	{
 		Debug.Log("current level: " + Application.loadedLevelName + ", loading level: " + screen.ToString() );
+		if (_isLoadingScreen)
+		{
+			Debug.Log("waiting for screen load...");
+			return false;
+		}
 		_nextScreen = screen;
 		// A newer call drops any navigation that was queued behind achievement popups.
 		_queuedNavigate = null;
@@ -298,6 +305,7 @@ public class ScreenManager : GameManager
 			return false;
 		}
 
+		_isLoadingScreen = true;
 		Messenger.Broadcast("SCREEN_NAVIGATING_AWAY");
 		
 		// Closes any open popup and discards both stacks before the old scene goes away.
@@ -445,6 +453,7 @@ public class ScreenManager : GameManager
 
 		_curScreen = _nextScreen;
 		_nextScreen = TScreen.None;
+		_isLoadingScreen = false;
 	}
 	
     void BindCameraAnchors()
@@ -811,7 +820,7 @@ public class ScreenManager : GameManager
 	    }
 	    NotificationDisplay instance2 = (NotificationDisplay)Instantiate(NotifyTemplate);
 	    instance2.transform.position = new Vector3(
-	        ActiveCamera.nativeResolutionWidth/2,
+	        ScreenWidth/2,
 			ScreenHeight/2,
 	        NotificationLayer);
 	    instance2.Notify(message, NotificationDisplayTime, NotificationFadeTime);

@@ -55,7 +55,8 @@ namespace Tyrant.Tests
             return BattleScreen(game);
         }
 
-        // The hunting screen, once loaded: its controller with the rivals' and reports' lists.
+        // The hunting screen, once loaded: its controller with the rivals' and reports' lists. It
+        // returns once the screen has faded in, when its buttons may go to another screen.
         static HuntingController Hunting(TestGame game)
         {
             Assert.True(game.RunUntil(() => Application.loadedLevelName == "HuntingScreen"));
@@ -64,6 +65,7 @@ namespace Tyrant.Tests
                 h.reportsList = Place<ReportsList>(h.transform, l => l.gridElement = Place<ReportBox>(l.transform));
             });
             EngineLoop.Step(); // its Start, which opens the rivals' tab
+            Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Hunting)); // the fade in is over
             return hunting;
         }
 

@@ -643,6 +643,7 @@ namespace Tyrant.Tests
                 debug.PasswordSlot = screen.AddComponent<tk2dTextMesh>();
                 debug.VersionSlot = screen.AddComponent<tk2dTextMesh>();
                 EngineLoop.Step();
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.DebugScreen)); // the fade in is over
 
                 debug.AddGoldTapped();
                 Assert.True(game.RunUntil(() => Managers.Player.Gold == 2000));

@@ -103,6 +103,27 @@ namespace Tyrant.Tests
             }
         }
 
+        // A screen tapped in the nav bar while another is still loading is ignored: the screen
+        // that loads is the current one, and the nav bar goes on from it.
+        [Fact]
+        public void NavTappedWhileAScreenLoadsIsIgnored()
+        {
+            using (TestGame game = TestGame.Boot()) {
+                NavBar nav = Managers.ScreenMgr.MainNav;
+                nav.HuntingTapped();
+                nav.StoreTapped();
+                Assert.True(game.RunUntil(() => Application.loadedLevelName == "HuntingScreen"));
+                nav.StoreTapped(); // while it fades in
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Hunting));
+                Assert.False(game.RunUntil(() => Application.loadedLevelName != "HuntingScreen", 1f));
+                Assert.Equal(TScreen.Hunting, Managers.ScreenMgr.CurrentScreen);
+
+                nav.StoreTapped();
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Store));
+                Assert.Equal("StoreScreen", Application.loadedLevelName);
+            }
+        }
+
         // The profile the server's start linked: the account neither the server's own nor this
         // device's.
         static StandInServer.Player Linked(TestGame game)
