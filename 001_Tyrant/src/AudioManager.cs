@@ -155,11 +155,11 @@ public class AudioManager : GameManager {
     }
 
     public void StopMusic() {
-		musicSource.Stop();
+		_activeMusicSource.Stop();
 	}
 	
 	public void PauseMusic() {
-		musicSource.Pause();
+		_activeMusicSource.Pause();
 	}
     #endregion
 
@@ -193,7 +193,7 @@ public class AudioManager : GameManager {
 				thisClip = SoundBank[i];
 			}
 		}
-		PlaySound(thisClip);
+		PlaySound(thisClip, playDefault);
 	}
 	
 	public void PlaySoundDefault() {

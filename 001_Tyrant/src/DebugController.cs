@@ -83,6 +83,12 @@ public class DebugController : MonoBehaviour
         // Waits for the request to finish before the sound plays and ForceRefresh runs.
         yield return response;
 
+        if (!IsResponseValid(response))
+        {
+            Managers.Audio.PlaySound(FailSound);
+            yield break;
+        }
+
         Managers.Audio.PlaySound(SuccessSound);
         Managers.Initialization.ForceRefresh();
     }

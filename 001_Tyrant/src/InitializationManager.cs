@@ -200,6 +200,11 @@ public class InitializationManager : GameManager
         string uaAppID = res.uaAppID;
         string uaAppSecret = res.uaAppSecret;
         Debug.Log("<***> Logging into Urban Airship using key="+uaAppID); 
+        EtceteraManager.urbanAirshipRegistrationFailedEvent -= onUrbanAirshipFail;
+        EtceteraManager.urbanAirshipRegistrationSucceededEvent -= onUrbanAirshipSuccess;
+        EtceteraManager.remoteNotificationReceivedEvent -= onNotificationReceived;
+        EtceteraManager.remoteRegistrationFailedEvent -= onRegisterNotificationFail;
+        EtceteraManager.remoteRegistrationSucceededEvent -= onRegisterNotificationSuccess;
         EtceteraManager.urbanAirshipRegistrationFailedEvent += onUrbanAirshipFail;
         EtceteraManager.urbanAirshipRegistrationSucceededEvent += onUrbanAirshipSuccess;
         EtceteraManager.remoteNotificationReceivedEvent += onNotificationReceived;

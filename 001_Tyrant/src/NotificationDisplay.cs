@@ -36,7 +36,7 @@ public class NotificationDisplay : MonoBehaviour
         // The fade runs from the frame's current alpha down to 0 after delay. Frame and text share
         // each value.
         dic.Add("from", BackgroundFrame.color.a);
-        dic.Add("to", 0);
+        dic.Add("to", 0f);
         dic.Add("time", fadeTime);
         dic.Add("delay", delay);
         dic.Add("onupdate", "FadeToBlackCallBack");

@@ -97,7 +97,7 @@ public class Sandbox : MonoBehaviour
         // The last four characters include the dot, such as ".gif".
         string nameExt = name.Substring(name.Length - 4, 4);
 
-        if (formats.IndexOf(nameExt) != -1)
+        if (nameExt[0] == '.' && formats.IndexOf(nameExt) != -1)
         {
             return name.Substring(0, name.Length - 4);
         }

@@ -84,7 +84,7 @@ public class SpriteManager : GameManager
 		
 		string sourceString = ".jpg.png.bmp.gif.swf";
 		string extension = name.Substring(name.Length-4, 4);
-		if (sourceString.IndexOf(extension) != -1)
+		if (extension[0] == '.' && sourceString.IndexOf(extension) != -1)
 		{
 			return name.Substring(0, name.Length - 4);
 		}
@@ -247,6 +247,7 @@ public class SpriteManager : GameManager
 	tk2dAnimatedSprite CreateAnimationInstance(tk2dAnimatedSprite template)
 	{
 		tk2dAnimatedSprite newobj = (tk2dAnimatedSprite) Instantiate(template);
+		_animationPoolInstances.RemoveAll(instance => instance == null);
 		_animationPoolInstances.Add(newobj);
 		newobj.animationCompleteDelegate = AnimationCompleteDelegate;
 		
@@ -293,7 +294,7 @@ public class SpriteManager : GameManager
 		_SpriteLookup[spriteType] = new Dictionary<string, SpriteInfo>();
 		foreach (tk2dSpriteCollectionData d in col)
 		{
-			BuildLookupFor(spriteType, d, false);
+			BuildLookupFor(spriteType, d, loadAtRuntime);
 		}
 	}
 
@@ -351,8 +352,8 @@ public class SpriteManager : GameManager
 
 	public void LoadCachedSprite(string filename, CallbackSprite callback, bool center = true)
 	{
-		// The cache is keyed by filename and never evicted. A hit still builds a new sprite, and
-		// misses for the same file in flight each download it.
+		// The cache is keyed by filename and never evicted; a failed download is not kept. A hit
+		// still builds a new sprite, and misses for the same file in flight each download it.
 		if (_webImages.ContainsKey(filename))
 		{
 			GameObject sprite = BuildSprite(_webImages[filename], center);
@@ -369,7 +370,10 @@ public class SpriteManager : GameManager
 		WWW www = new WWW(Managers.App.ImageUrl + filename);
 		yield return www;
 		
-		_webImages[filename] = www.texture;
+		if (string.IsNullOrEmpty(www.error))
+		{
+			_webImages[filename] = www.texture;
+		}
 		GameObject sprite = BuildSprite(www.texture, center);
 		try
 		{

@@ -23,8 +23,8 @@ public class SwipeGrid : PagedGrid
 
     private static SwipeGrid _top;
     /// <summary>
-    /// Elects the grid that handles drags: the one with the lowest world z among grids whose world
-    /// y lies in 0..768.
+    /// Elects the grid that handles drags: the one with the lowest world z among enabled grids whose
+    /// world y lies in 0..768.
     /// </summary>
     public static void CheckForTop()
     {
@@ -35,7 +35,7 @@ public class SwipeGrid : PagedGrid
         {
             if (_top == null || _top.transform.position.z > grids[i].transform.position.z)
             {
-                if (grids[i].transform.position.y >= 0)
+                if (grids[i].enabled && grids[i].transform.position.y >= 0)
                 {
                     if (grids[i].transform.position.y <= 768)
                     {
@@ -62,11 +62,17 @@ public class SwipeGrid : PagedGrid
 
     protected virtual void OnDisable()
     {
-        // Mirrors OnEnable so a disabled grid receives none of the static gesture events.
+        // Mirrors OnEnable so a disabled grid receives none of the static gesture events, and
+        // gives up the top slot.
         FingerGestures.OnFingerDragBegin -= FingerGestures_OnFingerDragBegin;
         FingerGestures.OnFingerDragMove -= FingerGestures_OnFingerDragMove;
         FingerGestures.OnFingerDragEnd -= FingerGestures_OnFingerDragEnd;
         FingerGestures.OnFingerTap -= FingerGestures_OnFingerTap;
+
+        if (_top == this)
+        {
+            CheckForTop();
+        }
     }
 
     protected override void Start()
@@ -182,9 +188,9 @@ public class SwipeGrid : PagedGrid
 
     protected void FingerGestures_OnFingerDragMove(int fingerIndex, Vector2 fingerPos, Vector2 delta)
     {
-        // With a single page the grid does not follow the finger. Otherwise only x tracks the
-        // drag.
-        if (_maxPage == 0 || _top != this || Managers.Tutorial.InTutorial)
+        // With a single page or while settling the grid does not follow the finger. Otherwise only
+        // x tracks the drag.
+        if (_maxPage == 0 || scrolling || _top != this || Managers.Tutorial.InTutorial)
         {
             return;
         }

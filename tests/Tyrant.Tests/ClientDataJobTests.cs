@@ -401,6 +401,70 @@ namespace Tyrant.Tests
             }
         }
 
+        // The music playing, the one a crossfade or the first tune moved to the second source,
+        // is the one paused or stopped.
+        [Fact]
+        public void MusicPausedAndStoppedWhereItPlays()
+        {
+            using (TestGame game = TestGame.Boot()) {
+                AudioManager audio = Managers.Audio;
+                Func<bool> playing = () => audio.musicSource.isPlaying || audio.musicSource2.isPlaying;
+                audio.PlayMusic(new AudioClip());
+                audio.PauseMusic();
+                Assert.False(playing());
+
+                audio.PlayMusic(new AudioClip());
+                audio.PlayMusic(new AudioClip());
+                Assert.True(game.RunUntil(() => !(audio.musicSource.isPlaying && audio.musicSource2.isPlaying)));
+                audio.StopMusic();
+                Assert.False(playing());
+            }
+        }
+
+        // A paged grid follows a drag across pages: not while it settles after a swipe, and the
+        // grid below takes the drags once the top one is disabled.
+        [Fact]
+        public void SwipeGridDragsSettleAndPassToTheGridBelow()
+        {
+            using (TestGame game = TestGame.Boot()) {
+                ((TutorialMessage)UnityEngine.Object.FindObjectOfType(typeof(TutorialMessage))).SkipTutorialTapped();
+                ((TutorialConfirmDisable)UnityEngine.Object.FindObjectOfType(typeof(TutorialConfirmDisable))).YesTapped();
+                Assert.True(game.RunUntil(() => !Managers.Tutorial.InTutorial));
+                Func<float, SwipeGrid> grid = z => Place<SwipeGrid>(null, g => {
+                    g.transform.position = new Vector3(0, 0, z);
+                    g.gridElement = Place<ShownCell>(g.transform);
+                });
+                SwipeGrid below = grid(0);
+                SwipeGrid top = grid(-1);
+                EngineLoop.Step(); // their Start
+                foreach (Card card in Managers.Card.GetAllCards().Take(20)) {
+                    below.AddData(card);
+                    top.AddData(card);
+                }
+                EngineLoop.Step(); // two pages each
+
+                Finger("OnFingerDragBegin", 0, new Vector2(500, 300), new Vector2(500, 300));
+                Finger("OnFingerDragEnd", 0, new Vector2(300, 300));
+                EngineLoop.Step();
+                float settling = top.transform.localPosition.x;
+                Assert.True(settling > 0);
+                Finger("OnFingerDragBegin", 0, new Vector2(500, 300), new Vector2(500, 300));
+                Finger("OnFingerDragMove", 0, new Vector2(450, 300), new Vector2(-50, 0));
+                Assert.Equal(settling, top.transform.localPosition.x);
+
+                top.enabled = false;
+                Finger("OnFingerDragBegin", 0, new Vector2(500, 300), new Vector2(500, 300));
+                Finger("OnFingerDragMove", 0, new Vector2(450, 300), new Vector2(-50, 0));
+                Assert.Equal(-50, below.transform.localPosition.x);
+            }
+        }
+
+        // The finger's gesture as the input plug-in raises it to every listener.
+        static void Finger(string gesture, params object[] args)
+        {
+            ((Delegate)typeof(FingerGestures).GetField(gesture, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))?.DynamicInvoke(args);
+        }
+
         // Job 3: when the server stops answering, the managers shut down and the game goes to the
         // lost-connection screen; its reconnect fails until the server answers again, then the
         // game restarts through the reset screen and goes back to the missions.
