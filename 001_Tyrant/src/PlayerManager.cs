@@ -580,9 +580,8 @@ public class PlayerManager : GameManager
         // energy
         if( _energy < _maxEnergy ) 
         {
-            // Uses a fixed 60 s per missing point: with 5 missing, the notification fires in 300
-            // s.
-            EnergyNotificationTime = 60 * (_maxEnergy - _energy);
+            // Recharge interval times missing points, counted from now, as Energy counts it.
+            EnergyNotificationTime = _energyRechargeTime * (_maxEnergy - _energy);
 
             NotificationServices.ScheduleLocalNotification(
                 new LocalNotification
@@ -617,12 +616,14 @@ public class PlayerManager : GameManager
 
     public void AddMissionCompletion(int missionID, int star2, int star3, bool item)
     {
-        // On a repeat completion the count rises, stars keep their highest values, level stops at
-        // 10, and a found item stays found.
-        if (HasCompletedMission(missionID))
+        // On a repeat completion, or on the first of a mission that already has an entry, the
+        // count rises, Star1 is set, stars keep their highest values, level stops at 10, and a
+        // found item stays found.
+        if (GetMissionCompletion(missionID) != null)
         {
             ServiceMissionCompletionData missionData = GetMissionCompletion(missionID);
             missionData.Completions++;
+            missionData.Star1 = 1;
             
             if (missionData.Star2 < star2)
             {

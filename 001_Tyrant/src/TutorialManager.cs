@@ -607,9 +607,9 @@ public class TutorialManager : GameManager
                     }
                 }
     
-                // Advancing here depends only on the current step's confirmation; the next step's
-                // requirements are recorded above but not checked.
-                if (IsCurrentStepSatisfied(CurrentStep))
+                // As in a tutorial, the guide moves on once the current step is confirmed and the
+                // next step's requirements are met; on the last step the confirmation ends it.
+                if (IsCurrentStepSatisfied(CurrentStep) && (NextStep == null || IsNextStepSatisfied(NextStep)))
                     GotoNextGuideStep();
             }
             else {

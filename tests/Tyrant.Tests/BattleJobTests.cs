@@ -179,12 +179,17 @@ namespace Tyrant.Tests
             popup.OKTapped();
         }
 
-        // The tutorial's first mission, from the map, played card by card from the hand popup.
+        // The tutorial's first mission, from the map, played card by card from the hand popup; the
+        // server already holds an entry for it, not yet won.
         [Fact]
         public void MissionBattlePlayedCardByCardIsWonAndRecorded()
         {
             using (TestGame game = TestGame.Boot()) {
                 int cards = Managers.Deck.GetNumInInventory(20);
+                game.ServerPlayer.Missions[1] = new MissionCompletion();
+                InitResponse last = Managers.Initialization.LastResponse;
+                Managers.Initialization.ForceRefresh();
+                Assert.True(game.RunUntil(() => Managers.Initialization.LastResponse != last));
                 ((TutorialMessage)UnityEngine.Object.FindObjectOfType(typeof(TutorialMessage))).OKTapped();
                 BattleUIController battle = PastBanter(game, FromMission(game, 1));
                 Assert.Equal(18, game.ServerPlayer.Energy);

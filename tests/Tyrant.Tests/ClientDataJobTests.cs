@@ -317,7 +317,8 @@ namespace Tyrant.Tests
 
         // Job 37: the tutorials move on the events the screens send, in order, pointing at the
         // mission button and saving progress on the server until all are done (-1); a guide
-        // then starts once on its event and ends when confirmed.
+        // then starts once on its event and ends when confirmed, or moves on when its next step's
+        // event comes.
         [Fact]
         public void TutorialFollowsGameEventsThenGuides()
         {
@@ -353,6 +354,14 @@ namespace Tyrant.Tests
                 Assert.Null(Managers.Tutorial.CurrentStep);
                 Managers.Tutorial.SendEvent("nav", "store");
                 Assert.Null(Managers.Tutorial.CurrentStep); // a guide runs once
+
+                // A guide's next step waits for its own event, as a tutorial's does.
+                Managers.Tutorial.SendEvent("nav", "commander");
+                message.OKTapped();
+                Managers.Tutorial.SendEvent("inCombat", "0");
+                Assert.Equal(1, Managers.Tutorial.CurrentStep.ID);
+                Managers.Tutorial.SendEvent("addedCard", "1");
+                Assert.Equal("Cards in your deck join every battle.", message.DetailText);
             }
         }
 

@@ -36,5 +36,21 @@ namespace Tyrant.Tests
             Assert.Equal(new[] { 8, 4, 5, 2 }, new[] { upgrade.ID, upgrade.Attack, upgrade.Health, upgrade.Level });
             Assert.Equal(expected, upgrade.IsUnique);
         }
+
+        // A mission's deck entry may list several cards; a tutorial may have no completion flags.
+        [Fact]
+        public void MissionAndTutorialMappersReadEveryEntry()
+        {
+            XmlDocument missions = new XmlDocument();
+            missions.LoadXml("<missions><mission><id>1</id><deck><card>10</card><card>11</card></deck><deck><card>2001</card></deck></mission></missions>");
+            Mission mission = (Mission)new MissionMapper().Map(missions)[0];
+            Assert.Equal(new[] { 10, 11, 2001 }, mission.Deck.ConvertAll(card => card.ID));
+
+            XmlDocument tutorials = new XmlDocument();
+            tutorials.LoadXml("<tutorials><tutorial><id>1</id><step><step_id>1</step_id></step></tutorial>"
+                + "<tutorial><id>2</id><completion><flagreq id=\"confirm\"/></completion></tutorial></tutorials>");
+            List<GameModel> loaded = new TutorialMapper().Map(tutorials);
+            Assert.Equal(new[] { 0, 1 }, loaded.ConvertAll(t => ((Tutorial)t).Completion.Count));
+        }
     }
 }

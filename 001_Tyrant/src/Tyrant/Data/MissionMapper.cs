@@ -77,9 +77,11 @@ public class MissionMapper : IDataMapper
 
         mission.Deck = new List<Card>();
         foreach (XmlNode node in element.SelectAllNodes("deck")) {
-            // Each deck entry becomes a bare Card with only ID set; the rest of its stats are not
-            // filled in here.
-            mission.Deck.Add(new Card{ID = node.NodeToInt("card")});
+            // Each card of a deck entry becomes a bare Card with only ID set; the rest of its stats
+            // are not filled in here.
+            foreach (XmlNode card in node.SelectAllNodes("card")) {
+                mission.Deck.Add(new Card{ID = card.OwnNodeToInt(0)});
+            }
         }
 
         mission.Rewards = new List<MissionReward>();

@@ -28,8 +28,9 @@ public class TutorialMapper : IDataMapper
         tutorial.Name = element.NodeToString("name");
 
         tutorial.Completion = new List<TutorialFlaqReq>();
-        // Completion flags are read only from the first <completion> child.
-        foreach(XmlNode req in element.SelectSingleNode("completion").SelectAllNodes("flagreq") ) {
+        // Completion flags are read only from the first <completion> child; without one there are
+        // none.
+        foreach(XmlNode req in element.SelectAllNodes("completion[1]/flagreq") ) {
             TutorialFlaqReq curReq = new TutorialFlaqReq {
                 ID = req.OwnAttributeToString("id"),
                 Key = req.OwnAttributeToString("key"),
