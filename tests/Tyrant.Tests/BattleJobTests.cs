@@ -419,6 +419,7 @@ namespace Tyrant.Tests
                 Assert.False(info.RewardsBar.gameObject.activeSelf);
 
                 game.ServerPlayer.ArenaBattlesFought = 0;
+                Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Hunting));
                 Managers.ScreenMgr.MainNav.HomeTapped();
                 Assert.True(game.RunUntil(() => Managers.ScreenMgr.CurrentScreen == TScreen.Home));
                 Managers.ScreenMgr.MainNav.HuntingTapped();

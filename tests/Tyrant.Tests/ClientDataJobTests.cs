@@ -348,20 +348,22 @@ namespace Tyrant.Tests
                 Assert.False(Managers.Tutorial.InTutorial);
                 Assert.True(game.RunUntil(() => game.ServerPlayer.Flags["tutorial"] == -1));
 
+                // The store guide given a second step that waits for a bought pack.
+                List<Guide> guides = (List<Guide>)typeof(TutorialManager).GetField("_guides", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Managers.Tutorial);
+                guides.Single(guide => guide.ID == 1).Steps.Add(new TutorialStep { ID = 2, Message = "Open your pack.", MessageConfirmRequired = true,
+                    Requirements = new List<TutorialFlaqReq> { new TutorialFlaqReq { ID = "boughtPack", Key = "", Value = "1", Popup = "" } },
+                    Arrows = new List<TutorialArrow>(), Highlights = new List<Tyrant.Data.TutorialHighlight>() });
                 Managers.Tutorial.SendEvent("nav", "store");
                 Assert.Equal("Buy card packs here with gold or war bonds.", Managers.Tutorial.CurrentStep.Message);
+                message.OKTapped();
+                Managers.Tutorial.SendEvent("inCombat", "0");
+                Assert.Equal(1, Managers.Tutorial.CurrentStep.ID); // not the next step's event
+                Managers.Tutorial.SendEvent("boughtPack", "1");
+                Assert.Equal("Open your pack.", message.DetailText);
                 message.OKTapped();
                 Assert.Null(Managers.Tutorial.CurrentStep);
                 Managers.Tutorial.SendEvent("nav", "store");
                 Assert.Null(Managers.Tutorial.CurrentStep); // a guide runs once
-
-                // A guide's next step waits for its own event, as a tutorial's does.
-                Managers.Tutorial.SendEvent("nav", "commander");
-                message.OKTapped();
-                Managers.Tutorial.SendEvent("inCombat", "0");
-                Assert.Equal(1, Managers.Tutorial.CurrentStep.ID);
-                Managers.Tutorial.SendEvent("addedCard", "1");
-                Assert.Equal("Cards in your deck join every battle.", message.DetailText);
             }
         }
 
