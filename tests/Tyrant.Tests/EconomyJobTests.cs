@@ -510,10 +510,11 @@ namespace Tyrant.Tests
         {
             using (TestGame game = TestGame.Boot())
             {
+                Func<CommandersBox, CommanderSlot> slot = b => ScreenParts.Place<CommanderSlot>(b.transform, s => { s.gameObject.AddComponent<tk2dSprite>(); s.mainPanel = b; });
                 CommandersBox row = ScreenParts.Place<CommandersBox>(null, b => {
-                    b.slot1 = ScreenParts.Place<CommanderSlot>(b.transform, s => { s.gameObject.AddComponent<tk2dSprite>(); s.mainPanel = b; });
-                    b.slot2 = ScreenParts.Place<CommanderSlot>(b.transform, s => { s.gameObject.AddComponent<tk2dSprite>(); s.mainPanel = b; });
-                    b.slot3 = ScreenParts.Place<CommanderSlot>(b.transform, s => { s.gameObject.AddComponent<tk2dSprite>(); s.mainPanel = b; });
+                    b.slot1 = slot(b);
+                    b.slot2 = slot(b);
+                    b.slot3 = slot(b);
                 });
                 row.UpdateElement(0, Faction(1001, 1011, 1021));
                 row.UpdateElement(0, Faction(1031));
