@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-
 /// <summary>
 /// As a struct it is copied by value, and unset string fields stay null.
 /// </summary>
