@@ -488,18 +488,18 @@ public class UICard : MonoBehaviour
 
         // Sets every child color to opaque white, which also clears tints such as the green from
         // CompareTo.
-        Color _opaqueColor = new Color(1,1,1,1f);
-        tk2dSprite[] _allSprites = gameObject.GetComponentsInChildren<tk2dSprite>();
-        tk2dTextMesh[] _allTextMeshes = gameObject.GetComponentsInChildren<tk2dTextMesh>();
+        Color opaqueColor = new Color(1,1,1,1f);
+        tk2dSprite[] sprites = gameObject.GetComponentsInChildren<tk2dSprite>();
+        tk2dTextMesh[] textMeshes = gameObject.GetComponentsInChildren<tk2dTextMesh>();
 
-        foreach (tk2dSprite obj in _allSprites)
+        foreach (tk2dSprite sprite in sprites)
         {
-            obj.color = _opaqueColor;
+            sprite.color = opaqueColor;
         }
 
-        foreach (tk2dTextMesh obj in _allTextMeshes)
+        foreach (tk2dTextMesh textMesh in textMeshes)
         {
-            obj.color = _opaqueColor;
+            textMesh.color = opaqueColor;
         }
     }
 
