@@ -102,11 +102,11 @@ public class Card : GameModel
     {
         return Type switch
         {
-            1 => 2,
-            2 => 3,
-            3 => 1,
-            4 => 5,
-            5 => 4,
+            CardType.Imperial => 2,
+            CardType.Raider => 3,
+            CardType.Bloodthirsty => 1,
+            CardType.Xeno => 5,
+            CardType.Righteous => 4,
             _ => 6,
         };
     }
