@@ -90,16 +90,14 @@ namespace Tyrant.Utils
         /// </summary>
         public static int OwnNodeToInt(this XmlNode node, int defaultValue)
         {
-            var n = node;
-            if (n == null) return defaultValue;
-            return n.InnerText.ToInt();
+            if (node == null) return defaultValue;
+            return node.InnerText.ToInt();
         }
 
         public static string OwnNodeToString(this XmlNode node, string defaultValue)
         {
-            var n = node;
-            if (n == null) return defaultValue;
-            return n.InnerText;
+            if (node == null) return defaultValue;
+            return node.InnerText;
         }
 
         public static int NodeToInt(this XmlNode node, string selector)
@@ -206,9 +204,8 @@ namespace Tyrant.Utils
         
         public static int OwnAttributeToInt(this XmlNode node, string attribute, int defaultValue)
         {
-            var n = node;
-            if (n == null) return defaultValue;
-            var a = n.Attributes[attribute];
+            if (node == null) return defaultValue;
+            var a = node.Attributes[attribute];
             if (a == null) return defaultValue;
             return a.Value.ToInt();
         }
@@ -220,9 +217,8 @@ namespace Tyrant.Utils
         
         public static string OwnAttributeToString(this XmlNode node, string attribute, string defaultValue)
         {
-            var n = node;
-            if (n == null) return defaultValue;
-            var a = n.Attributes[attribute];
+            if (node == null) return defaultValue;
+            var a = node.Attributes[attribute];
             if (a == null) return defaultValue;
             return a.Value.ToString();
         }
@@ -234,9 +230,8 @@ namespace Tyrant.Utils
         
         public static bool OwnAttributeToBool(this XmlNode node, string attribute, bool defaultValue)
         {
-            var n = node;
-            if (n == null) return defaultValue;
-            var a = n.Attributes[attribute];
+            if (node == null) return defaultValue;
+            var a = node.Attributes[attribute];
             if (a == null) return defaultValue;
             return a.Value.ToBool();
         }
