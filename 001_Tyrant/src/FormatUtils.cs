@@ -23,18 +23,18 @@ public class FormatUtils
         
         // Each field is padded to two digits, and hours are not capped: 90000 gives "25:00:00",
         // 3725 gives "01:02:05", and 754 gives "12:34".
-        var s = hours < 10 ? "0" + hours : "" + hours;
-        var m = minutes < 10 ? "0" + minutes : "" + minutes;
-        var h = total < 10 ? "0" + total : "" + total;
+        var hoursText = hours < 10 ? "0" + hours : "" + hours;
+        var minutesText = minutes < 10 ? "0" + minutes : "" + minutes;
+        var secondsText = total < 10 ? "0" + total : "" + total;
 
         // Negative input gives "00:00".
         if (time < 0)
             return "00:00";
         
         if (hours > 0)
-            return s + ":" + m + ":" + h;
+            return hoursText + ":" + minutesText + ":" + secondsText;
         
-        return m + ":" + h;
+        return minutesText + ":" + secondsText;
     }
 
     /// <summary>
