@@ -157,8 +157,8 @@ public class CommanderSlot : MonoBehaviour
         }
         // Checks run in order: owned does nothing, then no promotion points, then locked, and only
         // then a purchase. The message about points therefore shows even for a locked commander.
-        Tyrant.Data.Card _card = Managers.Deck.GetCommanderLevel(_commander.card);
-        int quantity = Managers.Deck.GetInventoryForCard(_card.ID).Quantity;
+        Tyrant.Data.Card card = Managers.Deck.GetCommanderLevel(_commander.card);
+        int quantity = Managers.Deck.GetInventoryForCard(card.ID).Quantity;
         //Don't change anything if this commander is already owned
         if (quantity > 0)
         {
