@@ -236,9 +236,8 @@ public class DeckManager : GameManager
 	{
 		// how many do we have
 		// - how many are in decks
-		int remaining = GetInventoryForCard(cardID).Quantity - GetMaxInDeck(cardID);
 		// Never negative, because GetMaxInDeck is capped at the owned count.
-		return remaining;
+		return GetInventoryForCard(cardID).Quantity - GetMaxInDeck(cardID);
 	}
 	
 	/// <summary>
