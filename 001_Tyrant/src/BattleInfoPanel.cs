@@ -45,7 +45,7 @@ public class BattleInfoPanel : MonoBehaviour {
                                              Managers.Player.BattlesFought,
                                              Managers.Player.BattlesRewarded);
             // The bar shows the fraction remaining: 3 remaining of 10 on a 200-wide bar gives 60.
-            float barWidth = ((float)Managers.Player.BattlesRewardsRemaining / (float)Managers.Player.BattlesRewarded) * _rewardBarWidth;
+            float barWidth = ((float)Managers.Player.BattlesRewardsRemaining / Managers.Player.BattlesRewarded) * _rewardBarWidth;
             RewardsBar.dimensions = new Vector2(barWidth, RewardsBar.dimensions.y);
             RewardsBar.gameObject.SetActive(true);
         }

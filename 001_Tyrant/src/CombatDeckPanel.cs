@@ -13,7 +13,7 @@ public class CombatDeckPanel : MonoBehaviour
 		get { return this._deckCount; }
 		set {
 			// Removing from an empty deck stays at 0, and adding to 99 stays at 99.
-			this._deckCount = Mathf.Clamp(value, (int)0, (int)99);
+			this._deckCount = Mathf.Clamp(value, 0, 99);
 			this.DeckCountLabel.text = this._deckCount.ToString();
 		}
 	}
