@@ -8,7 +8,7 @@ public class Background : MonoBehaviour
     void Start()
     {
         // High quality passes level 3 and otherwise level 2.
-        int effectLevel = EffectQualityHigh ? 3 : 2;
+        int effectLevel = EffectQualityHigh ? EffectsManager.QUALITY_HIGH : EffectsManager.QUALITY_MED;
         Managers.Effects.EnsureQuality(transform, effectLevel);
     }
 

@@ -392,7 +392,7 @@ public class CombatCard : UICard {
 			return;
 		}
 
-		Transform effectTransform = Managers.Effects.GetInstance(TEffect.Skill, effect.EffectName, 1);
+		Transform effectTransform = Managers.Effects.GetInstance(TEffect.Skill, effect.EffectName, EffectsManager.QUALITY_LOW);
 
 		// There are valid cases where no effect is configured
 		if(effectTransform == null) {
