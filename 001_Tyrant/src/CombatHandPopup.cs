@@ -208,7 +208,7 @@ public class CombatHandPopup : MonoBehaviour
     {
         HideCards();
         SetupDestPositions();
-        var n = 0;
+        var slotIndex = 0;
         foreach(KeyValuePair<string, string> pair in _cards)
         {
             int cardUID = pair.Key.ToInt();
@@ -216,18 +216,18 @@ public class CombatHandPopup : MonoBehaviour
             // This must run before LoadCard replaces the slot's UniqueID. A uid already held by
             // any slot counts as not new and gets no animation.
             bool cardIsNew = IsCardNew(cardUID);
-            if (n < CardSlots.Length)
+            if (slotIndex < CardSlots.Length)
             {
-                CombatCard card = CardSlots[n];
-                CardSlots[n].LoadCard(cardUID, cardID);
-                CardSlots[n].Show();
+                CombatCard card = CardSlots[slotIndex];
+                CardSlots[slotIndex].LoadCard(cardUID, cardID);
+                CardSlots[slotIndex].Show();
                 if (cardIsNew)
                 {
-                    Vector3 dest = _destPositions[n];
-                    MoveCard(this.CardSlots[n], dest);
+                    Vector3 dest = _destPositions[slotIndex];
+                    MoveCard(this.CardSlots[slotIndex], dest);
                 }
             }
-            n++;
+            slotIndex++;
         }
     }
 
