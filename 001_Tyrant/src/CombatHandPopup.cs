@@ -218,7 +218,6 @@ public class CombatHandPopup : MonoBehaviour
             bool cardIsNew = IsCardNew(cardUID);
             if (slotIndex < CardSlots.Length)
             {
-                CombatCard card = CardSlots[slotIndex];
                 CardSlots[slotIndex].LoadCard(cardUID, cardID);
                 CardSlots[slotIndex].Show();
                 if (cardIsNew)
