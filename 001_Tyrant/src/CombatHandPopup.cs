@@ -545,9 +545,9 @@ public class CombatHandPopup : MonoBehaviour
         _dragFingerIndex = -1;
 
         // Releasing over the hand returns the card to its slot. Releasing anywhere else plays it.
-        bool drop = ScreenUtil.IsOverContainer(gameObject, fingerPos);
+        bool overHand = ScreenUtil.IsOverContainer(gameObject, fingerPos);
 
-        if (drop)
+        if (overHand)
         {
             RejectSelected();
         }
