@@ -127,9 +127,9 @@ public class ArtifactsPanel : PagedGrid {
             if(bp.req <= Managers.Player.HuntingLevel && index > selected){
                 selected = index;
                 
-                int check = Mathf.FloorToInt(index/(gridRows * gridCols));
-                if(check > _page){
-                    _page = check;
+                int page = Mathf.FloorToInt(index/(gridRows * gridCols));
+                if(page > _page){
+                    _page = page;
                 }
             }
             
