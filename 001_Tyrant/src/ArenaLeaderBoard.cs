@@ -138,8 +138,8 @@ public class ArenaLeaderBoard: Table {
             RefreshPageButtons();
         }
 
-        float totalTime = Time.realtimeSinceStartup;
-        Debug.LogWarning("arena data parsing took: "+(totalTime-_starttime)+" secs");
+        float currentTime = Time.realtimeSinceStartup;
+        Debug.LogWarning("arena data parsing took: "+(currentTime-_starttime)+" secs");
     }
 
 
