@@ -100,8 +100,8 @@ public class MissionDetailPopup : Popup
         // unknown. If it was not found, show the unknown-component picture.
         if (Managers.Player.FoundMissionItem(mission.ID))
         {
-            int itemCovery = mission.ItemID;
-            Item item = Managers.Item.GetItemByID(itemCovery);
+            int itemID = mission.ItemID;
+            Item item = Managers.Item.GetItemByID(itemID);
             if (item)
             {
                 Managers.Sprite.SwapSprite(ComponentIconSlot, TSprite.UI, item.picture);
