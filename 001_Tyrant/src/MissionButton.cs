@@ -99,13 +99,13 @@ public class MissionButton : MonoBehaviour
 			Destroy(GetComponent<tk2dButton>());
 		}
 
-		var obj = (Transform) Instantiate(Resources.Load("GFX/FX/map_monsters/" + name, typeof(Transform)));
-		obj.parent = transform;
+		var monster = (Transform) Instantiate(Resources.Load("GFX/FX/map_monsters/" + name, typeof(Transform)));
+		monster.parent = transform;
         // The monster sits 45 units above the button. Flipping negates only X and sets the Z scale
         // to 1.
-        obj.localPosition = new Vector3(0f, 45f, 0f);
+        monster.localPosition = new Vector3(0f, 45f, 0f);
 
-        if (flipX) obj.localScale = new Vector3(-obj.localScale.x, obj.localScale.y, 1f);
+        if (flipX) monster.localScale = new Vector3(-monster.localScale.x, monster.localScale.y, 1f);
 	}
 
 	public void MissionButtonTapped()
