@@ -67,12 +67,12 @@ public class InitResponse : APIResponse
 			// "42" give cards 1001 and 42.
 			int i = 0;
 			JSONObject userCards = json["user_cards"];
-			foreach ( JSONObject obj in userCards.list )
+			foreach ( JSONObject jsonCard in userCards.list )
 			{
-				if ( obj )
+				if ( jsonCard )
 				{
 					// Convert.ToInt32 throws on a key that is not numeric.
-					Cards.Add( new ServiceCardData( Convert.ToInt32( userCards.keys[i] ), obj ) );
+					Cards.Add( new ServiceCardData( Convert.ToInt32( userCards.keys[i] ), jsonCard ) );
 				}
 				i++;
 			}
@@ -81,11 +81,11 @@ public class InitResponse : APIResponse
 		Decks = new List<ServiceDeckData>();
 		if ( json.HasField( "user_decks" ) )
 		{
-			foreach ( JSONObject obj in json["user_decks"].list )
+			foreach ( JSONObject jsonDeck in json["user_decks"].list )
 			{
-				if ( obj )
+				if ( jsonDeck )
 				{
-					Decks.Add( new ServiceDeckData( obj ) );
+					Decks.Add( new ServiceDeckData( jsonDeck ) );
 				}
 			}
 		}
@@ -96,11 +96,11 @@ public class InitResponse : APIResponse
 			int i = 0;
 			JSONObject userItems = json["user_items"];
          
-			foreach ( JSONObject obj in userItems.list )
+			foreach ( JSONObject jsonItem in userItems.list )
 			{
-				if ( obj.Key != null )
+				if ( jsonItem.Key != null )
 				{
-					Items.Add( new ServiceItemData( Convert.ToInt32( userItems.keys[i] ), obj ) );
+					Items.Add( new ServiceItemData( Convert.ToInt32( userItems.keys[i] ), jsonItem ) );
 				}
 				i++;
 			}
@@ -110,11 +110,11 @@ public class InitResponse : APIResponse
 		StorePacks = new List<ServiceStorePackData>();
 		if ( json.HasField( "store_packs" ) )
 		{
-			foreach ( JSONObject obj in json["store_packs"].list )
+			foreach ( JSONObject jsonPack in json["store_packs"].list )
 			{
-				if ( obj )
+				if ( jsonPack )
 				{
-					StorePacks.Add( new ServiceStorePackData( obj ) );
+					StorePacks.Add( new ServiceStorePackData( jsonPack ) );
 				}
 			}
 		}
@@ -190,11 +190,11 @@ public class InitResponse : APIResponse
 		{
 			JSONObject allNews = json["news"];
 
-			foreach( JSONObject obj in allNews.list )
+			foreach( JSONObject jsonNews in allNews.list )
 			{
-				if( obj )
+				if( jsonNews )
 				{
-					News.Add( new ServiceNewsData( obj ) );
+					News.Add( new ServiceNewsData( jsonNews ) );
 				}
 			}
 		}
