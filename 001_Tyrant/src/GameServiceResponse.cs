@@ -31,26 +31,26 @@ using Tyrant;
             // state after the update.
             if (json.HasField("user_achievements"))
 			{
-				var achievementsJson = new List<DataObject>();
+				var achievements = new List<DataObject>();
 				
 				foreach (var el in json.GetField("user_achievements").list)
 				{
-                    achievementsJson.Add(new ServiceAchievementData(el));
+                    achievements.Add(new ServiceAchievementData(el));
 				}
 				
-				Managers.Achievement.UpdateAchievements(achievementsJson);
+				Managers.Achievement.UpdateAchievements(achievements);
 			}
 			
 			if (json.HasField("completed_achievements"))
 			{
-				var achievementsJson = new List<DataObject>();
+				var achievements = new List<DataObject>();
 				
 				foreach (var el in json.GetField("completed_achievements").list)
 				{
-                    achievementsJson.Add(new ServiceAchievementData(el));
+                    achievements.Add(new ServiceAchievementData(el));
 				}
 				
-				Managers.Achievement.UpdateCompleted(achievementsJson);
+				Managers.Achievement.UpdateCompleted(achievements);
 			}
 
 
