@@ -247,16 +247,16 @@ public class Managers : MonoBehaviour {
     }
     
     public static IEnumerator StartupManagers() {
-        foreach( var seq in _startSequence ) {
+        foreach( var manager in _startSequence ) {
             // A manager that is already Started is not restarted, but the loop still yields one
             // frame before the next.
-            if( seq.Status != TManagerStatus.Started ) {
-                Debug.LogWarning( "starting up: " + seq.ToString() + ", " + _startSequence.Count );
-                seq.Startup();
+            if( manager.Status != TManagerStatus.Started ) {
+                Debug.LogWarning( "starting up: " + manager.ToString() + ", " + _startSequence.Count );
+                manager.Startup();
             }    
             // Aborts if a connection failure is reported while a manager is still starting. Later
             // managers never start and _isReady stays false.
-            while( seq.Status != TManagerStatus.Started ) {
+            while( manager.Status != TManagerStatus.Started ) {
                 if( _connectionFailure ) {
                     Debug.LogWarning( "startup failed" );
                     yield break;
@@ -283,12 +283,12 @@ public class Managers : MonoBehaviour {
     public static IEnumerator ShutdownManagers() {
         // only things that are currently operational
         for( int i = _startSequence.Count - 1; i >= 0; i-- ) {
-            IGameManager seq = _startSequence[i];
-            if( seq.Status == TManagerStatus.Started ) {
-                Debug.LogWarning( "shutting down: " + seq.ToString() + ", " + _startSequence.Count );
-                seq.Shutdown();
+            IGameManager manager = _startSequence[i];
+            if( manager.Status == TManagerStatus.Started ) {
+                Debug.LogWarning( "shutting down: " + manager.ToString() + ", " + _startSequence.Count );
+                manager.Shutdown();
                 // Waits frame by frame until this manager leaves Started, then moves to the next.
-                while( seq.Status == TManagerStatus.Started ) {
+                while( manager.Status == TManagerStatus.Started ) {
                     yield return 0;
                 }
             }
