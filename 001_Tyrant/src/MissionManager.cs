@@ -52,9 +52,9 @@ public class MissionManager : GameManager
 
     void OnInitialDataUpdated()
     {
-        InitResponse r = Managers.Initialization.LastResponse;
-        star2reward = r.Star2Reward;
-        star3reward = r.Star3Reward;
+        InitResponse response = Managers.Initialization.LastResponse;
+        star2reward = response.Star2Reward;
+        star3reward = response.Star3Reward;
     }
     
     IEnumerator LoadData(string xmlData, Callback callback)
