@@ -178,7 +178,7 @@ public class InitializationManager : GameManager
         CheckVersion(res.Response.Version);
 
         int serverClient = res.LatestClientVersion;
-        int localClient = 13;
+        int localClient = AppManager.CLIENT_VERSION;
         if(serverClient > 0 && serverClient > localClient)
         {
             EtceteraManager.alertButtonClickedEvent -= onClickUpdate;
