@@ -156,7 +156,7 @@ public class MissionDetailPopup : Popup
 
 		// The gauge is scaled to 10, so level 4 fills 4/10. Level 0 leaves the label blank instead
 		// of showing "Level 0".
-		LevelBar.Capacity = 10f;
+		LevelBar.Capacity = MissionManager.MAX_LEVEL;
 		LevelBar.SetValue(completionData.Level);
         if (completionData.Level == 0)
             LevelLabel.text = "";
