@@ -37,7 +37,7 @@ public class StoreBanner : MonoBehaviour {
 		storeData = data;
 		bannerName.text = "" + storeData.Name;
 		string discountLbl = storeData.Discount;
-		endTime = (double)storeData.EndTime;
+		endTime = storeData.EndTime;
 		
 		// Any positive end time shows only a fixed "Limited Time!" text. No countdown is computed
 		// from it here.
