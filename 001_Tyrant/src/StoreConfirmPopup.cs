@@ -117,7 +117,7 @@ public class StoreConfirmPopup : Popup {
 	protected virtual void AttachCardEffect(UICard card, Transform effectTemplate) {
 		// Card effects are skipped entirely below device quality 2. Item effects always spawn and
 		// are passed to EnsureQuality instead.
-		if (Managers.Effects.GetDeviceQuality() < 2) {
+		if (Managers.Effects.GetDeviceQuality() < EffectsManager.QUALITY_MED) {
 			return;
 		}
 		
@@ -145,7 +145,7 @@ public class StoreConfirmPopup : Popup {
 		
 		Transform effect = (Transform)GameObject.Instantiate(effectTemplate);
 		
-		Managers.Effects.EnsureQuality(effect, 2);
+		Managers.Effects.EnsureQuality(effect, EffectsManager.QUALITY_MED);
 		
 		effect.parent = itemPicture.transform;
 		effect.localPosition = new Vector3(0, 0, -100);

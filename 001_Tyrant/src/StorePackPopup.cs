@@ -326,7 +326,7 @@ public class StorePackPopup : Popup {
 
     protected virtual void AttachCardEffect(UICard card, Transform effectTemplate) {
         // Effects are skipped when device quality is below 2.
-        if (Managers.Effects.GetDeviceQuality() < 2) {
+        if (Managers.Effects.GetDeviceQuality() < EffectsManager.QUALITY_MED) {
             return;
         }
         if (_effectInstances == null) {
