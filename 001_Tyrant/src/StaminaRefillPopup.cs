@@ -22,12 +22,12 @@ public class StaminaRefillPopup : Popup
     protected override void Awake()
     {
         base.Awake();
-        Messenger<BuyRefillResponse>.AddListener("STORE_REFILL_PURCHASE", OnEnergyPurchased);
+        Messenger<BuyRefillResponse>.AddListener("STORE_REFILL_PURCHASE", OnRefillPurchased);
     }
 	
 	protected override void OnDestroy()
 	{
-		Messenger<BuyRefillResponse>.RemoveListener("STORE_REFILL_PURCHASE", OnEnergyPurchased);
+		Messenger<BuyRefillResponse>.RemoveListener("STORE_REFILL_PURCHASE", OnRefillPurchased);
 	}
 
 	public override void OpenPopup()
@@ -62,7 +62,7 @@ public class StaminaRefillPopup : Popup
 		Managers.Store.BuyStaminaRefill();
     }
 
-    void OnEnergyPurchased(BuyRefillResponse response)
+    void OnRefillPurchased(BuyRefillResponse response)
     {
         if (response.Response.Result)
         {
