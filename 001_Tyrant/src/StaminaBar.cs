@@ -44,9 +44,7 @@ public class StaminaBar : MonoBehaviour
 
 	public void Refresh()
 	{
-		var label = string.Empty + Managers.Player.Stamina;
-		
-		staminaLabel.text = label;
+		staminaLabel.text = string.Empty + Managers.Player.Stamina;
 		rechargeLabel.text = string.Empty;
 		
 		if (Managers.Player.Stamina < Managers.Player.MaxStamina)
