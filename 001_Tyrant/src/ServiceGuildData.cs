@@ -24,28 +24,26 @@ public class ServiceGuildData : ServiceData {
 	public override void Map(JSONObject json) {
 		base.Map(json);
 		
-		JSONObject data = json;
-		
 		// The guild ID is read from the faction_id field.
-		guild_id = JSONUtils.ToJSONString(data, "faction_id", string.Empty);
-		name = JSONUtils.ToJSONString(data, "name", string.Empty);
-		leader_id = JSONUtils.ToJSONString(data, "leader_id", string.Empty);
-		leaderName = JSONUtils.ToJSONString(data, "leader_name", string.Empty);
-		numMembers = JSONUtils.ToJSONInt(data, "num_members", 0);
+		guild_id = JSONUtils.ToJSONString(json, "faction_id", string.Empty);
+		name = JSONUtils.ToJSONString(json, "name", string.Empty);
+		leader_id = JSONUtils.ToJSONString(json, "leader_id", string.Empty);
+		leaderName = JSONUtils.ToJSONString(json, "leader_name", string.Empty);
+		numMembers = JSONUtils.ToJSONInt(json, "num_members", 0);
 		// Without max_members the cap defaults to 50.
-		maxMembers = JSONUtils.ToJSONInt(data, "max_members", 50);
-		recruitmentStatus = JSONUtils.ToJSONInt(data, "recruitment_status", 0);
-		minRating = JSONUtils.ToJSONInt(data, "min_rating", 0);
-		rank = JSONUtils.ToJSONInt(data, "rank", 0);
-		totalRating = JSONUtils.ToJSONInt(data, "total_rating", 0);
+		maxMembers = JSONUtils.ToJSONInt(json, "max_members", 50);
+		recruitmentStatus = JSONUtils.ToJSONInt(json, "recruitment_status", 0);
+		minRating = JSONUtils.ToJSONInt(json, "min_rating", 0);
+		rank = JSONUtils.ToJSONInt(json, "rank", 0);
+		totalRating = JSONUtils.ToJSONInt(json, "total_rating", 0);
 		
 		// members and message are set only when their fields exist. Otherwise they stay null.
-		if (data.HasField("members")) {
-			members = JSONUtils.ToJSONList<ServiceGuildMemberData>(data, "members");
+		if (json.HasField("members")) {
+			members = JSONUtils.ToJSONList<ServiceGuildMemberData>(json, "members");
 		}
 		
-		if (data.HasField("message")) {
-			message = JSONUtils.ToJSONString(data, "message", string.Empty);
+		if (json.HasField("message")) {
+			message = JSONUtils.ToJSONString(json, "message", string.Empty);
 		}
 	}
 }

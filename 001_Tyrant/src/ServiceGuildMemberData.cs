@@ -18,15 +18,13 @@ public class ServiceGuildMemberData : ServiceData
 	{
 		base.Map(json);
 		
-		JSONObject data = json;
-		
 		// guild_id comes from the faction_id field.
-		guild_id = JSONUtils.ToJSONString(data, "faction_id", string.Empty);
-		user_id = JSONUtils.ToJSONString(data, "user_id", string.Empty);
-		name = JSONUtils.ToJSONString(data, "name", string.Empty);
-		level = JSONUtils.ToJSONInt(data, "level", 0);
-		rating = JSONUtils.ToJSONInt(data, "rating", 0);
+		guild_id = JSONUtils.ToJSONString(json, "faction_id", string.Empty);
+		user_id = JSONUtils.ToJSONString(json, "user_id", string.Empty);
+		name = JSONUtils.ToJSONString(json, "name", string.Empty);
+		level = JSONUtils.ToJSONInt(json, "level", 0);
+		rating = JSONUtils.ToJSONInt(json, "rating", 0);
 		// Without commander_id the member gets commander 1000 rather than 0.
-		commander_id = JSONUtils.ToJSONInt(data, "commander_id", 1000);
+		commander_id = JSONUtils.ToJSONInt(json, "commander_id", 1000);
 	}
 }
