@@ -37,12 +37,12 @@ public class ServiceDeckData : ServiceData
 		{
 			foreach(JSONObject card in cards.list)
 			{
-				ServiceCardData temp = new ServiceCardData();
+				ServiceCardData cardData = new ServiceCardData();
 				// keys and list run in parallel, so cardIndex pairs each value with its key. A
 				// non-numeric key or quantity makes Convert.ToInt32 throw FormatException.
-				temp.CardID = System.Convert.ToInt32(cards.keys[cardIndex].ToString());
-				temp.Quantity = System.Convert.ToInt32(card.str);
-				Cards.Add(temp);
+				cardData.CardID = System.Convert.ToInt32(cards.keys[cardIndex].ToString());
+				cardData.Quantity = System.Convert.ToInt32(card.str);
+				Cards.Add(cardData);
 				
 				cardIndex++;
 			}
