@@ -150,22 +150,22 @@ public class StoreGridBox : SwipeElement {
 
             if (!string.IsNullOrEmpty(storeData.AnimImage)) {
                 Managers.Sprite.SwapSprite(image, TSprite.UI, "black_pixel");
-                Transform temp = (Transform)Instantiate(Resources.Load("Game Objects/Store/" + storeData.AnimImage, typeof(Transform)));
-                temp.parent = image.transform;
-                temp.localPosition = Vector3.zero;
+                Transform animInstance = (Transform)Instantiate(Resources.Load("Game Objects/Store/" + storeData.AnimImage, typeof(Transform)));
+                animInstance.parent = image.transform;
+                animInstance.localPosition = Vector3.zero;
 
-                foreach (Transform t2 in temp.transform) {
-                    tk2dSprite baseSprite = t2.GetComponent<tk2dSprite>();
+                foreach (Transform child in animInstance.transform) {
+                    tk2dSprite baseSprite = child.GetComponent<tk2dSprite>();
                     if (baseSprite != null) {
                         Bounds bounds = baseSprite.GetBounds();
                         // Shrink oversized art to fit the tile: e.g. 330 wide gives 0.5, 260 wide
                         // gives 0.75. Each child can reset the scale, so the last child that
                         // matches wins.
                         if (bounds.size.x > 320 || bounds.size.y > 200) {
-                            temp.localScale = new Vector3(0.50f, 0.50f, 0.50f);
+                            animInstance.localScale = new Vector3(0.50f, 0.50f, 0.50f);
                             continue;
                         } else if (bounds.size.x > 250 || bounds.size.y > 140) {
-                            temp.localScale = new Vector3(0.75f, 0.75f, 0.75f);
+                            animInstance.localScale = new Vector3(0.75f, 0.75f, 0.75f);
                             continue;
                         }
 
