@@ -68,7 +68,7 @@ public abstract class PagedCardPanel : CardPanel
         // _totalPages ends up as the index of the last page. Page size 10: 25 cards gives 2 with
         // remainder 5, so pages 0-2; 20 cards gives 2 with no remainder, so it drops to 1 (pages
         // 0-1); 0 cards stays 0.
-        _totalPages = Mathf.FloorToInt((float)(_filteredCardData.Count / CardPageSize));
+        _totalPages = Mathf.FloorToInt(_filteredCardData.Count / CardPageSize);
 
         if (_totalPages > 0)
         {

@@ -137,7 +137,7 @@ public class PlayerManager : GameManager
         {
             // Stored energy plus one point per full recharge interval since the last local update,
             // capped at MaxEnergy. Example: 5 stored, 60 s interval, 150 s elapsed gives 7.
-            return Math.Min(_energy + (int)Math.Floor((double)SecondsSinceLastUpdate / (double)_energyRechargeTime), MaxEnergy);
+            return Math.Min(_energy + (int)Math.Floor((double)SecondsSinceLastUpdate / _energyRechargeTime), MaxEnergy);
         }
     }
     public long energyRechargeTime
@@ -165,7 +165,7 @@ public class PlayerManager : GameManager
             // Counts from the server's LastStaminaTime using game-time seconds, not the local
             // clock. Below-zero results are raised to 0. Example: 2 stored, 600 s interval, 1300 s
             // elapsed gives 4.
-            int retVal = Math.Min(_stamina + (int)Math.Floor((double)(Managers.GameTime.seconds - _lastStaminaTime) / (double)_staminaRechargeTime), MaxStamina);
+            int retVal = Math.Min(_stamina + (int)Math.Floor((double)(Managers.GameTime.seconds - _lastStaminaTime) / _staminaRechargeTime), MaxStamina);
             if (retVal < 0)
             {
                 retVal = 0;

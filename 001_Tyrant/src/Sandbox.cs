@@ -230,8 +230,8 @@ public class Sandbox : MonoBehaviour
                 {
                     // keys and list are parallel, so keys[i] names list[i]. Recursion depth
                     // follows the JSON nesting.
-                    string key = (string) obj.keys[i];
-                    JSONObject j = (JSONObject) obj.list[i];
+                    string key = obj.keys[i];
+                    JSONObject j = obj.list[i];
                     Debug.Log(key);
                     accessData(j);
                 }

@@ -695,7 +695,7 @@ public class ScreenManager : GameManager
 		//Only navigate when there are no popups in the queue
 		if (_queuedNavigate != null && _popupQueue.Count == 0 && _popupModalQueue.Count == 0)
 		{
-			NavigateTo( (TScreen)(int)_queuedNavigate[0], (bool)_queuedNavigate[1], (string)_queuedNavigate[2]);
+			NavigateTo( (TScreen)_queuedNavigate[0], (bool)_queuedNavigate[1], (string)_queuedNavigate[2]);
 		}
 	}
 	
