@@ -68,7 +68,7 @@ public class MissionUIController : MonoBehaviour
     {        
         // The old background is cleared only when the new one loads, so a failed lookup leaves the
         // previous map in place.
-        Transform tempMapBG = Managers.Effects.GetInstance(TEffect.MapBG, location.MapBG, 3);
+        Transform tempMapBG = Managers.Effects.GetInstance(TEffect.MapBG, location.MapBG, EffectsManager.QUALITY_HIGH);
         if(tempMapBG != null)
         {
             EmptyBackgroundInstances();

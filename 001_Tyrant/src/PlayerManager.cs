@@ -635,7 +635,7 @@ public class PlayerManager : GameManager
                 missionData.Star3 = star3;
             }
 
-            if (missionData.Level < 10)
+            if (missionData.Level < MissionManager.MAX_LEVEL)
             {
                 missionData.Level++;
             }

@@ -72,7 +72,7 @@ public class RewardDisplay : MonoBehaviour
         if (cards.Count > 0)
         {
             // The reveal effect plays only at device quality 2 or higher.
-            if ((CardRevealEffect != null) && (Managers.Effects.GetDeviceQuality() >= 2))
+            if ((CardRevealEffect != null) && (Managers.Effects.GetDeviceQuality() >= Device.EffectsMedium))
             {
                 Transform effect = (Transform)Object.Instantiate(CardRevealEffect);
                 foreach (Transform child in effect)
