@@ -818,11 +818,11 @@ public class ScreenManager : GameManager
 	    {
 	        Destroy(instance.gameObject);
 	    }
-	    NotificationDisplay instance2 = (NotificationDisplay)Instantiate(NotifyTemplate);
-	    instance2.transform.position = new Vector3(
+	    NotificationDisplay notification = (NotificationDisplay)Instantiate(NotifyTemplate);
+	    notification.transform.position = new Vector3(
 	        ScreenWidth/2,
 			ScreenHeight/2,
 	        NotificationLayer);
-	    instance2.Notify(message, NotificationDisplayTime, NotificationFadeTime);
+	    notification.Notify(message, NotificationDisplayTime, NotificationFadeTime);
 	}
 }
