@@ -127,16 +127,16 @@ public class ServiceCombatData : ServiceData
 			return false;
 		}
 
-		bool turnCountEquals = (Turns.Count == other.Turns.Count);
+		bool turnsEqual = (Turns.Count == other.Turns.Count);
 
 		int turnIndex = 0;
-		if (turnCountEquals) {
+		if (turnsEqual) {
 			foreach (var turn in Turns) {
 				if (turn != other.Turns[turnIndex]) {
-					turnCountEquals = false;
+					turnsEqual = false;
 					break;
 				} else {
-					turnCountEquals = true;
+					turnsEqual = true;
 				}
 
 				++turnIndex;
@@ -146,7 +146,7 @@ public class ServiceCombatData : ServiceData
 		bool result = (BattleID == other.BattleID &&
 			HostID == other.HostID &&
 				HasOutcome == other.HasOutcome &&
-				turnCountEquals);
+				turnsEqual);
 		
 		return result;
 	}
