@@ -143,12 +143,10 @@ public class ServiceCombatData : ServiceData
 			}
 		}
 
-		bool result = (BattleID == other.BattleID &&
+		return (BattleID == other.BattleID &&
 			HostID == other.HostID &&
 				HasOutcome == other.HasOutcome &&
 				turnsEqual);
-		
-		return result;
 	}
 
 	#endregion // IEquatable<ServiceCombatData>
