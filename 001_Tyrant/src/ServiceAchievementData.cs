@@ -48,10 +48,10 @@ public class ServiceAchievementData : ServiceData{
       // Reward amounts stay 0 when reward is absent. Each missing key inside it also defaults to
       // 0.
       if( json.HasField( "reward" ) ) {
-         JSONObject rewardsArray = json["reward"];
-         gold = JSONUtils.ToJSONInt( rewardsArray, "gold", 0 );
-         wb = JSONUtils.ToJSONInt( rewardsArray, "wb", 0 );
-         card = JSONUtils.ToJSONInt( rewardsArray, "card", 0 );
+         JSONObject reward = json["reward"];
+         gold = JSONUtils.ToJSONInt( reward, "gold", 0 );
+         wb = JSONUtils.ToJSONInt( reward, "wb", 0 );
+         card = JSONUtils.ToJSONInt( reward, "card", 0 );
       }
    }
    /// <summary>
