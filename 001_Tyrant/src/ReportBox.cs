@@ -100,14 +100,14 @@ public class ReportBox : GridElement
 
         if (Managers.Player.Stamina < 1)
         {
-            var sp = FindObjectOfType(typeof(StaminaRefillPopup));
-            if (sp == null)
+            var foundRefillPopup = FindObjectOfType(typeof(StaminaRefillPopup));
+            if (foundRefillPopup == null)
             {
                 refillPopup = Instantiate(refillPopup) as StaminaRefillPopup;
             }
             else
             {
-                refillPopup = (StaminaRefillPopup)sp;
+                refillPopup = (StaminaRefillPopup)foundRefillPopup;
             }
             refillPopup.OpenPopup();
             return;
@@ -115,14 +115,14 @@ public class ReportBox : GridElement
 
 		if (Managers.Player.isProtected())
 		{
-            var pp = FindObjectOfType(typeof(LoseProtectionPopup));
-            if (pp == null)
+            var foundProtectionPopup = FindObjectOfType(typeof(LoseProtectionPopup));
+            if (foundProtectionPopup == null)
             {
                 protectionPopup = Instantiate(protectionPopup) as LoseProtectionPopup;
             }
             else
             {
-                protectionPopup = (LoseProtectionPopup)pp;
+                protectionPopup = (LoseProtectionPopup)foundProtectionPopup;
             }
             protectionPopup.OpenPopup(confirmBattle);
             return;
