@@ -459,21 +459,21 @@ public class SalvagePanel : MonoBehaviour
     {
         if (FloatTextTemplate != null)
         {
-            CombatFloatText obj = Instantiate(FloatTextTemplate) as CombatFloatText;
+            CombatFloatText floatText = Instantiate(FloatTextTemplate) as CombatFloatText;
 
         	if (parent != null)
         	{
-        		obj.transform.parent = parent;
-        		obj.transform.localPosition = new Vector3(0, 0, -5f);
+        		floatText.transform.parent = parent;
+        		floatText.transform.localPosition = new Vector3(0, 0, -5f);
         	}
         	else
         	{
-        	    obj.transform.position = new Vector3(SalvageCard.transform.position.x, SalvageCard.transform.position.y, -900f);
+        	    floatText.transform.position = new Vector3(SalvageCard.transform.position.x, SalvageCard.transform.position.y, -900f);
         	}
-			obj.FloatX = 30f;
-           	obj.FloatY = 400;
-        	obj.FloatSpeed = speed;
-        	obj.DoFloat(text, color);
+			floatText.FloatX = 30f;
+           	floatText.FloatY = 400;
+        	floatText.FloatSpeed = speed;
+        	floatText.DoFloat(text, color);
         }
     }
 
