@@ -409,16 +409,16 @@ public class SalvagePanel : MonoBehaviour
         args.Add("easetype", "linear");
         iTween.RotateBy(SalvageFxCardParent.gameObject, args);
 
-        Hashtable args3 = new Hashtable();
-        args3.Add("from", 1);
-        args3.Add("to", 0);
+        Hashtable shrinkArgs = new Hashtable();
+        shrinkArgs.Add("from", 1);
+        shrinkArgs.Add("to", 0);
         // Uses the same 0.5 s as the spin so both end together. With no oncompletetarget, the
         // named callbacks run on this object.
-        args3.Add("time", SalvageFxAnimationSpeed);
-        args3.Add("easetype", "linear");
-        args3.Add("onupdate", "SalvageFXCallBack");
-        args3.Add("oncomplete", "SalvageFXComplete");
-        iTween.ValueTo(gameObject, args3);
+        shrinkArgs.Add("time", SalvageFxAnimationSpeed);
+        shrinkArgs.Add("easetype", "linear");
+        shrinkArgs.Add("onupdate", "SalvageFXCallBack");
+        shrinkArgs.Add("oncomplete", "SalvageFXComplete");
+        iTween.ValueTo(gameObject, shrinkArgs);
     }
 
     private void SalvageFXCallBack(float newValue)
