@@ -30,11 +30,11 @@ public class PlayCardResponse : GameServiceResponse
 			// ID.
 			int i = 0;
 			JSONObject userCards = json["user_cards"];
-			foreach( JSONObject obj in userCards.list )
+			foreach( JSONObject jsonCard in userCards.list )
 			{
-				if( obj )
+				if( jsonCard )
 				{
-					Cards.Add( new ServiceCardData( Convert.ToInt32( userCards.keys[i] ), obj ) );
+					Cards.Add( new ServiceCardData( Convert.ToInt32( userCards.keys[i] ), jsonCard ) );
 				}
 				i++;
 			}

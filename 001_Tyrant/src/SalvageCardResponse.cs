@@ -20,11 +20,11 @@ public class SalvageCardResponse : GameServiceResponse
 		// i walks the keys in step with the values and also counts skipped entries.
 		int i = 0;
 		JSONObject userCards = json["user_cards"];
-		foreach( JSONObject obj in userCards.list )
+		foreach( JSONObject jsonCard in userCards.list )
 		{
-			if( obj )
+			if( jsonCard )
 			{
-				Cards.Add( new ServiceCardData( Convert.ToInt32( userCards.keys[i] ), obj ) );
+				Cards.Add( new ServiceCardData( Convert.ToInt32( userCards.keys[i] ), jsonCard ) );
 			}
 			i++;
 		}

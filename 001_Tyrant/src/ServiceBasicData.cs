@@ -67,9 +67,9 @@ public class ServiceBasicData : ServiceData
 		Warnings = new List<ServiceWarningData>();
 		if( json.HasField( "warnings" ) )
 		{
-			foreach( JSONObject obj in json["warnings"].list )
+			foreach( JSONObject jsonWarning in json["warnings"].list )
 			{
-				Warnings.Add( new ServiceWarningData( obj ) );
+				Warnings.Add( new ServiceWarningData( jsonWarning ) );
 			}
 		}
 	}
