@@ -101,8 +101,8 @@ public class MissionUIController : MonoBehaviour
             missionButton.Refresh(missionCompletion);
             
 
-            var els = missionButton.gameObject.AddComponent<TutorialElement>();
-            els.ElementID = "missionButton" + mission.ID;
+            var tutorialElement = missionButton.gameObject.AddComponent<TutorialElement>();
+            tutorialElement.ElementID = "missionButton" + mission.ID;
             
             // Every uncompleted mission is selected and broadcast as current. When there are
             // several, the last one in the list is the final broadcast.
