@@ -614,7 +614,7 @@ public class PlayerManager : GameManager
         Messenger.Broadcast("PLAYER_SETTING_UPDATED");
     }
 
-    public void AddMissionCompletion(int missionID, int star2, int star3, bool item)
+    public void AddMissionCompletion(int missionID, int star2, int star3, bool foundItem)
     {
         // On a repeat completion, or on the first of a mission that already has an entry, the
         // count rises, Star1 is set, stars keep their highest values, level stops at 10, and a
@@ -642,7 +642,7 @@ public class PlayerManager : GameManager
 
             if (!missionData.FoundItem)
             {
-                missionData.FoundItem = item;
+                missionData.FoundItem = foundItem;
             }
         }
         else
@@ -656,7 +656,7 @@ public class PlayerManager : GameManager
                 Star1 = 1,
                 Star2 = star2,
                 Star3 = star3,
-                FoundItem = item
+                FoundItem = foundItem
             });
         }
     }
