@@ -117,7 +117,7 @@ public class StoreConfirmPopup : Popup {
 	protected virtual void AttachCardEffect(UICard card, Transform effectTemplate) {
 		// Card effects are skipped entirely below device quality 2. Item effects always spawn and
 		// are passed to EnsureQuality instead.
-		if (Managers.Effects.GetDeviceQuality() < EffectsManager.QUALITY_MED) {
+		if (Managers.Effects.GetDeviceQuality() < Device.EffectsMedium) {
 			return;
 		}
 		

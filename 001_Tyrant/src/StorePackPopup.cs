@@ -326,7 +326,7 @@ public class StorePackPopup : Popup {
 
     protected virtual void AttachCardEffect(UICard card, Transform effectTemplate) {
         // Effects are skipped when device quality is below 2.
-        if (Managers.Effects.GetDeviceQuality() < EffectsManager.QUALITY_MED) {
+        if (Managers.Effects.GetDeviceQuality() < Device.EffectsMedium) {
             return;
         }
         if (_effectInstances == null) {
