@@ -22,12 +22,12 @@ public class BuyShieldPopup : Popup
 	protected override void Awake()
 	{
 		base.Awake();
-		Messenger<BuyRefillResponse>.AddListener("STORE_REFILL_PURCHASE", OnEnergyPurchased);
+		Messenger<BuyRefillResponse>.AddListener("STORE_REFILL_PURCHASE", OnRefillPurchased);
 	}
 	
 	protected override void OnDestroy()
 	{
-		Messenger<BuyRefillResponse>.RemoveListener("STORE_REFILL_PURCHASE", OnEnergyPurchased);
+		Messenger<BuyRefillResponse>.RemoveListener("STORE_REFILL_PURCHASE", OnRefillPurchased);
 	}
 	
 	public void onClickBuyProtection()
@@ -57,7 +57,7 @@ public class BuyShieldPopup : Popup
 		base.OpenPopup();
 	}
 	
-	void OnEnergyPurchased(BuyRefillResponse response)
+	void OnRefillPurchased(BuyRefillResponse response)
 	{
 		if (response.Response.Result)
 		{
